@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using S_GLOBLE = SceneNameNew.S_GLOBLE;
+using TMPro;
+using DG.Tweening;
+using TriLibCore;
+using UnityEngine.Windows;
+using TriLibCore.Utils;
+using TriLibCore.Extensions;
+using LitJson;
+using static UnityEngine.Rendering.DebugUI.Table;
+using static UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing;
+using UnityEngine.UI;
+using static NodeCanvas.Tasks.Actions.DebugLogText;
+
+/// <summary>
+/// Entry point for model downloads; LoadModel returns at once and the callback runs later from a
+/// coroutine.
+/// </summary>
+public class AssetDownloadMgr : Singleton<AssetDownloadMgr>
+{
+    public delegate void LoadModelCpl(GameObject go, object data);
+    /// <summary>
+    /// Each call builds a fresh DIYDownLoadObj, so concurrent loads keep separate callback and
+    /// data.
+    /// </summary>
+    public static void LoadModel(string url, LoadModelCpl func, object data)
+    {
+        SystemEvt.StartCoroutineAction(new DIYDownLoadObj().LoadM_P1(url, func, data));
+    }
+}

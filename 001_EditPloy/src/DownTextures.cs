@@ -1,0 +1,69 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using LitJson;
+
+public class DownTextures : ReadAssetBase{
+    /// <summary>
+    /// 贴图下载
+    /// </summary>
+    /// <param name="json"></param>
+    /// <param name="storageModelData"></param>
+    /// <returns></returns>
+    public IEnumerator DownTex(JsonData json,BaseStorageGood storageModelData, string id, bool showCurs, EnumList.ProgramMapType programMapType = EnumList.ProgramMapType.WuFengZhiPu,Action<Texture2D> action=null,Action callback=null)
+    {
+        var temp = json["data"];
+        if (Singleton<ReadJsonTool>.Instance.ContainsKey(temp, "img"))
+        {
+            // The signature is built from the timestamp, so each request carries a fresh time and
+            // sign pair.
+            var time = CommonUtils.GetTimeStamp(true).ToString();
+            var hashtable = new Dictionary<string, string>();
+            hashtable.Add("time", time);
+            hashtable.Add("sign", CommonUtils.EncryptString((time + "YOUR_SIGN_SALT")));
+            WWW www= new WWW(temp["img"].ToString(), null, hashtable);
+            yield return www;
+            // On error nothing is applied and neither callback runs.
+            if (www.error == null)
+            {
+                var texTex = www.texture;
+                texTex.name = temp["guid"].ToString();
+
+                InitTexture initTexture=new InitTexture();
+                initTexture.id=id;
+                initTexture.showCurs=showCurs;
+                if(storageModelData!=null){
+                    yield return initTexture.RestoreModel(texTex,json,storageModelData,callback);
+                }
+                else{
+                    yield return initTexture.InitCreateSuccess(texTex,json,programMapType,action,callback);
+                }
+            }
+            www.Dispose();
+        }
+        yield return null;
+    }
+
+    /// <summary>
+    /// Yields the decoded texture last; yields nothing when the download fails, so callers must
+    /// allow for null.
+    /// </summary>
+    public IEnumerator GetTextur(string texUrl)
+    {
+        var www = new WWW(texUrl);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        if (www.isDone && www.error == null)
+        {
+            // The size is only a starting point; LoadImage replaces it with the image's own size
+            // and format.
+            Texture2D texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.RGB24, true);
+            texture.LoadImage(www.bytes);
+            www.Dispose();
+            yield return texture;
+        }
+    }
+}

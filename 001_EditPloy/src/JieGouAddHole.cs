@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class JieGouAddHole
+{
+    public static void VisibleCtr(bool bl)
+    {
+        if (DragRectMgr.BoundList != null)
+        {
+            for (int i = 0; i < DragRectMgr.BoundList.Count; i++)
+            {
+                // The implicit bool skips entries whose objects have already been destroyed.
+                if (DragRectMgr.BoundList[i] == true)
+                {
+                    DragRectMgr.BoundList[i].SetActive(bl);
+                }
+            }
+        }
+    }
+}

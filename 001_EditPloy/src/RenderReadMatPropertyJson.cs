@@ -1,0 +1,65 @@
+using LitJson;
+using UnityEngine;
+using System.Collections.Generic;
+
+public class RenderReadMatPropertyJson : Singleton<RenderReadMatPropertyJson>
+{
+    /// <summary>
+    /// Appends one MatProperty per JSON entry to matData without clearing it, so a list passed in
+    /// already filled keeps its old entries.
+    /// </summary>
+    public void ReadProperty(JsonData jsonData, List<MatProperty> matData)
+    {
+        for (int i = 0; i < jsonData.Count; i++)
+        {
+            JsonData json = jsonData[i];
+
+            JsonData ruleData = null;
+            if (Singleton<ReadJson>.Instance.ContainsKey(json, "ruledata"))
+            {
+                ruleData = json["ruledata"];
+            }
+            else
+            {
+                // Returns rather than skipping: the first entry without "ruledata" ends the whole
+                // read, keeping entries already added and dropping all later ones.
+                return;
+            }
+
+
+            string id = Singleton<ReadJson>.Instance.Check_Json(json, "id");
+            string _name = Singleton<ReadJson>.Instance.Check_Json(json, "name");
+            List<ItemDataBase> itemDatas = new List<ItemDataBase>();
+
+            for (int j = 0; j < ruleData.Count; j++)
+            {
+                JsonData ruleJson = ruleData[j];
+                string type = Singleton<ReadJson>.Instance.Check_Json(ruleJson, "type");
+                string ruleId = Singleton<ReadJson>.Instance.Check_Json(ruleJson, "id");
+                string ruleName = Singleton<ReadJson>.Instance.Check_Json(ruleJson, "name");
+                string ruleValue = Singleton<ReadJson>.Instance.Check_Json(ruleJson, "value");
+
+                // Type codes other than 1, 2 and 3 add nothing, so an entry can end up with an
+                // empty item list.
+                switch (type)
+                {
+                    case "1":
+                        ItemDataColor itemDataColor = new ItemDataColor(ruleId, ruleName, ruleValue);
+                        itemDatas.Add(itemDataColor);
+                        break;
+                    case "2":
+                        ItemDataTexture itemDataTexture = new ItemDataTexture(ruleId, ruleName, ruleValue);
+                        itemDatas.Add(itemDataTexture);
+                        break;
+                    case "3":
+                        ItemDataValue itemDataValue = new ItemDataValue(ruleId, ruleName, ruleValue);
+                        itemDatas.Add(itemDataValue);
+                        break;
+                }
+
+            }
+            MatProperty matProperty = new MatProperty(id, _name, itemDatas);
+            matData.Add(matProperty);
+        }
+    }
+}
