@@ -1,4 +1,5 @@
 using UnityEngine;
+using AnalyticGeometry2D;
 /// <summary>
 ///创建灯带
 /// </summary>

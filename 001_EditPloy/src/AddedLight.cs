@@ -1,5 +1,4 @@
 using UnityEngine;
-using Serialization;
 using LitJson;
 using DG.Tweening;
 using System;

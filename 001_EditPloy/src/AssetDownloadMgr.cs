@@ -1,17 +1,10 @@
 using UnityEngine;
 using UnityEngine.Networking;
-using S_GLOBLE = SceneNameNew.S_GLOBLE;
-using TMPro;
 using DG.Tweening;
 using TriLibCore;
-using UnityEngine.Windows;
 using TriLibCore.Utils;
-using TriLibCore.Extensions;
 using LitJson;
-using static UnityEngine.Rendering.DebugUI.Table;
-using static UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing;
 using UnityEngine.UI;
-using static NodeCanvas.Tasks.Actions.DebugLogText;
 
 /// <summary>
 /// Entry point for model downloads; LoadModel returns at once and the callback runs later from a

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using AnalyticGeometry2D;
 
 /// <summary>
 /// Recentres a model by shifting mesh vertices rather than moving transforms.

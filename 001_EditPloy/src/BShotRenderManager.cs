@@ -129,7 +129,7 @@ public class BShotRenderManager : Singleton<BShotRenderManager>
     private void EndRender()
     {
         string typeName = "1";
-        if (RenderManager.Instance._renderType == EnumList.RenderType.Default)
+        if (RenderManager.Instance._renderType == EnumList.RenderType.Normal)
             typeName = "1";
         else if (RenderManager.Instance._renderType == EnumList.RenderType.Top)
             typeName = "2";

@@ -4,9 +4,7 @@ using System;
 using System.Text.RegularExpressions;
 using netDxf;
 using netDxf.Entities;
-using netDxf.Header;
 using UnityEngine;
-using netDxf.Tables;
 using Vector2 = netDxf.Vector2;
 using Vector3 = UnityEngine.Vector3;
 
@@ -125,7 +123,7 @@ public class CADExport : Singleton<CADExport>
     public void ExportYZ()
     {
         Transform chuangHu = GameObject.Find("OutWalls").transform;
-        Transform floorTransform = CreateHouse.Instance.HouseFL;
+        Transform floorTransform = HouseMng.HouseFL;
 
 
 

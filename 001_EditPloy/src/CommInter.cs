@@ -58,7 +58,7 @@ public class CommInter
                 // inside the coroutine.
                 if (mData1["code"].ToString() == "200")
                 {
-                    if (ReadJSON.ContainsKey(mData1["data"], "img"))
+                    if (ReadJsonTool.Instance.ContainsKey(mData1["data"], "img"))
                     {
                         Debug.Log(mData1["data"]["img"].ToString());
                         string _url = mData1["data"]["img"].ToString();

@@ -2,15 +2,12 @@ using System.Collections;
 using UnityEngine.Networking;
 using System;
 using TriLibCore;
-using TriLibCore.Mappers;
 using TriLibCore.Utils;
 using UnityEngine;
 using LitJson;
 using TriLibCore.General;
-using TriLibCore.Extensions;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 
 public class DIYDownLoadObj : ReadAssetBase // 基础的下载模型
 {
@@ -64,11 +61,11 @@ public class DIYDownLoadObj : ReadAssetBase // 基础的下载模型
             if (www.downloadHandler.text.Contains("code") && www.downloadHandler.text.Contains("data"))
             {          
                 JsonData json = JsonMapper.ToObject(www.downloadHandler.text);
-                if (ReadJson.Instance.Check_Json(json, "code") != "200")
+                if (ReadJsonTool.Instance.Check_Json(json, "code") != "200")
                 {
                     yield break;
                 }
-                if (ReadJson.Instance.ContainsKey(json["data"], "file"))
+                if (ReadJsonTool.Instance.ContainsKey(json["data"], "file"))
                 {
                     string data = json["data"]["file"].ToString(); // 模型下载链接
                     UnityWebRequest www2 = UnityWebRequest.Get(data);

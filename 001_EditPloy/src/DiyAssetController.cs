@@ -3,21 +3,10 @@ using UnityEngine;
 using UnityEngine.Networking;
 using LitJson;
 using System;
-using S_Var = SceneNameNew.S_Var;
-using S_TagName = SceneNameNew.S_TagName;
 using TriLibCore.Utils;
-using Newtonsoft.Json;
 using System.Collections.Generic;
-using TriLibCore.Extensions;
-using IGG.Core.Platform;
-using CustMats;
 using DG.Tweening;
-using Spine;
-using OnlineMaterial;
 using System.Linq;
-using IGG.Core.Platform.Android;
-using Newtonsoft.Json.Linq;
-using static UnityEngine.Rendering.DebugUI;
 
 public class DiyAssetController : ReadAssetBase
 {
@@ -85,7 +74,7 @@ public class DiyAssetController : ReadAssetBase
     {
         string urlStr = json["data"]["file"].ToString();
         Debug.Log(urlStr);
-        ReadJson.Instance.ParseJson(urlStr, jsonObj);
+        ReadJsonTool.Instance.ParseJson(urlStr, jsonObj);
         GameObject closet = RegainModel.Instance.Regain(urlStr);
         // If a sub-model never finishes loading, the counts never match and this coroutine waits
         // forever.
@@ -94,16 +83,16 @@ public class DiyAssetController : ReadAssetBase
             yield return new WaitForEndOfFrame();
         }
          
-        if (pBar) Destroy(pBar);
+        if (pBar) GameObject.Destroy(pBar);
 
         AxisConversionNew.Instance.ResetCenterPosition(closet, null);
-        if (ReadJson.Instance.zeroSubModelsDataDic.ContainsKey(urlStr))
+        if (ReadJsonTool.Instance.zeroSubModelsDataDic.ContainsKey(urlStr))
         {
-            OneSubModels info = ReadJson.Instance.zeroSubModelsDataDic[urlStr];
+            OneSubModels info = ReadJsonTool.Instance.zeroSubModelsDataDic[urlStr];
             closet.name = info.modelName;
             // Box sizes are stored in millimetres; dividing by 1000 gives metres, so 2400 becomes
             // 2.4.
-            Vector3 boxSize = ReadJson.Instance.zeroSubModelsDataDic[urlStr].boxSize / 1000;
+            Vector3 boxSize = ReadJsonTool.Instance.zeroSubModelsDataDic[urlStr].boxSize / 1000;
             switch (EnumList.payProject)
             {
                 case EnumList.PayProjec.YiGui:
@@ -111,7 +100,7 @@ public class DiyAssetController : ReadAssetBase
                     // cached in the ChuGui field.
                     if (GameObject.Find("ROOT/YiGui") == null) { YiGui = new GameObject("YiGui").transform; }
                     else { YiGui = GameObject.Find("ROOT/YiGui").transform; }
-                    YiGui.SetParent(CreateHouse.Instance.Root);
+                    YiGui.SetParent(HouseMng.Root);
                     // worldPositionStays is false, so the closet keeps its local transform under
                     // the new parent.
                     closet.transform.SetParent(YiGui, false);
@@ -120,7 +109,7 @@ public class DiyAssetController : ReadAssetBase
                     if (ChuGui == null)
                     {
                         ChuGui = new GameObject("ChuGui").transform;
-                        ChuGui.SetParent(CreateHouse.Instance.Root);
+                        ChuGui.SetParent(HouseMng.Root);
                     }
                     closet.transform.SetParent(ChuGui, false);
                     break;

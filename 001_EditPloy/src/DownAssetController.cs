@@ -121,7 +121,7 @@ public class DownAssetController
     private IEnumerator LoadGoodforJson(JsonData json, bool showCurs, BaseStorageGood storageModelData, Transform trans, EnumList.ProgramMapType programMapType, System.Action<Texture2D> actionTex, System.Action<GameObject> actionObj)
     {
         // Without data.type the item is treated as finished.
-        if (json == null || !ReadJSON.ContainsKey(json["data"], "type"))
+        if (json == null || !ReadJsonTool.Instance.ContainsKey(json["data"], "type"))
         {
             StopDown(storageModelData);
             yield break;

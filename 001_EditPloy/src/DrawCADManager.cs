@@ -54,11 +54,10 @@ public class DrawCADManager : Singleton<DrawCADManager>
                 }
                 for (int j = 0; j < format_PolygonInfo.holdPolygons.Count; j++)
                 {
-                    var jaformat = format_PolygonInfo.holdPolygons[j];
+                    var jaformat = new List<Vector3>(format_PolygonInfo.holdPolygons[j]);
                     for (int jj = 0; jj < jaformat.Count; jj++)
                     {
-                        // Shifts the hole polygons in the stored list itself, so each call moves
-                        // them again by the position.
+                        // Shifts a copy of the hole polygon, so the stored outline stays as it is.
                         jaformat[jj] = jaformat[jj] + format.instanceObj.transform.position;
                     }
                     format_holdCutPoints.Add(jaformat);
@@ -72,7 +71,7 @@ public class DrawCADManager : Singleton<DrawCADManager>
             var cadDataDict = cadData[rKey];
             // allPoints is always a new list, so this check always passes.
             if (!cadDataDict.ContainsKey(allPoints))
-                cadDataDict.Add(allPoints, new CADDataWallRoofFloor(new List<Transform>() { CreateHouse.floorObjs[rKey].transform },  CADDataType.Floor, allPoints, new List<List<Vector3>>(), new List<CADModelData>(),null));
+                cadDataDict.Add(allPoints, new CADDataWallRoofFloor(new List<Transform>() { HouseMng.floorObjs[rKey].transform },  CADDataType.Floor, allPoints, new List<List<Vector3>>(), new List<CADModelData>(),null));
             if (!cadDataDict.ContainsKey(allPointsHeight))
                 cadDataDict.Add(allPointsHeight, new CADDataWallRoofFloor(new List<Transform>() { CreateHouse.roofObjs[rKey].transform }, CADDataType.Roof, allPointsHeight, new List<List<Vector3>>(), new List<CADModelData>(), null));
             foreach (var item in InWallPointLists)

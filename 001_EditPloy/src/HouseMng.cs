@@ -1,4 +1,3 @@
-using HSpace;
 using LitJson;
 using System.Collections.Generic;
 using UnityEngine;

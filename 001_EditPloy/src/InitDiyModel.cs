@@ -1,17 +1,12 @@
 using System.Collections;
 using LitJson;
 using UnityEngine;
-using S_Var = SceneNameNew.S_Var;
-using S_TagName = SceneNameNew.S_TagName;
 using System;
-using Newtonsoft.Json;
 using TriLibCore.Utils;
 using static UnityEngine.Networking.UnityWebRequest;
 using UnityEngine.Networking;
-using Alchemy;
 
 using UnityEngine.UI;
-using TriLibCore.Extensions;
 
 
 public class InitDiyModel : BaseInitGood

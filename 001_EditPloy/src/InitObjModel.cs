@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using LitJson;
-using MyClass;
 using UnityEngine;
 
 /// <summary>
@@ -17,14 +16,14 @@ public class InitObjModel : BaseInitGood {
         downingMoveCtrObj.AddComponent<DowningMoveCtr>().hitInfo=hitInfo;
         downingMoveCtrObj.GetComponent<DowningMoveCtr>().layer=layerType;
 
-        // In top view, layers "1" and "3" cannot be placed; the move controller made above is
-        // destroyed so it does not linger.
+        // In top view, layers "1" and "3" cannot be placed; the move controller made above and the
+        // loaded model are destroyed, and the callback still releases the download.
         if(EnumList.viewMode==EnumList.ViewType.Top && (layerType=="1" || layerType=="3")){
             CommonUtils.SetTips(true, "顶面模式不能选取家具模型放置", false); 
             GameObject.Destroy(downingMoveCtrObj);
-            // This yield does not end the coroutine, so setup below still runs after the tip is
-            // shown.
-            yield return null;
+            GameObject.Destroy(obj);
+            callback?.Invoke();
+            yield break;
         }
 
         obj.tag="model";

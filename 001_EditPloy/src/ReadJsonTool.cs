@@ -1,5 +1,8 @@
 using LitJson;
 using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
 
 public class ReadJsonTool : Singleton<ReadJsonTool>
 {
@@ -19,5 +22,38 @@ public class ReadJsonTool : Singleton<ReadJsonTool>
     public string Check_Json(JsonData json, string str)
     {
         return ContainsKey(json, str) && json[str] != null ? json[str].ToString() : null;
+    }
+
+    /// <summary>
+    /// Closet layouts parsed by ParseJson, by the url of their layout file.
+    /// </summary>
+    public Dictionary<string, OneSubModels> zeroSubModelsDataDic = new Dictionary<string, OneSubModels>();
+
+    /// <summary>
+    /// Stores a closet layout {modelName, boxSize, subModels:[{modelName, boxSize, position, file}]}
+    /// (lengths in mm) under url.
+    /// </summary>
+    public void ParseJson(string url, JsonData layout)
+    {
+        OneSubModels closet = ParseModel(layout);
+        foreach (JsonData part in layout["subModels"])
+            closet.subModels.Add(ParseModel(part));
+        zeroSubModelsDataDic[url] = closet;
+    }
+
+    OneSubModels ParseModel(JsonData json)
+    {
+        return new OneSubModels
+        {
+            modelName = Check_Json(json, "modelName"),
+            boxSize = ToVector3(json["boxSize"]),
+            position = ContainsKey(json, "position") ? ToVector3(json["position"]) : Vector3.zero,
+            file = Check_Json(json, "file")
+        };
+    }
+
+    static Vector3 ToVector3(JsonData json)
+    {
+        return new Vector3(float.Parse(json["x"].ToString(), CultureInfo.InvariantCulture), float.Parse(json["y"].ToString(), CultureInfo.InvariantCulture), float.Parse(json["z"].ToString(), CultureInfo.InvariantCulture));
     }
 }

@@ -96,7 +96,7 @@ public class RenderLights : Singleton<RenderLights>
                 _roomsLightParent = new GameObject("RoomsLightParent").transform;
             }
             // The parent is re-attached to House3D on every access, not only when it is created.
-            _roomsLightParent.SetParent(Singleton<CreateHouse>.Instance.House3D);
+            _roomsLightParent.SetParent(HouseMng.House3D);
             return _roomsLightParent;
         }
     }
@@ -396,13 +396,13 @@ public class RenderLights : Singleton<RenderLights>
                     break;
             }
 
-            // Curved body, belt and bar fixtures become point lights. The spotlight also gets its
+            // Crane, wall and floor lights become point lights. The spotlight also gets its
             // cone angle and is turned to point down.
             switch (o.rendLightType)
             {
-                case RendLightType.CurvedBody_61:
-                case RendLightType.LightBelt_62:
-                case RendLightType.CurvedBar_63:
+                case RendLightType.CraneLight_61:
+                case RendLightType.WallLight_62:
+                case RendLightType.FloorLight_63:
                     light.type = LightType.Point;
                     light.range = lightValue.lightRange;
                     light.cookie = lightValue.cookieTex;

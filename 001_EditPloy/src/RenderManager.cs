@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using AnalyticGeometry2D;
 using BOCSSHOT;
 using DG.Tweening;
-using EnumList;
-using MyClass;
+using static EnumList;
 using UnityEngine;
 
 /// <summary>

@@ -15,7 +15,7 @@ public class RenderReadMatPropertyJson : Singleton<RenderReadMatPropertyJson>
             JsonData json = jsonData[i];
 
             JsonData ruleData = null;
-            if (Singleton<ReadJson>.Instance.ContainsKey(json, "ruledata"))
+            if (Singleton<ReadJsonTool>.Instance.ContainsKey(json, "ruledata"))
             {
                 ruleData = json["ruledata"];
             }
@@ -27,17 +27,17 @@ public class RenderReadMatPropertyJson : Singleton<RenderReadMatPropertyJson>
             }
 
 
-            string id = Singleton<ReadJson>.Instance.Check_Json(json, "id");
-            string _name = Singleton<ReadJson>.Instance.Check_Json(json, "name");
+            string id = Singleton<ReadJsonTool>.Instance.Check_Json(json, "id");
+            string _name = Singleton<ReadJsonTool>.Instance.Check_Json(json, "name");
             List<ItemDataBase> itemDatas = new List<ItemDataBase>();
 
             for (int j = 0; j < ruleData.Count; j++)
             {
                 JsonData ruleJson = ruleData[j];
-                string type = Singleton<ReadJson>.Instance.Check_Json(ruleJson, "type");
-                string ruleId = Singleton<ReadJson>.Instance.Check_Json(ruleJson, "id");
-                string ruleName = Singleton<ReadJson>.Instance.Check_Json(ruleJson, "name");
-                string ruleValue = Singleton<ReadJson>.Instance.Check_Json(ruleJson, "value");
+                string type = Singleton<ReadJsonTool>.Instance.Check_Json(ruleJson, "type");
+                string ruleId = Singleton<ReadJsonTool>.Instance.Check_Json(ruleJson, "id");
+                string ruleName = Singleton<ReadJsonTool>.Instance.Check_Json(ruleJson, "name");
+                string ruleValue = Singleton<ReadJsonTool>.Instance.Check_Json(ruleJson, "value");
 
                 // Type codes other than 1, 2 and 3 add nothing, so an entry can end up with an
                 // empty item list.

@@ -1,8 +1,6 @@
 using System.IO;
 using BOCSSHOT;
-using OBJLoader.Loader.Loaders;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public class SaveModelTex
 {

@@ -30,9 +30,9 @@ public class TuZhi
         bool brname = HouseMng.ShowRoom;
         bool brsize = HouseMng.ShouArea;
 
-        CreateHouse.OnShowRoom(showroomname);
+        HouseMng.OnShowRoom(showroomname);
 
-        CreateHouse.OnShowArea(showroomSize);
+        HouseMng.OnShowArea(showroomSize);
 
         camera.transform.eulerAngles = new Vector3(90f, 0, 0);
         camera.clearFlags = CameraClearFlags.SolidColor;
@@ -67,8 +67,8 @@ public class TuZhi
 
         CommonUtils.CADtex = ba1;
 
-        CreateHouse.OnShowRoom(brname);
-        CreateHouse.OnShowArea(brsize);
+        HouseMng.OnShowRoom(brname);
+        HouseMng.OnShowArea(brsize);
         UFrame.DrawGridEvt = act_DrawGrid;
         UFrame.DrawSizeLineEvt = act_DrawSize;
         return ba1;
@@ -246,9 +246,9 @@ public class TuZhi
         bool brWall = HouseMng.ShowRoom;
         bool brsize = HouseMng.ShouArea;
 
-        CreateHouse.OnShowRoom(showroomname);
+        HouseMng.OnShowRoom(showroomname);
 
-        CreateHouse.OnShowArea(showroomSize);
+        HouseMng.OnShowArea(showroomSize);
 
         HouseMng.SetHouseFLActive(bquancai);
         Rect rect1 = DrawHouseUnit.Instance.Rect();

@@ -1,5 +1,3 @@
-using FENNEBEX.Methods;
-using FENNEBEX.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -289,9 +289,9 @@ namespace TriLib.Image
                 return;
             }
             var assetLoaderContext = textureInstanceContext.Context;
-            // Busy-waits, checking only for cancellation, while the state is Processing or
-            // Success. The loop ends only when the state becomes something else.
-            while (textureData.State == ImageData.ImageDataState.Processing || textureData.State == ImageData.ImageDataState.Success)
+            // Busy-waits, checking only for cancellation, while the state is Processing. The loop
+            // ends once decoding has finished (Success or Error).
+            while (textureData.State == ImageData.ImageDataState.Processing)
             {
                 assetLoaderContext.CancellationToken.ThrowIfCancellationRequested();
             }
@@ -329,13 +329,10 @@ namespace TriLib.Image
         /// <param name="cancellationToken">Cancellation token.</param>
         public static void FixImageSize(ImageData imageData, int maxTextureResolution, CancellationToken cancellationToken)
         {
-            // Integer division: a 300×200 image gives a scale of 1, and a 100×200 image gives 0,
-            // which makes the target width zero.
-            var scale = imageData.Width / imageData.Height;
             var newSize = maxTextureResolution;
-            // Height is always set to maxTextureResolution, and width becomes a whole multiple of
-            // it.
-            Scale(newSize * scale,newSize, imageData, cancellationToken);
+            // Height is always set to maxTextureResolution, and width keeps the picture's
+            // proportion: multiplied before dividing, so a 100×200 image at 512 becomes 256×512.
+            Scale(newSize * imageData.Width / imageData.Height,newSize, imageData, cancellationToken);
         }
 
         /// <summary>Generates the image MIP maps.</summary>

@@ -20,7 +20,7 @@ namespace TriLib.Image
             {
                 // Always asks for four components, so Data is RGBA with four bytes per pixel
                 // whatever the source format holds.
-                var imageResult = ImageResult.FromStream(stream, ColorComponents.RedGreenBlueAlpha, true, true);
+                var imageResult = ImageResult.FromStream(stream, ColorComponents.RedGreenBlueAlpha);
                 imageData.Width = imageResult.Width;
                 imageData.Height = imageResult.Height;
                 imageData.Data = imageResult.Data;

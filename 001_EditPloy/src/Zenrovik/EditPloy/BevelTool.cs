@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MathEx;
-using Zenrovik.UModeler.UI;
 using System;
 
 namespace Zenrovik.EditPloy

@@ -1,0 +1,6 @@
+public enum PhysicsLightShadowType
+{
+    NoShadows,
+    HardShadows,
+    SoftShadows
+}

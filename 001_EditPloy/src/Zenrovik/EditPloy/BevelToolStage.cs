@@ -1,0 +1,10 @@
+namespace Zenrovik.EditPloy
+{
+    public enum BevelToolStage
+    {
+        Ready,
+        Started,
+        Bevel,
+        Finished
+    }
+}

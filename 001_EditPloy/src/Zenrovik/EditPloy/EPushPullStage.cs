@@ -1,0 +1,12 @@
+namespace Zenrovik.EditPloy
+{
+    public enum EPushPullStage
+    {
+        Select,
+        ToolStarted,
+        ReadyForPushPull,
+        PushPull,
+        AssignProperties,
+        Done
+    }
+}

@@ -1,0 +1,6 @@
+namespace script.loginRegister
+{
+    public class LoginRegisters
+    {
+    }
+}
