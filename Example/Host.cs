@@ -115,6 +115,7 @@ public static class Host
 
     public static int Main(string[] args)
     {
+        if (args.Length > 0) script.loginRegister.LoginSucces.tokens = args[0];// the signed-in token the app's login would set
         BuildScene();
         Run(Console.In);
         return 0;

@@ -9,8 +9,8 @@ public class ReceiveMessage
 
     /// <summary>
     /// Equips a placed model: the layer of its position code, colliders, selection, floor drag with
-    /// the fit rule `type`, undo record and outline, and registers it. A new placement (restore false)
-    /// then follows the cursor until it is dropped.
+    /// the fit rule `type`, undo record, outline and the mesh merger of material mode, and registers
+    /// it. A new placement (restore false) then follows the cursor until it is dropped.
     /// </summary>
     public static void SetCompont(GameObject obj, string layerType, int type, bool restore)
     {
@@ -21,6 +21,7 @@ public class ReceiveMessage
         Ensure<TuoDongFloor>(obj).fitRule = type;
         Ensure<TuoDongRecord>(obj);
         Ensure<OpenGLOutLine>(obj);
+        Ensure<ComebinMesheDemo>(obj);
         if (!DataMgr.AllModelInfoList.Contains(obj))
             DataMgr.AllModelInfoList.Add(obj);
         if (!restore)

@@ -148,7 +148,12 @@ namespace UnityStandIn
 
         internal static void Resume(Phase phase)
         {
-            var ready = Running.Where(c => Ready(c, phase)).ToArray();
+            var ready = Running.Where(c =>
+            {
+                try { return Ready(c, phase); }
+                catch (Exception e) { Debug.LogException(e); c.m_Done = true; return false; }
+            }).ToArray();
+            Running.RemoveAll(c => c.m_Done);
             foreach (var c in ready)
             {
                 if (c.m_Done) continue;

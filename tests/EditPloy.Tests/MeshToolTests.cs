@@ -6,8 +6,7 @@ using Xunit;
 using Zenrovik.EditPloy;
 
 // J3 push/pull and J4 bevel, driven through the tools' own handlers on a unit cube.
-[Collection("Engine")]
-public class MeshToolTests
+public class MeshToolTests : AppTest
 {
     static SimplePolygon Face(params float[] c)
     {
@@ -19,8 +18,6 @@ public class MeshToolTests
     // Unit cube, faces counter-clockwise seen from outside.
     static void SetUpCube()
     {
-        Player.Reset();
-        Host.BuildScene();
         Camera.main.transform.position = new Vector3(0.5f, 2.5f, -1.5f);
         Camera.main.transform.rotation = Quaternion.Euler(45, 0, 0);
         var shape = new GameObject("Shape");
