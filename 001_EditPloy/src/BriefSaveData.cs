@@ -77,8 +77,9 @@ public class BriefSaveData : Singleton<BriefSaveData>
                
                 if(XuanRanPanel.isCreateRenderingPanel)
                 {
-                    XuanRanPanel.InitialRender();
-                    RenderSet.CreateRenderPlane();
+                    if (XuanRanPanel.InitialRender())
+                        RenderSet.CreateRenderPlane();
+                    XuanRanPanel.isCreateRenderingPanel = false;
                 }
             }
         }

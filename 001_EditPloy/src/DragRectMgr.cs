@@ -179,6 +179,6 @@ public class DragRectMgr
         }
         JieGouDrag.lastEelecObj.transform.localScale = new Vector3(tempX, lstscale.y, lstscale.z);
 
-        CreateUIBtn(new Vector3[] { a0, a1 }, obj);
+        GetTwoBoundPos(JieGouDrag.lastEelecObj);
     }
 }

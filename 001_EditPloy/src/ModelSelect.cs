@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
 
@@ -27,11 +28,15 @@ public class ModelSelect : MonoBehaviour
 
     /// <summary>
     /// Deletes the model by deactivating it (undo reactivates it) and lowers its count in the bill
-    /// of materials. A user delete also drops the selection and hides the tool bar; a replacement
-    /// (isReplace) leaves that to its caller.
+    /// of materials. A user delete (false) records one undo step, unless the model is deleted with
+    /// its combination or the multi-selection, whose callers record one step for all, and drops the
+    /// selection and the tool bar; clearing and replacement (true) leave both to their callers.
     /// </summary>
-    public void ReDelete(bool isReplace = false)
+    public void ReDelete(bool silent = true)
     {
+        TuoDongRecord record = GetComponent<TuoDongRecord>();
+        if (!silent && record != null && !InCombination() && !DataMgr.MultipleSelecteMgr.Contains(gameObject))
+            record.AddUndoRedo(EnumList.FunitureRedoUndo.FunitureRedoUndo_Delete);
         gameObject.SetActive(false);
         ModelInfo modelInfo = GetComponent<ModelInfo>();
         if (modelInfo != null && modelInfo.info.json != null)
@@ -40,10 +45,19 @@ public class ModelSelect : MonoBehaviour
             if (BuildAsset.countDic.ContainsKey(id) && BuildAsset.countDic[id] > 0)
                 BuildAsset.countDic[id]--;
         }
-        if (isReplace)
+        if (silent)
             return;
         CloseUI();
         OperateTool.UpdateTool(null);
+    }
+
+    // Del deletes a combination of several members as a whole.
+    bool InCombination()
+    {
+        CombinaryCompent combinary = GetComponent<CombinaryCompent>();
+        List<GameObject> members;
+        return combinary != null && combinary.CommbinaryGuid != null &&
+               DataMgr.GroupGos.TryGetValue(combinary.CommbinaryGuid, out members) && members.Count > 1;
     }
 
     /// <summary>

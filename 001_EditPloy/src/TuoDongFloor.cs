@@ -39,8 +39,6 @@ public class TuoDongFloor : MonoBehaviour
             yield break;
         Vector3 offset = start - point;
         TuoDongRecord record = GetComponent<TuoDongRecord>();
-        if (record != null)
-            record.SetOriginPositon();
         while (Input.GetMouseButton(0) && enabled)
         {
             if (DowningMoveCtr.MouseOnPlane(start.y, out point))
@@ -49,6 +47,9 @@ public class TuoDongFloor : MonoBehaviour
         }
         if (record != null && !record.IsCommbinary && transform.position != start)
         {
+            // The record follows the model again in the frame the button is released, before this
+            // resumes, so the start of the drag is put back as the "before" pose.
+            record.originPosition = start;
             if (gameObject.layer == LyMgr.L_Jiaju_roof)
                 record.AddUndoRedo(EnumList.FunitureRedoUndo.FunitureRedoUndo_Move_Roof);
             else if (gameObject.layer == LyMgr.L_Jiaju_wall)

@@ -132,7 +132,8 @@ namespace TriLibCore
                 var child = new GameObject(group.Key);
                 child.transform.SetParent(root.transform, false);
                 child.AddComponent<MeshFilter>().sharedMesh = mesh;
-                child.AddComponent<MeshRenderer>();
+                // A loaded mesh always has a material; an OBJ without one gets one named after the mesh.
+                child.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = group.Key };
             }
             return root;
         }
