@@ -65,9 +65,11 @@ public class DownAssetController
     }
     private IEnumerator _LoadGood(string id, bool showCurs, BaseStorageGood storageModelData, Transform trans, EnumList.ProgramMapType programMapType, System.Action<Texture2D> actionTex, System.Action<GameObject> actionObj)
     {
-        // This id is never requested and counts as finished at once.
+        // This id is never requested and counts as finished on the next frame, once LoadGood has
+        // registered the coroutine.
         if (id == "R75RRIRTVXEV")
         {
+            yield return null;
             StopDown(storageModelData);
             yield break;
         }

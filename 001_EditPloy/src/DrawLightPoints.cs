@@ -175,5 +175,14 @@ public class AddLight:Singleton<AddLight>
 
     private void AddDirectionLight(Vector3 vector3)
     {
+        // Under OutRoomParent, so EndRendLights removes it with the other render lights.
+        GameObject sunLight = new GameObject("sunLightGam");
+        Light light = sunLight.AddComponent<Light>();
+        light.type = LightType.Directional;
+        light.color = RenderSunLightData._color;
+        light.shadows = LightShadows.None;
+        sunLight.transform.localEulerAngles = vector3;
+        sunLight.AddComponent<BOCSSHOT.BocsCyclesLight>().ShiJiaAddFunc();
+        sunLight.transform.SetParent(RenderLights.Instance.OutRoomParent);
     }
 }

@@ -136,9 +136,11 @@ public class CatalogueTests : AppTest
         Assert.False(DowningMoveCtr.follow);
     }
 
-    // 9999: unknown to the back end; 1001 in top view: a floor model, which cannot be placed there.
+    // 9999: unknown to the back end; R75RRIRTVXEV: never requested; 1001 in top view: a floor model,
+    // which cannot be placed there.
     [Theory]
     [InlineData("9999", false)]
+    [InlineData("R75RRIRTVXEV", false)]
     [InlineData("1001", true)]
     public void J5_AnItemThatIsNotPlacedStillReleasesTheDownload(string id, bool topView)
     {

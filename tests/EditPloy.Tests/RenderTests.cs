@@ -206,7 +206,7 @@ public class RenderTests : AppTest
         {
             var roof = GameObject.Find("ROOT/House3D/House0/Room0/0roof0").transform;
             Assert.Equal(9, roof.GetComponentsInChildren<AddedLight>().Length);
-            var fix = GameObject.Find("ROOT/House3D/RoomsLightParent").GetComponentsInChildren<Light>().OrderBy(l => l.transform.position.x).ToArray();
+            var fix = GameObject.Find("ROOT/House3D/RoomsLightParent").GetComponentsInChildren<Light>().Where(l => l.type != LightType.Directional).OrderBy(l => l.transform.position.x).ToArray();
             Assert.Equal((LightType.Spot, 1.5f, 5f, 45f, LightShadows.Hard), (fix[0].type, fix[0].intensity, fix[0].range, fix[0].spotAngle, fix[0].shadows));
             Assert.Equal((LightType.Point, 1.2f, 4f, LightShadows.Soft), (fix[1].type, fix[1].intensity, fix[1].range, fix[1].shadows));
             Near(new Vector3(2, 2.4f, 1.5f), fix[0].transform.position);
@@ -387,11 +387,14 @@ public class RenderTests : AppTest
     [Fact]
     public void SunFlagStripAndLightSprites()
     {
-        AddLight.Instance.AddRenderSunLight();
         int lights = UnityEngine.Object.FindObjectsOfType<Light>().Length;
         AddLight.Instance.AddRenderSunLight();
+        AddLight.Instance.AddRenderSunLight();
         Assert.True(RenderLights.Instance.addEdSunLights);
-        Assert.Equal(lights, UnityEngine.Object.FindObjectsOfType<Light>().Length);
+        var suns = GameObject.Find("ROOT/House3D/RoomsLightParent/OutRoomParent").GetComponentsInChildren<Light>();
+        Assert.Equal(lights + 4, UnityEngine.Object.FindObjectsOfType<Light>().Length);
+        Assert.All(suns, l => Assert.Equal((LightType.Directional, RenderSunLightData._color), (l.type, l.color)));
+        Assert.Equal(new Vector3(0, 270, 90), suns[3].transform.eulerAngles);
 
         AddLightBeltModel.Instance.CreatLightBeltMd(new[] { Vector3.zero, Vector3.right, Vector3.forward }, Vector3.up, "belt", new[] { V(0, 0), V(0, 0.06f), V(0.03f, 0.06f), V(0.03f, 0), V(0, 0) });
 
