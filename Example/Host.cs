@@ -100,7 +100,7 @@ public static class Host
         return true;
     }
 
-    // Pointer enter, down, up and click on the object's handlers (a Button's click invokes onClick).
+    // Pointer enter, down, up, click and exit on the object's handlers (a Button's click invokes onClick).
     public static bool Click(string path)
     {
         GameObject go = GameObject.Find(path);
@@ -110,6 +110,7 @@ public static class Host
         foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
         foreach (var h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+        foreach (var h in go.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
         return true;
     }
 

@@ -5,6 +5,5 @@ public enum CADDataType
 {
     Floor,
     Roof,
-    Wall,
-    Model
+    Wall
 }

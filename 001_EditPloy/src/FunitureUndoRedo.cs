@@ -10,8 +10,6 @@ public class FunitureUndoRedo : BaseCommand
 {
     public List<ModelUndoRedo> models;
     public EnumList.FunitureRedoUndo type;
-    //历史序号
-    public int numIndex;
 
     public FunitureUndoRedo(ModelUndoRedo model, EnumList.FunitureRedoUndo type)
         : this(new List<ModelUndoRedo> { model }, type)
@@ -26,7 +24,6 @@ public class FunitureUndoRedo : BaseCommand
 
     public void SetNumIndex(int index)
     {
-        numIndex = index;
     }
 
     public override void Revoke()

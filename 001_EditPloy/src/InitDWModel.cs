@@ -12,7 +12,7 @@ public class InitDWModel : BaseInitGood
     public override IEnumerator InitCreateSuccess(object _obj, JsonData json, Action callback)
     {
         GameObject obj = CreateDW(_obj, json, false);
-        yield return LoadProfileImage(json["data"]["img"].ToString(), Info(obj, json), obj);
+        yield return LoadProfileImage(json["data"]["img"].ToString(), Info(json), obj);
         callback?.Invoke();
     }
 
@@ -23,7 +23,7 @@ public class InitDWModel : BaseInitGood
         obj.transform.eulerAngles = data.angle;
         obj.transform.localScale = data.scale;
         obj.transform.position = data.position;
-        yield return LoadProfileImage(json["data"]["img"].ToString(), Info(obj, json), obj);
+        yield return LoadProfileImage(json["data"]["img"].ToString(), Info(json), obj);
         callback?.Invoke();
     }
 
@@ -32,8 +32,8 @@ public class InitDWModel : BaseInitGood
         return Singleton<DWManager>.Instance.CreateDW(DWManager.kinds[int.Parse(layerType) - 4], json["data"]["guid"].ToString(), AxisConversion.ResetCenterPosition(model as GameObject, layerType), restore);
     }
 
-    MessageDef.CurrentGoodInfo Info(GameObject obj, JsonData json)
+    MessageDef.CurrentGoodInfo Info(JsonData json)
     {
-        return new MessageDef.CurrentGoodInfo { size = obj.GetComponent<BoxCollider>().size, json = json["data"], type = layerType };
+        return new MessageDef.CurrentGoodInfo { json = json["data"], type = layerType };
     }
 }

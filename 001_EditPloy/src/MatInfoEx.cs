@@ -9,7 +9,6 @@ public class MatInfoEx
 {
     public List<Texture> textures;
     public GameObject obj;
-    public EnumList.YZ_type type;
     public EnumList.AlignmentType alignment;
     public float x;
     public float y;
@@ -25,7 +24,6 @@ public class MatInfoEx
     {
         this.textures = textures;
         this.obj = obj;
-        this.type = type;
         this.alignment = alignment;
         this.x = x;
         this.y = y;

@@ -5,14 +5,11 @@ using UnityEngine;
 /// </summary>
 public class OperateTool
 {
-    public static GameObject target;
-
     /// <summary>
     /// Opens the toolbar for target; null (or no argument) closes it.
     /// </summary>
     public static void UpdateTool(GameObject target = null)
     {
-        OperateTool.target = target;
         if (target == null)
             CommInter.OnCloseWindow(EnumList.PanelName.UITools);
         else

@@ -8,8 +8,8 @@ public class ReceiveMessage
     public static Vector2 m_CanvasSizeDelta = new Vector2(1920, 1080);
 
     /// <summary>
-    /// Equips a placed model: the layer of its position code, colliders, selection, floor drag with
-    /// the fit rule `type`, undo record, outline and the mesh merger of material mode, and registers
+    /// Equips a placed model: the layer of its position code, colliders, selection, floor drag, undo
+    /// record, outline and the mesh merger of material mode, and registers
     /// it. A new placement (restore false) then follows the cursor until it is dropped.
     /// </summary>
     public static void SetCompont(GameObject obj, string layerType, int type, bool restore)
@@ -18,7 +18,7 @@ public class ReceiveMessage
         Ensure<BoxCollider>(obj);
         Ensure<MeshCollider>(obj);
         Ensure<ModelSelect>(obj);
-        Ensure<TuoDongFloor>(obj).fitRule = type;
+        Ensure<TuoDongFloor>(obj);
         Ensure<TuoDongRecord>(obj);
         Ensure<OpenGLOutLine>(obj);
         Ensure<ComebinMesheDemo>(obj);

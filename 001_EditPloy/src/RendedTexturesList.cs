@@ -150,21 +150,20 @@ public class RendedTexturesList : Singleton<RendedTexturesList>
     {
         GameObject item = new GameObject("RendUiItem");
         item.AddComponent<RawImage>();
-        GameObject image = new GameObject("Image");
-        image.transform.SetParent(item.transform, false);
-        image.AddComponent<Image>();
-        GameObject slider = new GameObject("Slider");
-        slider.transform.SetParent(image.transform, false);
-        slider.AddComponent<Slider>();
-        GameObject time = new GameObject("SurplusTime");
-        time.transform.SetParent(image.transform, false);
-        time.AddComponent<Text>();
-        GameObject ratio = new GameObject("Ratio");
-        ratio.transform.SetParent(image.transform, false);
-        ratio.AddComponent<Text>();
+        Transform image = AddChild<Image>("Image", item.transform).transform;
+        AddChild<Slider>("Slider", image);
+        AddChild<Text>("SurplusTime", image);
+        AddChild<Text>("Ratio", image);
         // The progress overlay shows once the render reports progress.
-        image.SetActive(false);
+        image.gameObject.SetActive(false);
         return item;
+    }
+
+    private static T AddChild<T>(string name, Transform parent) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent, false);
+        return child.AddComponent<T>();
     }
 
     /// <summary>

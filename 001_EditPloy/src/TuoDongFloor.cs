@@ -11,18 +11,12 @@ public class TuoDongFloor : MonoBehaviour
     /// Set right after a delete, so the click that caused it starts no drag.
     /// </summary>
     public static bool _isDelete;
-    /// <summary>
-    /// Fit rule of the item (0 for plain models).
-    /// </summary>
-    public int fitRule;
-    public string commbinaryGuid;
 
     /// <summary>
     /// Makes the model part of a saved group, which is then dragged as a whole instead.
     /// </summary>
     public void SetCommbinary(string groupId)
     {
-        commbinaryGuid = groupId;
         enabled = false;
     }
 

@@ -60,21 +60,16 @@ public class TuoDongRecord : MonoBehaviour
     /// </summary>
     public ModelUndoRedo AddModelUndoRedo()
     {
-        ModelInfo modelInfo = GetComponent<ModelInfo>();
         return new ModelUndoRedo
         {
-            info = modelInfo != null ? modelInfo.info : null,
-            viewtype = EnumList.viewMode,
             position = transform.position,
             anagle = transform.eulerAngles,
             scale = transform.localScale,
             prePosition = originPosition,
             preAnagle = originAngle,
             preScale = originScale,
-            guidname = gameObject.name,
             parent = transform.parent,
-            tran = transform,
-            iscommbinary = IsCommbinary
+            tran = transform
         };
     }
 

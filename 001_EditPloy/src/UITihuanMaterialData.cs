@@ -1,14 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Payload of the material-replacement panel: the model being edited.
+/// Payload of the material-replacement panel.
 /// </summary>
 public class UITihuanMaterialData
 {
-    public GameObject model;
-
     public UITihuanMaterialData(GameObject model)
     {
-        this.model = model;
     }
 }

@@ -9,18 +9,13 @@ public class UITween
 {
     public static void InitEnter(RectTransform rt, float x, float duration)
     {
-        Move(rt, x, duration);
+        if (rt != null)
+            SystemEvt.StartCoroutineAction(Slide(rt, x, duration));
     }
 
     public static void InitExit(RectTransform rt, float x, float duration)
     {
-        Move(rt, x, duration);
-    }
-
-    static void Move(RectTransform rt, float x, float duration)
-    {
-        if (rt != null)
-            SystemEvt.StartCoroutineAction(Slide(rt, x, duration));
+        InitEnter(rt, x, duration);
     }
 
     static IEnumerator Slide(RectTransform rt, float x, float duration)

@@ -13,24 +13,8 @@ public class ViewState
         EnumList.viewMode = type;
         Camera cam = Camera.main;
         if (cam == null) return;
-        switch (type)
-        {
-            case EnumList.ViewType.TwoD:
-                cam.cullingMask = LyMgr.Mask_2D;
-                cam.orthographic = true;
-                break;
-            case EnumList.ViewType.Top:
-                cam.cullingMask = LyMgr.Mask_Top;
-                cam.orthographic = true;
-                break;
-            case EnumList.ViewType.ThreeD:
-                cam.cullingMask = LyMgr.Mask_3D;
-                cam.orthographic = false;
-                break;
-            case EnumList.ViewType.Free:
-                cam.cullingMask = LyMgr.Mask_All;
-                cam.orthographic = false;
-                break;
-        }
+        // One mask per view, in the order of EnumList.ViewType.
+        cam.cullingMask = new[] { LyMgr.Mask_2D, LyMgr.Mask_Top, LyMgr.Mask_3D, LyMgr.Mask_All }[(int)type];
+        cam.orthographic = type == EnumList.ViewType.TwoD || type == EnumList.ViewType.Top;
     }
 }

@@ -9,7 +9,6 @@ namespace BOCSSHOT
     [Flags]
     public enum RayVisibility
     {
-        None = 0,
         Camera = 1,
         Diffuse = 2,
         Glossy = 4,

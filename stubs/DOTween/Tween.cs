@@ -6,18 +6,14 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public abstract class Tween
+    public class Tweener
     {
         internal TweenCallback onComplete;
     }
 
-    public class Tweener : Tween
-    {
-    }
-
     public static class TweenExtensions
     {
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        public static Tweener OnComplete(this Tweener t, TweenCallback action)
         {
             t.onComplete = action;
             return t;
@@ -42,7 +38,7 @@ namespace DG.Tweening
 
         // Moves a value from its start to its end over duration seconds of engine time, one step per frame, then
         // calls the tween's OnComplete; stops without calling it once the target is gone.
-        internal static IEnumerator Play(Tween tween, Object target, float from, float to, float duration, System.Action<float> set)
+        internal static IEnumerator Play(Tweener tween, Object target, float from, float to, float duration, System.Action<float> set)
         {
             float start = Time.time;
             while (true)

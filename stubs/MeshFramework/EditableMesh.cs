@@ -64,21 +64,14 @@ namespace Zenrovik.EditPloy
                 if (!subtract) AddPolygon(polygon);
                 return;
             }
-            PlaneEx plane = met[0].Plane;
-            var loops = new List<List<Vector2>>();
-            foreach (var q in met)
-                loops.Add(q.ToPlane(plane));
-            List<Vector2> cut = polygon.ToPlane(plane);
-            int count = loops.Count;
-            loops.Add(cut);
-            Func<Vector2, bool> inside = p =>
+            Replace(met, polygon, (loops, p) =>
             {
                 bool inMet = false;
-                for (int i = 0; i < count; i++)
+                for (int i = 0; i + 1 < loops.Count; i++)
                     if (Region2D.Inside(loops[i], p)) inMet = !inMet;
-                return subtract ? inMet && !Region2D.Inside(cut, p) : inMet != Region2D.Inside(cut, p);
-            };
-            Replace(met, Region2D.Trace(loops, inside), plane);
+                bool inCut = Region2D.Inside(loops[loops.Count - 1], p);
+                return subtract ? inMet && !inCut : inMet != inCut;
+            });
         }
 
         // Adds a polygon and cuts its area out of the coplanar polygons it overlaps, so they split
@@ -88,21 +81,12 @@ namespace Zenrovik.EditPloy
             List<SimplePolygon> met = FindCoplanarMet(polygon);
             met.RemoveAll(q => SimplePolygon.IntersectionTest(q, polygon) != EIntersection.Intersection);
             if (met.Count > 0)
-            {
-                PlaneEx plane = met[0].Plane;
-                var loops = new List<List<Vector2>>();
-                foreach (var q in met)
-                    loops.Add(q.ToPlane(plane));
-                List<Vector2> cut = polygon.ToPlane(plane);
-                int count = loops.Count;
-                loops.Add(cut);
-                Replace(met, Region2D.Trace(loops, p =>
+                Replace(met, polygon, (loops, p) =>
                 {
-                    for (int i = 0; i < count; i++)
-                        if (Region2D.Inside(loops[i], p)) return !Region2D.Inside(cut, p);
+                    for (int i = 0; i + 1 < loops.Count; i++)
+                        if (Region2D.Inside(loops[i], p)) return !Region2D.Inside(loops[loops.Count - 1], p);
                     return false;
-                }), plane);
-            }
+                });
             AddPolygon(polygon);
         }
 
@@ -115,11 +99,16 @@ namespace Zenrovik.EditPloy
             return met;
         }
 
-        void Replace(List<SimplePolygon> old, List<List<Vector2>> loops, PlaneEx plane)
+        // Replaces the met polygons by the regions traced on the plane of the first: the loops are
+        // their outlines and, last, the polygon's; inside tells which points of the plane are kept.
+        void Replace(List<SimplePolygon> met, SimplePolygon polygon, Func<List<List<Vector2>>, Vector2, bool> inside)
         {
-            foreach (var q in old)
+            PlaneEx plane = met[0].Plane;
+            List<List<Vector2>> loops = met.ConvertAll(q => q.ToPlane(plane));
+            loops.Add(polygon.ToPlane(plane));
+            foreach (var q in met)
                 Shelf.Remove(q);
-            foreach (var loop in loops)
+            foreach (var loop in Region2D.Trace(loops, p => inside(loops, p)))
             {
                 var positions = new List<Vector3>();
                 foreach (var p in loop)

@@ -29,15 +29,6 @@ namespace Zenrovik.EditPloy
             return inside;
         }
 
-        // Twice the signed area; positive for counter-clockwise.
-        public static float Area2(List<Vector2> loop)
-        {
-            float a = 0;
-            for (int i = 0, j = loop.Count - 1; i < loop.Count; j = i++)
-                a += Cross(loop[j], loop[i]);
-            return a;
-        }
-
         // Parameter along a0-a1 where it crosses b0-b1, if the crossing lies strictly inside both.
         static bool ProperCross(Vector2 a0, Vector2 a1, Vector2 b0, Vector2 b1, out float t)
         {

@@ -86,33 +86,18 @@ namespace Zenrovik.EditPloy
     [AttributeUsage(AttributeTargets.Class)]
     public class ToolAttribute : Attribute
     {
-        public EToolGroup group;
-        public bool visible;
-        public string icon;
         public EventModifiers shortcutModifiers;
         public KeyCode shortcutKeycode;
         public string desc;
         public string docwebsite;
         public int priority;
 
-        public ToolAttribute(EToolGroup group, bool visible, string icon)
-        {
-            this.group = group;
-            this.visible = visible;
-            this.icon = icon;
-        }
+        public ToolAttribute(EToolGroup group, bool visible, string icon) { }
     }
 
     public class RulerEdge
     {
-        public Edge edge;
-        public Color color;
-
-        public RulerEdge(Edge edge, Color color)
-        {
-            this.edge = edge;
-            this.color = color;
-        }
+        public RulerEdge(Edge edge, Color color) { }
     }
 
     public static class ColorSet
@@ -161,12 +146,7 @@ namespace Zenrovik.EditPloy
 
     public class SelectTool : BaseTool
     {
-        public EElementType elementType;
-
-        public SelectTool(EElementType elementType)
-        {
-            this.elementType = elementType;
-        }
+        public SelectTool(EElementType elementType) { }
 
         // The host draws no vertex handles, so there are none to reset.
         public void ResetVertexBoxes() { }

@@ -10,17 +10,10 @@ namespace UnityEngine
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal float m_Seconds;
-        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone => true;
-        public virtual float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -31,20 +24,6 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
@@ -52,7 +31,6 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
         internal int m_WaitFrame;
-        internal float m_WaitUntilTime;
         internal bool m_Done;
         internal Coroutine(MonoBehaviour owner, IEnumerator root) { m_Owner = owner; m_Root = root; m_Stack.Push(root); }
     }
@@ -125,7 +103,6 @@ namespace UnityStandIn
                 }
                 c.m_Wait = cur;
                 c.m_WaitFrame = Time.frameCount;
-                if (cur is WaitForSeconds ws) c.m_WaitUntilTime = Time.time + ws.m_Seconds;
                 return;
             }
         }
@@ -140,7 +117,6 @@ namespace UnityStandIn
             }
             if (w is WaitForFixedUpdate || w is WaitForEndOfFrame) return false;
             if (w is Coroutine other) return other.m_Done;
-            if (w is WaitForSeconds) return Time.time >= c.m_WaitUntilTime;
             if (w is AsyncOperation op) return op.isDone;
             if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
             return c.m_WaitFrame < Time.frameCount;

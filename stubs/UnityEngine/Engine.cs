@@ -14,14 +14,13 @@ namespace UnityStandIn
         internal static readonly List<GameObject> All = new List<GameObject>();
         internal static readonly List<MonoBehaviour> StartQueue = new List<MonoBehaviour>();
         static readonly List<Object> pending = new List<Object>();
-        static readonly List<KeyValuePair<Object, float>> delayed = new List<KeyValuePair<Object, float>>();
 
         internal static void Register(GameObject g) => All.Add(g);
 
         internal static void Clear()
         {
             foreach (var g in All.ToArray()) { g.m_Destroyed = true; foreach (var c in g.m_Components) c.m_Destroyed = true; }
-            All.Clear(); StartQueue.Clear(); pending.Clear(); delayed.Clear();
+            All.Clear(); StartQueue.Clear(); pending.Clear();
         }
 
         internal static IEnumerable<GameObject> Hierarchy()
@@ -36,7 +35,6 @@ namespace UnityStandIn
                 foreach (var x in Walk(c.m_GameObject)) yield return x;
         }
         internal static IEnumerable<GameObject> AllActive() => Hierarchy().Where(g => g.activeInHierarchy);
-        internal static int RootIndex(Transform t) => All.Where(g => g.m_Transform.m_Parent == null).ToList().IndexOf(t.m_GameObject);
 
         internal static GameObject Find(string path)
         {
@@ -186,10 +184,9 @@ namespace UnityStandIn
         }
 
         // ---- destroy ----
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(Object obj)
         {
             if (ReferenceEquals(obj, null) || obj.m_Destroyed) return;
-            if (t > 0) { delayed.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); return; }
             if (obj.m_DestroyPending) return;
             obj.m_DestroyPending = true;
             pending.Add(obj);
@@ -197,8 +194,6 @@ namespace UnityStandIn
 
         internal static void ProcessDestroys()
         {
-            for (int i = delayed.Count - 1; i >= 0; i--)
-                if (delayed[i].Value <= Time.time) { Destroy(delayed[i].Key, 0); delayed.RemoveAt(i); }
             while (pending.Count > 0)
             {
                 var list = pending.ToArray();
@@ -246,7 +241,7 @@ namespace UnityStandIn
         }
 
         // ---- instantiate ----
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays)
+        internal static Object Instantiate(Object original)
         {
             if (ReferenceEquals(original, null) || original.m_Destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.m_GameObject;
@@ -260,17 +255,7 @@ namespace UnityStandIn
             GameObject root = CloneTree(src, map);
             root.m_Name = src.name + "(Clone)";
             Transform st = src.m_Transform, rt = root.m_Transform;
-            if (parent == null || worldStays)
-            {
-                Vector3 wp = st.position; Quaternion wr = st.rotation; Vector3 ws = st.lossyScale;
-                rt.m_LocalPosition = wp; rt.m_LocalRotation = wr; rt.m_LocalScale = parent == null ? st.m_LocalScale : ws;
-                if (parent != null) rt.SetParent(parent, true);
-            }
-            else
-            {
-                rt.m_Parent = parent;
-                parent.m_Children.Add(rt);
-            }
+            rt.m_LocalPosition = st.position; rt.m_LocalRotation = st.rotation; rt.m_LocalScale = st.m_LocalScale;
             foreach (var kv in map)
                 if (kv.Value is Component c && !(c is Transform)) Repoint(c, map);
             if (root.activeInHierarchy) OnBecameActive(root);

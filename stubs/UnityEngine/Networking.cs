@@ -13,8 +13,6 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-        public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
         public byte[] data
         {
             get
@@ -54,12 +52,9 @@ namespace UnityEngine
             m_Request.SendWebRequest();
         }
 
-        public string url => m_Request.url;
         public bool isDone => m_Request.isDone;
-        public float progress => m_Request.downloadProgress;
         public string error => m_Request.error;
         public byte[] bytes => m_Request.isDone ? m_Request.downloadHandler.data : new byte[0];
-        public string text => m_Request.isDone ? m_Request.downloadHandler.text : "";
         // A new texture on every read; an undecodable answer gives an 8x8 placeholder.
         public Texture2D texture
         {
@@ -90,7 +85,6 @@ namespace UnityEngine.Networking
                 return Encoding.UTF8.GetString(d, off, d.Length - off);
             }
         }
-        public bool isDone { get; internal set; }
         public void Dispose() { }
     }
 
@@ -99,7 +93,6 @@ namespace UnityEngine.Networking
     public sealed class DownloadHandlerTexture : DownloadHandler
     {
         public DownloadHandlerTexture() { }
-        public DownloadHandlerTexture(bool readable) { }
         public Texture2D texture
         {
             get
@@ -118,21 +111,16 @@ namespace UnityEngine.Networking
     public static class UnityWebRequestTexture
     {
         public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerTexture() };
-        public static UnityWebRequest GetTexture(string uri, bool nonReadable) => GetTexture(uri);
     }
 
     public sealed class UnityWebRequestAsyncOperation : AsyncOperation
     {
         public UnityWebRequest webRequest { get; internal set; }
         public override bool isDone => webRequest.isDone;
-        public override float progress => webRequest.downloadProgress;
     }
 
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
-
         readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
         internal byte[] m_Body;
         volatile bool m_Done;
@@ -142,19 +130,13 @@ namespace UnityEngine.Networking
         WebRequest m_Web;
         bool m_Sent;
 
-        public UnityWebRequest() : this(null, "GET") { }
-        public UnityWebRequest(string url) : this(url, "GET") { }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 
         public string url { get; set; }
         public string method { get; set; }
-        public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        public long responseCode { get; private set; }
         public bool isDone => m_Done;
         public string error => m_Done ? m_Error : null;
-        public bool isNetworkError => m_Done && m_Error != null && responseCode == 0;
-        public bool isHttpError => m_Done && responseCode >= 400;
         public float downloadProgress
         {
             get
@@ -164,7 +146,6 @@ namespace UnityEngine.Networking
                 return exp > 0 ? Math.Min(1f, (float)got / exp) : 0f;
             }
         }
-        public ulong downloadedBytes => (ulong)Interlocked.Read(ref m_Received);
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
         public static UnityWebRequest Post(string uri, WWWForm formData)
@@ -176,7 +157,6 @@ namespace UnityEngine.Networking
         }
 
         public void SetRequestHeader(string name, string value) => m_Headers[name] = value;
-        public string GetRequestHeader(string name) => m_Headers.TryGetValue(name, out var v) ? v : null;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -198,7 +178,6 @@ namespace UnityEngine.Networking
                 var req = WebRequest.Create(url);
                 m_Web = req;
                 req.Method = method;
-                if (timeout > 0) req.Timeout = timeout * 1000;
                 if (req is HttpWebRequest h)
                 {
                     h.Proxy = null;
@@ -227,7 +206,6 @@ namespace UnityEngine.Networking
                 }
                 using (resp)
                 {
-                    if (resp is HttpWebResponse hr2) responseCode = (long)hr2.StatusCode;
                     Interlocked.Exchange(ref m_Expected, resp.ContentLength);
                     using (var s = resp.GetResponseStream())
                     using (var ms = new MemoryStream())
@@ -253,7 +231,6 @@ namespace UnityEngine.Networking
             catch (Exception e) { err = e.Message; }
             if (m_Aborted) err = "Request aborted";
             downloadHandler.m_Data = result;
-            downloadHandler.isDone = true;
             m_Error = err;
             m_Done = true;
         }

@@ -18,8 +18,6 @@ namespace UnityEngine
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string n) => m_Name = n ?? "";
 
-        internal bool Alive => !m_Destroyed;
-
         public static bool operator ==(Object a, Object b)
         {
             bool an = ReferenceEquals(a, null), bn = ReferenceEquals(b, null);
@@ -33,40 +31,15 @@ namespace UnityEngine
         public override bool Equals(object o) => o == null ? m_Destroyed : ReferenceEquals(this, o);
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().FullName + ")";
-        public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 
-        public static void Destroy(Object obj) => Engine.Destroy(obj, 0);
-        public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
+        public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) { }
 
-        public static Object Instantiate(Object original) => Engine.Instantiate(original, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Engine.Instantiate(original, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Engine.Instantiate(original, parent, instantiateInWorldSpace);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Engine.Instantiate(original, null, false);
-            Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            Object o = Engine.Instantiate(original, parent, true);
-            Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Instantiate(original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
+        public static Object Instantiate(Object original) => Engine.Instantiate(original);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original);
 
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => Engine.FindObjectsOfType(type).ToArray();
-        public static T FindObjectOfType<T>() where T : Object => Engine.FindObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault();
-        public static Object FindObjectOfType(Type type) => Engine.FindObjectsOfType(type).FirstOrDefault();
 
         internal virtual void ResetCloneState() { m_Destroyed = false; m_DestroyPending = false; }
         internal Object CloneRaw() { var o = (Object)MemberwiseClone(); o.ResetCloneState(); return o; }
@@ -110,9 +83,7 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool isStatic { get; set; }
         public string tag { get => m_Tag; set { LayerTable.CheckTag(value); m_Tag = value; } }
-        public bool CompareTag(string t) => m_Tag == t;
         public int layer
         {
             get => m_Layer;
@@ -137,10 +108,8 @@ namespace UnityEngine
         public Component AddComponent(Type type) => Engine.AddComponent(this, type);
 
         public T GetComponent<T>() { foreach (var c in m_Components) if (c is T t) return t; return default(T); }
-        public Component GetComponent(Type type) { foreach (var c in m_Components) if (type.IsInstanceOfType(c)) return c; return null; }
         public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -154,16 +123,6 @@ namespace UnityEngine
             foreach (var c in go.m_Components) if (c is T t) list.Add(t);
             foreach (var ch in go.m_Transform.m_Children.ToArray()) Collect(ch.m_GameObject, includeInactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (!t.m_GameObject.activeInHierarchy) continue;
-                var c = t.m_GameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
 
         public static GameObject Find(string name) => Engine.Find(name);
         public static GameObject[] FindGameObjectsWithTag(string tag) { LayerTable.CheckTag(tag); return Engine.AllActive().Where(g => g.m_Tag == tag).ToArray(); }
@@ -176,17 +135,10 @@ namespace UnityEngine
         internal GameObject m_GameObject;
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.m_Transform;
-        public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
-        public bool CompareTag(string t) => m_GameObject.CompareTag(t);
         internal override string GetName() => m_GameObject != null ? m_GameObject.name : m_Name;
         internal override void SetName(string n) { if (m_GameObject != null) m_GameObject.name = n; else m_Name = n ?? ""; }
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
         internal virtual void OnAdded() { }
     }
 
@@ -221,15 +173,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine);
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
-
-        public void Invoke(string methodName, float time) => StartCoroutine(InvokeLater(methodName, time));
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            float end = Time.time + time;
-            while (Time.time < end) yield return null;
-            Messages.Send(this, methodName);
-        }
     }
 
     public class ScriptableObject : Object

@@ -66,7 +66,6 @@ namespace UnityStandIn
         public static void PressKey(KeyCode key)
         {
             Input.keysDown.Add(key);
-            Input.keysUp.Add(key);
             Input.anyDown = true;
         }
 

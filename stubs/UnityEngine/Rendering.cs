@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float orthographicSize = 5f;
         public bool orthographic;
         public float depth;
@@ -18,7 +17,6 @@ namespace UnityEngine
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderTexture targetTexture;
-        public Rect rect = new Rect(0, 0, 1, 1);
 
         public static Camera main
         {
@@ -30,7 +28,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
 
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
@@ -56,12 +53,6 @@ namespace UnityEngine
             return t.position + t.rotation * local;
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            Vector3 s = WorldToScreenPoint(p);
-            return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
-        }
-
         public Ray ScreenPointToRay(Vector3 s)
         {
             Vector3 near = ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane));
@@ -85,7 +76,6 @@ namespace UnityEngine
         public LightType type = LightType.Point;
         public Color color = Color.white;
         public float intensity = 1f;
-        public float bounceIntensity = 1f;
         public LightShadows shadows = LightShadows.None;
         public int cullingMask = -1;
         public float spotAngle = 30f;
@@ -106,7 +96,7 @@ namespace UnityEngine
             get => m_Materials.Length > 0 ? m_Materials[0] : null;
             set { if (m_Materials.Length == 0) m_Materials = new Material[1]; else m_Materials = (Material[])m_Materials.Clone(); m_Materials[0] = value; }
         }
-        public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
+        public Material[] sharedMaterials => (Material[])m_Materials.Clone();
 
         void Instance()
         {
@@ -122,7 +112,6 @@ namespace UnityEngine
         public Material[] materials
         {
             get { Instance(); return (Material[])m_Materials.Clone(); }
-            set { sharedMaterials = value; m_Instanced = true; }
         }
         public Bounds bounds
         {
@@ -142,11 +131,7 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public sealed class SpriteRenderer : Renderer
-    {
-        public Sprite sprite;
-        public Color color = Color.white;
-    }
+    public sealed class SpriteRenderer : Renderer { }
 
     public sealed class MeshFilter : Component
     {
@@ -173,17 +158,12 @@ namespace UnityEngine
     public sealed class Mesh : Object
     {
         Vector3[] m_Vertices = new Vector3[0];
-        Vector3[] m_Normals = new Vector3[0];
-        Vector2[] m_Uv = new Vector2[0];
         int[] m_Triangles = new int[0];
         public Bounds bounds { get; set; }
-        public int subMeshCount { get; set; } = 1;
 
         public Mesh() { m_Name = ""; }
 
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); RecalculateBounds(); } }
-        public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-        public Vector2[] uv { get => (Vector2[])m_Uv.Clone(); set => m_Uv = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
         public int[] triangles
         {
             get => (int[])m_Triangles.Clone();
@@ -196,7 +176,6 @@ namespace UnityEngine
         }
         public int vertexCount => m_Vertices.Length;
 
-        public void Clear() { m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Uv = new Vector2[0]; m_Triangles = new int[0]; bounds = new Bounds(); }
         public void RecalculateBounds()
         {
             if (m_Vertices.Length == 0) { bounds = new Bounds(); return; }
@@ -204,32 +183,12 @@ namespace UnityEngine
             foreach (var v in m_Vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
             var b = new Bounds(); b.SetMinMax(min, max); bounds = b;
         }
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[m_Vertices.Length];
-            for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-            {
-                int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-                Vector3 f = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-                n[a] += f; n[b] += f; n[c] += f;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            m_Normals = n;
-        }
 
         public void CombineMeshes(CombineInstance[] combine) => CombineMeshes(combine, true, true);
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) => CombineMeshes(combine, mergeSubMeshes, true);
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
-            var verts = new List<Vector3>(); var norms = new List<Vector3>(); var uvs = new List<Vector2>(); var tris = new List<int>();
-            bool allNormals = true, allUv = true;
-            foreach (var ci in combine)
-            {
-                Mesh m = ci.mesh;
-                if (m == null) continue;
-                allNormals &= m.m_Normals.Length == m.m_Vertices.Length;
-                allUv &= m.m_Uv.Length == m.m_Vertices.Length;
-            }
+            var verts = new List<Vector3>(); var tris = new List<int>();
             foreach (var ci in combine)
             {
                 Mesh m = ci.mesh;
@@ -237,15 +196,10 @@ namespace UnityEngine
                 int off = verts.Count;
                 Matrix4x4 mat = useMatrices ? ci.transform : Matrix4x4.identity;
                 foreach (var v in m.m_Vertices) verts.Add(mat.MultiplyPoint3x4(v));
-                if (allNormals) { Matrix4x4 nm = mat.inverse.transpose; foreach (var n in m.m_Normals) norms.Add(nm.MultiplyVector(n).normalized); }
-                if (allUv) uvs.AddRange(m.m_Uv);
                 foreach (var t in m.m_Triangles) tris.Add(t + off);
             }
             m_Vertices = verts.ToArray();
-            m_Normals = allNormals ? norms.ToArray() : new Vector3[0];
-            m_Uv = allUv ? uvs.ToArray() : new Vector2[0];
             m_Triangles = tris.ToArray();
-            subMeshCount = mergeSubMeshes ? 1 : Math.Max(1, combine.Length);
             RecalculateBounds();
         }
 
@@ -260,14 +214,12 @@ namespace UnityEngine
     public struct CombineInstance
     {
         public Mesh mesh;
-        public int subMeshIndex;
         public Matrix4x4 transform;
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         internal static Bounds WorldBounds(Transform t, Bounds local)
@@ -297,7 +249,6 @@ namespace UnityEngine
     public sealed class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
         public override Bounds bounds => sharedMesh == null ? base.bounds : WorldBounds(transform, sharedMesh.bounds);
         internal override void OnAdded() { sharedMesh = m_GameObject.GetComponent<MeshFilter>()?.sharedMesh; }
     }
@@ -313,13 +264,11 @@ namespace UnityEngine
         Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
         Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
-        public Shader shader;
 
-        public Material(Shader shader) { this.shader = shader; m_Name = ""; }
+        public Material(Shader shader) { m_Name = ""; }
         public Material(Material source)
         {
             m_Name = source.name;
-            shader = source.shader;
             m_Floats = new Dictionary<string, float>(source.m_Floats);
             m_Colors = new Dictionary<string, Color>(source.m_Colors);
             m_Textures = new Dictionary<string, Texture>(source.m_Textures);
@@ -337,18 +286,16 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public void SetFloat(string name, float value) => m_Floats[name] = value;
-        public float GetFloat(string name) => m_Floats.TryGetValue(name, out var f) ? f : 0f;
         public void SetColor(string name, Color value) => m_Colors[name] = value;
         public Color GetColor(string name) => m_Colors.TryGetValue(name, out var c) ? c : Color.white;
         public void SetTexture(string name, Texture value) => m_Textures[name] = value;
         public Texture GetTexture(string name) => m_Textures.TryGetValue(name, out var t) ? t : null;
-        public bool HasProperty(string name) => m_Floats.ContainsKey(name) || m_Colors.ContainsKey(name) || m_Textures.ContainsKey(name);
     }
 }
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { Off, On }
 }
 
 namespace UnityStandIn
@@ -363,36 +310,32 @@ namespace UnityStandIn
         {
             var go = new GameObject(type.ToString());
             var mf = go.AddComponent<MeshFilter>();
-            mf.sharedMesh = type == PrimitiveType.Plane ? Plane() : type == PrimitiveType.Quad ? Quad() : Cube();
+            mf.sharedMesh = type == PrimitiveType.Plane ? Plane() : Cube();
             mf.sharedMesh.name = type.ToString();
             var mr = go.AddComponent<MeshRenderer>();
             if (DefaultMaterial == null) DefaultMaterial = new Material("Default-Material");
             mr.sharedMaterial = DefaultMaterial;
-            if (type == PrimitiveType.Plane || type == PrimitiveType.Quad) go.AddComponent<MeshCollider>();
+            if (type == PrimitiveType.Plane) go.AddComponent<MeshCollider>();
             else go.AddComponent<BoxCollider>();
             return go;
         }
 
         static Mesh Plane()
         {
-            var v = new List<Vector3>(); var uv = new List<Vector2>(); var t = new List<int>();
+            var v = new List<Vector3>(); var t = new List<int>();
             for (int z = 0; z <= 10; z++)
-                for (int x = 0; x <= 10; x++) { v.Add(new Vector3(5 - x, 0, 5 - z)); uv.Add(new Vector2(x / 10f, z / 10f)); }
+                for (int x = 0; x <= 10; x++) v.Add(new Vector3(5 - x, 0, 5 - z));
             for (int z = 0; z < 10; z++)
                 for (int x = 0; x < 10; x++)
                 {
                     int i = z * 11 + x;
                     t.AddRange(new[] { i, i + 11, i + 1, i + 1, i + 11, i + 12 });
                 }
-            return Build(v, uv, t);
+            return Build(v, t);
         }
-        static Mesh Quad() => Build(
-            new List<Vector3> { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) },
-            new List<Vector2> { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) },
-            new List<int> { 0, 3, 1, 3, 0, 2 });
         static Mesh Cube()
         {
-            var v = new List<Vector3>(); var uv = new List<Vector2>(); var t = new List<int>();
+            var v = new List<Vector3>(); var t = new List<int>();
             Vector3[] n = { Vector3.right, Vector3.left, Vector3.up, Vector3.down, Vector3.forward, Vector3.back };
             foreach (var f in n)
             {
@@ -400,16 +343,10 @@ namespace UnityStandIn
                 Vector3 b = Vector3.Cross(f, a);
                 int o = v.Count;
                 v.Add((f - a - b) * 0.5f); v.Add((f - a + b) * 0.5f); v.Add((f + a + b) * 0.5f); v.Add((f + a - b) * 0.5f);
-                uv.Add(new Vector2(0, 0)); uv.Add(new Vector2(1, 0)); uv.Add(new Vector2(1, 1)); uv.Add(new Vector2(0, 1));
                 t.AddRange(new[] { o, o + 1, o + 2, o, o + 2, o + 3 });
             }
-            return Build(v, uv, t);
+            return Build(v, t);
         }
-        static Mesh Build(List<Vector3> v, List<Vector2> uv, List<int> t)
-        {
-            var m = new Mesh { vertices = v.ToArray(), uv = uv.ToArray(), triangles = t.ToArray() };
-            m.RecalculateNormals();
-            return m;
-        }
+        static Mesh Build(List<Vector3> v, List<int> t) => new Mesh { vertices = v.ToArray(), triangles = t.ToArray() };
     }
 }

@@ -32,9 +32,7 @@ namespace UnityEngine
                 .Where(f => !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase))
                 .Select(f => LoadFile(f, systemTypeInstance ?? typeof(Object))).Where(o => o != null).ToArray();
         }
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-        public static void UnloadAsset(Object assetToUnload) { }
 
         static string Root => Application.dataPath == null ? null : Path.Combine(Application.dataPath, "Resources");
 

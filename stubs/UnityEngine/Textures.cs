@@ -8,8 +8,8 @@ namespace UnityEngine
     {
         internal int m_Width, m_Height;
         internal Color[] m_Pixels;
-        public virtual int width { get => m_Width; set => m_Width = value; }
-        public virtual int height { get => m_Height; set => m_Height = value; }
+        public virtual int width => m_Width;
+        public virtual int height => m_Height;
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
         public int anisoLevel { get; set; } = 1;
@@ -39,13 +39,10 @@ namespace UnityEngine
 
     public sealed class Texture2D : Texture
     {
-        public TextureFormat format { get; private set; }
-        public int mipmapCount { get; private set; } = 1;
-
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            m_Width = width; m_Height = height; format = textureFormat;
+            m_Width = width; m_Height = height;
             m_Name = "";
         }
 
@@ -55,33 +52,22 @@ namespace UnityEngine
             x = Math.Min(m_Width - 1, Math.Max(0, x)); y = Math.Min(m_Height - 1, Math.Max(0, y));
             return Pixels[y * m_Width + x];
         }
-        public void SetPixel(int x, int y, Color c)
-        {
-            if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
-            Pixels[y * m_Width + x] = c;
-        }
         public void SetPixels(Color[] colors)
         {
             if (colors == null || colors.Length != m_Width * m_Height) throw new ArgumentException("Texture2D.SetPixels: size of data to be filled was larger than the size of data available.");
-            m_Pixels = (Color[])colors.Clone();
+            // Every texture format the scripts use holds 8-bit channels, so values are kept within 0..1.
+            m_Pixels = new Color[colors.Length];
+            for (int i = 0; i < colors.Length; i++)
+                m_Pixels[i] = new Color(Clamp01(colors[i].r), Clamp01(colors[i].g), Clamp01(colors[i].b), Clamp01(colors[i].a));
         }
+        static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
         public Color32[] GetPixels32()
         {
             var p = Pixels; var r = new Color32[p.Length];
             for (int i = 0; i < p.Length; i++) r[i] = p[i];
             return r;
         }
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null || colors.Length != m_Width * m_Height) throw new ArgumentException("Texture2D.SetPixels32: wrong size.");
-            var p = new Color[colors.Length];
-            for (int i = 0; i < p.Length; i++) p[i] = colors[i];
-            m_Pixels = p;
-        }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public bool Resize(int width, int height) { m_Width = width; m_Height = height; m_Pixels = null; return true; }
 
         // Copies pixels from RenderTexture.active (source rect in its pixels) to (destX, destY).
         public void ReadPixels(Rect source, int destX, int destY)
@@ -141,38 +127,28 @@ namespace UnityEngine
     public static class ImageConversion
     {
         public static bool LoadImage(this Texture2D tex, byte[] data) => tex.Load(data);
-        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable) => tex.Load(data);
         public static byte[] EncodeToPNG(this Texture2D tex) => tex.Png();
     }
 
     public sealed class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-        public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
-            m_Width = width; m_Height = height; this.depth = depth; this.format = format;
+            m_Width = width; m_Height = height;
             m_Name = "";
         }
-        public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height, 0);
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) => new RenderTexture(width, height, depthBuffer);
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) => new RenderTexture(width, height, depthBuffer, format);
         public static void ReleaseTemporary(RenderTexture temp) { }
-        public bool Create() => true;
-        public void Release() { }
     }
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         Sprite() { }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, m_Name = texture != null ? texture.name : "" };
+            new Sprite { m_Name = texture != null ? texture.name : "" };
     }
 
     public static class Graphics

@@ -61,7 +61,7 @@ namespace netDxf.Entities
             w.Line(q1, q2, byBlock);
             foreach (var (p, q) in new[] { (p1, q1), (p2, q2) })
             {
-                if (p != q)
+                if (p.X != q.X || p.Y != q.Y)
                     w.Line(p, new Vector2(q.X + nx * side * Extension, q.Y + ny * side * Extension), byBlock);
                 double tx = (dx + nx) * ArrowSize / 2, ty = (dy + ny) * ArrowSize / 2;
                 w.Line(new Vector2(q.X - tx, q.Y - ty), new Vector2(q.X + tx, q.Y + ty), byBlock);

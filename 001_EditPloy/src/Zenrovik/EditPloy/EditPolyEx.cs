@@ -11,10 +11,6 @@ namespace Zenrovik.EditPloy
     public static class EditPolyEx
     {
         public static EditPolyContext Context = new EditPolyContext();
-        /// <summary>
-        /// Null is the default tool (plain selection).
-        /// </summary>
-        public static BaseTool CurrentTool = null;
         public static Action taskAfterUpdate = null;
 
         public static ElementSet SelectedElements
@@ -43,7 +39,6 @@ namespace Zenrovik.EditPloy
 
         public static void SwitchToolToDefault()
         {
-            CurrentTool = null;
         }
     }
 

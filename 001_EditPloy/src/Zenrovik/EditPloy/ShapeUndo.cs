@@ -11,7 +11,6 @@ namespace Zenrovik.EditPloy
     /// </summary>
     public class ShapeUndo<T> : BaseCommand where T : BaseTool
     {
-        public ShapeType type;
         public T tool;
         EditableMesh before_;
         EditableMesh after_;
@@ -21,7 +20,6 @@ namespace Zenrovik.EditPloy
         /// </summary>
         public ShapeUndo(ShapeType type, T tool, EditableMesh before)
         {
-            this.type = type;
             this.tool = tool;
             before_ = before ?? EditorUndo.TakeRecord();
             after_ = EditPolyEx.Context.EditableMesh.Clone();
