@@ -51,4 +51,7 @@ public abstract class AppTest
     protected static void Frames(int n) => Player.Frames(n);
 
     protected static bool RunUntil(Func<bool> done, int maxFrames = 600) => Player.RunUntil(done, maxFrames);
+
+    // The back end answers on its own thread: frames at a few ms each.
+    protected static bool Wait(Func<bool> done, int frames = 1000) => RunUntil(() => { System.Threading.Thread.Sleep(5); return done(); }, frames);
 }

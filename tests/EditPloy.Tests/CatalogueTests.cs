@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using LitJson;
 using script.loginRegister;
 using UnityEngine;
@@ -33,8 +32,6 @@ public class CatalogueTests : AppTest
         Player.SetMousePosition(new Vector3(900, 400, 0));
     }
 
-    // The back end answers on its own thread: frames at a few ms each.
-    static bool Wait(Func<bool> done, int frames = 1000) => RunUntil(() => { Thread.Sleep(5); return done(); }, frames);
 
     static JsonData Item(string id) => JsonMapper.ToObject(AppFixture.Get("http://127.0.0.1:5080/api/goods_info?id=" + id));
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
@@ -26,8 +25,6 @@ public class ModelToolTests : AppTest
         TuoDongFloor._isDelete = false;
         EnumList.OnIsXian = EnumList.IsXian.none;
     }
-
-    static bool Wait(Func<bool> done) => RunUntil(() => { Thread.Sleep(5); return done(); }, 1000);
 
     // Places item 1001 through the catalogue download and drops it under the cursor.
     static GameObject Place(float x = 400)

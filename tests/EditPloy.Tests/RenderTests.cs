@@ -38,7 +38,6 @@ public class RenderTests : AppTest
     }
 
     static string Cache => SaveModelTexture.Instance.CyclePath;
-    static bool Wait(Func<bool> done, int frames = 600) => RunUntil(() => { System.Threading.Thread.Sleep(5); return done(); }, frames);
     static Vector2 V(float x, float y) => new Vector2(x, y);
     static void Near(Vector3 e, Vector3 a) => Assert.True((e - a).magnitude < 1e-3f, e + " != " + a);
     static List<Point> Pts(params float[] c) => Enumerable.Range(0, c.Length / 2).Select(i => (Point)new DHPoint(c[2 * i], c[2 * i + 1])).ToList();
@@ -113,7 +112,7 @@ public class RenderTests : AppTest
         Assert.Equal(TipsType.sureAndCancel, Tip().type);
         Assert.Null(RenderSet.renderPlane);
         Assert.True(Host.Click("Canvas/DefUI/UICommonTips/sure"));
-        Assert.True(Wait(() => RenderSet.renderPlane != null));
+        Assert.True(Wait(() => RenderSet.renderPlane != null, 600));
         Frames(1);
         Assert.Equal("保存成功", Tip().text1);
         var plan = JsonMapper.ToObject(AppFixture.Get("http://127.0.0.1:5080/records/plans/" + LoginSucces.OrderID))["data"];
@@ -150,7 +149,7 @@ public class RenderTests : AppTest
         LoginSucces.Saved = false;
         Click("startRendBtn");
         Assert.True(Host.Click("Canvas/DefUI/UICommonTips/sure"));
-        Assert.True(Wait(() => LoginSucces.OrderID != null));
+        Assert.True(Wait(() => LoginSucces.OrderID != null, 600));
         Frames(1);
         Assert.Equal(("请先绘制户型", null), (Tip().text1, RenderSet.renderPlane));
     }
@@ -160,7 +159,7 @@ public class RenderTests : AppTest
     {
         var list = RendedTexturesList.Instance;
         list.WriteTextureToServer("1", new Texture2D(3, 2), 0);
-        Assert.True(Wait(() => list.serverTextures.Any(t => t["token"].ToString() == LoginSucces.tokens)));
+        Assert.True(Wait(() => list.serverTextures.Any(t => t["token"].ToString() == LoginSucces.tokens), 600));
         string id = list.serverTextures.Last()["id"].ToString();
         Panel();
         Click("xiangCeBtn");
@@ -185,7 +184,7 @@ public class RenderTests : AppTest
         BShotRenderManager.Instance.Rending();
         var item = RendedTexturesList.Instance.currRendUiItemGo;
         during?.Invoke(item);
-        Assert.True(Wait(() => RendedTexturesList.Instance.items.ContainsValue(item)));
+        Assert.True(Wait(() => RendedTexturesList.Instance.items.ContainsValue(item), 600));
         Assert.False(item.transform.Find("Image").gameObject.activeSelf);
         return Assert.Single(AppFixture.Records("renders").OfType<JsonData>(), r => r["token"].ToString() == LoginSucces.tokens);
     }
@@ -279,7 +278,7 @@ public class RenderTests : AppTest
         rmp.configJson = Enumerable.Range(0, cfg.Count).Select(i => cfg[i]).ToArray();
         bool done = false;
         SystemEvt.StartCoroutineAction(Then(rmp.ResetCorou(), () => done = true));
-        Assert.True(Wait(() => done));
+        Assert.True(Wait(() => done, 600));
         Assert.Equal(3, rmp.matPropertyData.Single().matProperties.Count);
         Assert.Single(Nodes(rmp));
     }
