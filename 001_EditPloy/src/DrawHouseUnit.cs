@@ -77,20 +77,12 @@ public class DrawHouseUnit : Singleton<DrawHouseUnit>
     /// </summary>
     public UnityEngine.Rect Rect()
     {
-        float xMin = float.PositiveInfinity, yMin = float.PositiveInfinity;
-        float xMax = float.NegativeInfinity, yMax = float.NegativeInfinity;
         List<Point> all = new List<Point>(allPoints);
         foreach (var region in regions) all.AddRange(region);
         foreach (var region in outlineRegions) all.AddRange(region);
         if (all.Count == 0) return new UnityEngine.Rect(0, 0, 0, 0);
-        foreach (var p in all)
-        {
-            xMin = Mathf.Min(xMin, p.x);
-            xMax = Mathf.Max(xMax, p.x);
-            yMin = Mathf.Min(yMin, p.y);
-            yMax = Mathf.Max(yMax, p.y);
-        }
-        return new UnityEngine.Rect(xMin, yMin, xMax - xMin, yMax - yMin);
+        Polygon bounds = new Polygon(all);
+        return new UnityEngine.Rect(bounds.XMin, bounds.YMin, bounds.XMaxWidth, bounds.YMaxWidth);
     }
 
     /// <summary>

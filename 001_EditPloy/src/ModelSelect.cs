@@ -68,7 +68,6 @@ public class ModelSelect : MonoBehaviour
         OverrideModelToolPlaneController.GetSelectObj(null);
         OverrideModelToolPlaneController.yigui = null;
         CommData.m_seleObject = null;
-        foreach (menu contextMenu in FindObjectsOfType<menu>())
-            contextMenu.gameObject.SetActive(false);
+        CommonUtils.ClosePnl(null);
     }
 }

@@ -42,11 +42,6 @@ namespace Zenrovik.EditPloy
         {
             return Mathf.Abs(a - b) < Epsilon;
         }
-
-        internal static float Length(Vector3 v)
-        {
-            return (float)Math.Sqrt(Vector3.Dot(v, v));
-        }
     }
 
     // Orders positions by x, then y, then z, treating differences within the tolerance as equal.

@@ -241,7 +241,7 @@ namespace Zenrovik.EditPloy
                 n += new Vector3((e.p0.y - e.p1.y) * (e.p0.z + e.p1.z), (e.p0.z - e.p1.z) * (e.p0.x + e.p1.x), (e.p0.x - e.p1.x) * (e.p0.y + e.p1.y));
                 c += e.p0;
             }
-            if (Comparer.Length(n) < 1e-8f)
+            if (n.magnitude < 1e-8f)
                 return null;
             return new PlaneEx(n, c / edges_.Count);
         }
@@ -258,7 +258,7 @@ namespace Zenrovik.EditPloy
             Plane = plane;
         }
 
-        internal List<Vector2> ToPlane(PlaneEx plane)
+        public List<Vector2> ToPlane(PlaneEx plane)
         {
             var list = new List<Vector2>();
             foreach (var e in edges_)

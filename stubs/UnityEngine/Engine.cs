@@ -179,7 +179,7 @@ namespace UnityStandIn
                 foreach (var mb in g.m_Components.OfType<MonoBehaviour>().ToArray())
                 {
                     if (mb.m_Destroyed || !mb.m_Enabled || (startedOnly && !mb.m_Started) || !mb.m_GameObject.activeInHierarchy) continue;
-                    if (Messages.Has(mb.GetType(), message)) Messages.Send(mb, message);
+                    Messages.Send(mb, message);
                 }
         }
 
@@ -333,7 +333,6 @@ namespace UnityStandIn
                 return m;
             }
         }
-        internal static bool Has(Type type, string name) => Find(type, name) != null;
 
         internal static object Send(object target, string name)
         {

@@ -99,9 +99,7 @@ namespace UnityEngine
             if (m_ActiveSelf == value) return;
             bool was = activeInHierarchy;
             m_ActiveSelf = value;
-            bool now = activeInHierarchy;
-            if (!was && now) Engine.OnBecameActive(this);
-            else if (was && !now) Engine.OnBecameInactive(this);
+            Engine.OnActiveMaybeChanged(this, was);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

@@ -161,8 +161,6 @@ namespace UnityEngine
         int[] m_Triangles = new int[0];
         public Bounds bounds { get; set; }
 
-        public Mesh() { m_Name = ""; }
-
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); RecalculateBounds(); } }
         public int[] triangles
         {
@@ -265,7 +263,7 @@ namespace UnityEngine
         Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
         Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 
-        public Material(Shader shader) { m_Name = ""; }
+        public Material(Shader shader) { }
         public Material(Material source)
         {
             m_Name = source.name;

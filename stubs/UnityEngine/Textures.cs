@@ -43,7 +43,6 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             m_Width = width; m_Height = height;
-            m_Name = "";
         }
 
         public Color[] GetPixels() => (Color[])Pixels.Clone();
@@ -58,9 +57,8 @@ namespace UnityEngine
             // Every texture format the scripts use holds 8-bit channels, so values are kept within 0..1.
             m_Pixels = new Color[colors.Length];
             for (int i = 0; i < colors.Length; i++)
-                m_Pixels[i] = new Color(Clamp01(colors[i].r), Clamp01(colors[i].g), Clamp01(colors[i].b), Clamp01(colors[i].a));
+                m_Pixels[i] = new Color(Mathf.Clamp01(colors[i].r), Mathf.Clamp01(colors[i].g), Mathf.Clamp01(colors[i].b), Mathf.Clamp01(colors[i].a));
         }
-        static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
         public Color32[] GetPixels32()
         {
             var p = Pixels; var r = new Color32[p.Length];
@@ -138,7 +136,6 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             m_Width = width; m_Height = height;
-            m_Name = "";
         }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) => new RenderTexture(width, height, depthBuffer, format);
         public static void ReleaseTemporary(RenderTexture temp) { }

@@ -95,17 +95,11 @@ namespace Zenrovik.EditPloy
                 {
                     continue;
                 }
-                List<Vector3> positions = polygon.GetPositions();
-                List<Vector2> flat = new List<Vector2>();
-                foreach (Vector3 p in positions)
-                {
-                    flat.Add(plane.ToPlaneCoord(p));
-                }
-                foreach (int i in Triangulate(flat))
+                foreach (int i in Triangulate(polygon.ToPlane(plane)))
                 {
                     triangles.Add(vertices.Count + i);
                 }
-                vertices.AddRange(positions);
+                vertices.AddRange(polygon.GetPositions());
             }
             Mesh mesh = new Mesh();
             mesh.vertices = vertices.ToArray();
