@@ -43,6 +43,7 @@ public static class Host
         canvas.layer = LayerMask.NameToLayer("UI");
 
         new GameObject("SystemEvt").AddComponent<SystemEvt>();
+        new GameObject("MainFrame").AddComponent<MainFrame>();
         new GameObject("LogOutAccount").AddComponent<LogOutAccount>();
     }
 

@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Lets plain classes run coroutines on this one host object, and drives InputEvt each frame.
+/// Lets plain classes run coroutines on this one host object.
 /// The delegates are set in Awake, so the host must exist before anything starts a coroutine.
 /// </summary>
 public class SystemEvt : MonoBehaviour
@@ -20,10 +20,5 @@ public class SystemEvt : MonoBehaviour
         // Stopping nothing (null) is allowed, as is an enumerator that never ran here.
         StopCoroutineCorouDelgate = c => { if (c != null) StopCoroutine(c); };
         StopCorouttineAction = e => { if (e != null) StopCoroutine(e); };
-    }
-
-    void Update()
-    {
-        InputEvt.Update();
     }
 }

@@ -294,6 +294,22 @@ namespace UnityEngine
         public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
         public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
         public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+        // Slab test: the distance along the ray to the box (0 from inside).
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            float near = 0f, far = float.MaxValue;
+            Vector3 o3 = ray.origin, d3 = ray.direction, lo3 = min - o3, hi3 = max - o3;
+            float[] os = { d3.x, d3.y, d3.z }, los = { lo3.x, lo3.y, lo3.z }, his = { hi3.x, hi3.y, hi3.z };
+            for (int i = 0; i < 3; i++)
+            {
+                float d = os[i], lo = los[i], hi = his[i];
+                if (Math.Abs(d) < 1e-9f) { if (lo > 0 || hi < 0) { distance = 0; return false; } continue; }
+                float a = lo / d, b = hi / d;
+                near = Math.Max(near, Math.Min(a, b)); far = Math.Min(far, Math.Max(a, b));
+            }
+            distance = near;
+            return near <= far;
+        }
         public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
     }
 

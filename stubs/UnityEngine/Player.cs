@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine API: the frame loop that the host drives (Unity's player loop).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace UnityStandIn
@@ -24,6 +25,7 @@ namespace UnityStandIn
                 Time.frameCount++;
                 Time.time += Time.deltaTime;
                 Engine.RunStarts();
+                if (Input.down[0]) SendMouseDown();
                 Coroutines.Resume(Phase.Fixed);
                 Engine.SendToAll("FixedUpdate", true);
                 Engine.SendToAll("Update", true);
@@ -69,12 +71,24 @@ namespace UnityStandIn
             Input.anyDown = true;
         }
 
-        // Presses mouse button 0 and sends OnMouseDown to the object's scripts (as Unity does on a click on its collider).
-        public static void MouseDownOn(GameObject go)
+        // OnMouseDown to the scripts of the nearest collider under the cursor, trying the screen's cameras front to back (as Unity's mouse events).
+        static void SendMouseDown()
         {
-            SetMouseButton(0, true);
-            foreach (var mb in go.GetComponents<MonoBehaviour>())
-                if (mb.isActiveAndEnabled) Messages.Send(mb, "OnMouseDown");
+            var cams = Engine.AllActive().SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled && c.targetTexture == null).OrderByDescending(c => c.depth).ToList();
+            foreach (var cam in cams)
+            {
+                Ray ray = cam.ScreenPointToRay(Input.mousePosition);
+                Collider hit = null;
+                float best = float.MaxValue;
+                foreach (var g in Engine.AllActive())
+                    if (g.layer != 2 && (cam.cullingMask & (1 << g.layer)) != 0)
+                        foreach (var c in g.GetComponents<Collider>())
+                            if (c.enabled && c.bounds.IntersectRay(ray, out float d) && d < best) { best = d; hit = c; }
+                if (hit == null) continue;
+                foreach (var mb in hit.gameObject.GetComponents<MonoBehaviour>())
+                    if (mb.isActiveAndEnabled) Messages.Send(mb, "OnMouseDown");
+                return;
+            }
         }
 
         public static void Quit() => Engine.SendToAll("OnApplicationQuit", false);

@@ -251,7 +251,8 @@ public class ModelToolTests : AppTest
     {
         GameObject model = Place();
         Vector3 start = model.transform.position;
-        Player.MouseDownOn(model);
+        Player.SetMousePosition(Camera.main.WorldToScreenPoint(model.transform.position));
+        Player.SetMouseButton(0, true);
         Player.Step();
         Player.SetMousePosition(new Vector3(700, 200, 0));
         Player.Step();

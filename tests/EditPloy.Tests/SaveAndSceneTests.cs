@@ -275,7 +275,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
         Assert.Equal(1f, m.position.x, 3);
 
         mouse(1.1f, 2);
-        Player.MouseDownOn(m.Find("Move").gameObject);
+        Player.SetMouseButton(0, true); Frames(1);
         mouse(1.6f, 2.25f);
         Frames(3);
         Assert.Equal(new[] { 1.5f, 2.25f }, new[] { m.position.x, m.position.z }, new Close());
@@ -286,8 +286,8 @@ public class SaveAndSceneTests : AppTest, IDisposable
         Frames(2);
 
         m.position = new Vector3(2, m.position.y, 1.5f);
-        mouse(2, 2.5f);
-        Player.MouseDownOn(m.Find("Rotate").gameObject);
+        mouse(2, 2.1f);
+        Player.SetMouseButton(0, true); Frames(1);
         mouse(3, 1.5f);
         Frames(3);
         Player.SetMouseButton(0, false);
@@ -323,6 +323,11 @@ public class SaveAndSceneTests : AppTest, IDisposable
         foreach (var k in new[] { KeyCode.Delete, KeyCode.Escape, KeyCode.Return, KeyCode.KeypadEnter }) { Player.PressKey(k); Frames(1); }
         Assert.Equal("OnMouseMove LeftMouseBtnDown OnMouseMove OnMouseDrag LeftMouseBtnUp OnMouseMove LeftMouseBtnDown DoubleClick LeftMouseBtnUp "
             + "LeftMouseBtnDown LeftMouseBtnUp Key_Delete_Down Key_ESC_Down ReturnDown KeypadEnterDown", string.Join(" ", log));
+        int late = 0;
+        InputEvt.lateUpdataEve = () => late++;
+        undo.Add(() => InputEvt.lateUpdataEve = null);
+        Frames(2);
+        Assert.Equal(2, late);
     }
 
     [Fact]
