@@ -6,6 +6,7 @@ using System.IO;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityStandIn;
 
 public static class Host
@@ -42,9 +43,35 @@ public static class Host
         canvas.AddComponent<RectTransform>();
         canvas.layer = LayerMask.NameToLayer("UI");
 
+        // The render panel with its four buttons (Start finds "returnBtn" by name).
+        var panel = new GameObject("XuanRanPanel", typeof(RectTransform));
+        panel.transform.SetParent(canvas.transform, false);
+        Button PanelButton(string name) => Child(name, panel.transform, typeof(Button)).GetComponent<Button>();
+        var render = panel.AddComponent<XuanRanPanel>();
+        (render.showRendPlanBut, render.startRendBut, render.returnBut, render.xiangCeBut) =
+            (PanelButton("showRendPlanBtn"), PanelButton("startRendBtn"), PanelButton("returnBtn"), PanelButton("xiangCeBtn"));
+
+        // The context menu: its panels, and in "Four" buttons told apart by the sprite of their first child's Image.
+        var menuGo = Child("menu", canvas.transform);
+        foreach (string name in new[] { "Four", "Three", "Six", "LinePanel", "BoardPanel" }) Child(name, menuGo.transform);
+        string[] icons = { "delete", "Minute", "copy", "more" };
+        for (int i = 0; i < icons.Length; i++)
+        {
+            var icon = Child("icon", Child("btn" + (i + 1), menuGo.transform.Find("Four"), typeof(Button)).transform, typeof(Image));
+            icon.GetComponent<Image>().sprite = Sprite.Create(new Texture2D(2, 2) { name = icons[i] }, new Rect(0, 0, 2, 2), Vector2.zero);
+        }
+        menuGo.AddComponent<menu>();
+
         new GameObject("SystemEvt").AddComponent<SystemEvt>();
         new GameObject("MainFrame").AddComponent<MainFrame>();
         new GameObject("LogOutAccount").AddComponent<LogOutAccount>();
+    }
+
+    static GameObject Child(string name, Transform parent, params Type[] components)
+    {
+        var go = new GameObject(name, components);
+        go.transform.SetParent(parent, false);
+        return go;
     }
 
     // Runs frames at about 60 a second; between frames it carries out the commands read from input.

@@ -68,6 +68,7 @@ public class BriefSaveData : Singleton<BriefSaveData>
             // ignored.
             if (data["code"].ToString() == "200")
             {
+                LoginSucces.Saved = true;
                 if (!edit)
                 {
                     // A new plan's server id becomes the order id so later saves can edit it.

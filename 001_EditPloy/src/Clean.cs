@@ -47,6 +47,7 @@ public class Clean
         CommInter.OnCloseWindow(EnumList.PanelName.UIEditorWall, true);
         //刷新地板贴图
         SystemEvt.StartCoroutineAction(Singleton<DHConfig>.Instance.GetDefaultTex());
+        MainFrame.HasCleaned = true;
     }
 
     /// <summary>

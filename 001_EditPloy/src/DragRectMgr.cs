@@ -160,9 +160,9 @@ public class DragRectMgr
         
         Vector3 r0 = JieGouDrag.lastEelecObj.transform.TransformPoint(a0);
         Vector3 r1 = JieGouDrag.lastEelecObj.transform.TransformPoint(a1);
-        // The scale factor is the new world length divided by the collider's local length.
-        // Example: an old length of 2 with ends dragged 3 apart gives a scale of 1.5.
-        float tempX = Vector3.Distance(r0, r1) / x;
+        // The scale factor is the new world length, signed along the object's x, divided by the
+        // collider's local length. Example: an old length of 2 with ends dragged 3 apart gives a scale of 1.5.
+        float tempX = Vector3.Dot(r1 - r0, JieGouDrag.lastEelecObj.transform.TransformDirection(Vector3.right)) / x;
 
         Vector3 midpos = (r0 + r1) / 2;
         midpos.y = lstpos.y;

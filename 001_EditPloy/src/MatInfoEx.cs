@@ -2,20 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Material and UV description of one surface: textures, offset, rotation, scale, alignment and
-/// paving pattern.
+/// Material description of one surface: its textures, material id and paving pattern.
 /// </summary>
 public class MatInfoEx
 {
     public List<Texture> textures;
     public GameObject obj;
-    public EnumList.AlignmentType alignment;
-    public float x;
-    public float y;
-    public float z;
-    public float rotation;
-    public float scaleX;
-    public float scaleY;
     public int MatID;
     public MatUVInfo matUVInfo = new MatUVInfo();
 
@@ -24,13 +16,6 @@ public class MatInfoEx
     {
         this.textures = textures;
         this.obj = obj;
-        this.alignment = alignment;
-        this.x = x;
-        this.y = y;
-        this.z = z;
-        this.rotation = rotation;
-        this.scaleX = scaleX;
-        this.scaleY = scaleY;
     }
 }
 

@@ -1,14 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Placed width in millimetres.
+/// The size data a placed model was loaded with; copies of the model share it.
 /// </summary>
 public class ModelOriData
 {
-    public float width;
-
     public ModelOriData(float width, float length, float height, int angle, float offGround, Vector3 scale)
     {
-        this.width = width;
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Opens panels by name: a GameObject named after the panel carries the UIBase subclass of that
@@ -28,6 +30,14 @@ public class UIManager : Singleton<UIManager>
             if (panelType == null || !typeof(UIBase).IsAssignableFrom(panelType))
                 panelType = typeof(UIBase);
             panel = new GameObject(panelName, panelType).GetComponent<UIBase>();
+            // The panel's view in its plainest form: a child named after each empty Button or Transform field.
+            foreach (FieldInfo field in panelType.GetFields(BindingFlags.Public | BindingFlags.Instance))
+                if ((field.FieldType == typeof(Button) || field.FieldType == typeof(Transform)) && field.GetValue(panel) == null)
+                {
+                    GameObject child = new GameObject(field.Name);
+                    child.transform.SetParent(panel.transform, false);
+                    field.SetValue(panel, field.FieldType == typeof(Button) ? (object)child.AddComponent<Button>() : child.transform);
+                }
             panels[panelName] = panel;
         }
         panel.transform.SetParent(root != null ? root : LayerRoot(type), false);

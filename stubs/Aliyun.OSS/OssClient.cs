@@ -10,7 +10,8 @@ namespace Aliyun.OSS
     {
         // Objects go to <local app data>/EditPloy/oss/<bucket>/<key>; the back end serves them at /oss/<bucket>/<key>.
         static readonly string Root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "EditPloy", "oss");
-        const string BaseUrl = "http://127.0.0.1:5080/oss";
+        // Where the back end serves them: the setting EDITPLOY_OSS_URL, by default the back end on 127.0.0.1:5080.
+        static readonly string BaseUrl = Environment.GetEnvironmentVariable("EDITPLOY_OSS_URL") ?? "http://127.0.0.1:5080/oss";
 
         readonly string accessKeyId;
         readonly string accessKeySecret;

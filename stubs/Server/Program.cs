@@ -1,7 +1,6 @@
 // Stand-in for the app's web back end: catalogue, plan saving, render album and usage records on 127.0.0.1.
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -97,7 +96,7 @@ namespace EditPloyServer
                     Reply(ctx, Store.SaveRender(Forms.Read(req)));
                     return;
                 case "/api/renderList":
-                    Reply(ctx, Store.ListRenders(q["type"], q["room"], q["planid"]));
+                    Reply(ctx, Store.ListRenders());
                     return;
             }
 
@@ -112,8 +111,8 @@ namespace EditPloyServer
             }
             else if (path.StartsWith("/package/") && path.EndsWith(".zip"))
             {
-                byte[] zip = Package(path.Substring(9, path.Length - 13));
-                if (zip == null) NotFound(ctx); else ReplyBytes(ctx, zip, "application/zip");
+                string file = SafeFile(Path.Combine(DataDir, "packages"), path.Substring(9));
+                if (file == null) NotFound(ctx); else ReplyBytes(ctx, File.ReadAllBytes(file), "application/zip");
             }
             else if (path.StartsWith("/renders/"))
             {
@@ -201,31 +200,6 @@ namespace EditPloyServer
             return Json(200, "show", show);
         }
 
-        // The item package: the files of data/packages/<id>/ under a folder entry, plus one entry that leaves the folder.
-        static byte[] Package(string id)
-        {
-            string dir = SafeDir(Path.Combine(DataDir, "packages"), id);
-            if (dir == null) return null;
-            var ms = new MemoryStream();
-            using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-            {
-                string folder = "item" + id + "/";
-                zip.CreateEntry(folder);
-                foreach (string f in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
-                    using (var s = zip.CreateEntry(folder + Path.GetFileName(f)).Open())
-                    {
-                        byte[] b = File.ReadAllBytes(f);
-                        s.Write(b, 0, b.Length);
-                    }
-                using (var s = zip.CreateEntry("../escape.txt").Open())
-                {
-                    byte[] b = Encoding.UTF8.GetBytes("outside the package folder\n");
-                    s.Write(b, 0, b.Length);
-                }
-            }
-            return ms.ToArray();
-        }
-
         public static JsonData Json(int code, string key, string text)
         {
             JsonData d = new JsonData();
@@ -249,12 +223,6 @@ namespace EditPloyServer
         {
             string full = Inside(root, rel);
             return full != null && File.Exists(full) ? full : null;
-        }
-
-        static string SafeDir(string root, string rel)
-        {
-            string full = Inside(root, rel);
-            return full != null && Directory.Exists(full) ? full : null;
         }
 
         static string Inside(string root, string rel)

@@ -100,14 +100,8 @@ namespace EditPloyServer
         public JsonData SaveRender(Form form)
         {
             byte[] png;
-            if (!form.Files.TryGetValue("img", out png))
-            {
-                string b64 = form.Get("img") ?? "";
-                int comma = b64.IndexOf(',');
-                if (b64.StartsWith("data:") && comma >= 0) b64 = b64.Substring(comma + 1);
-                try { png = Convert.FromBase64String(b64.Replace(' ', '+')); }
-                catch (FormatException) { png = new byte[0]; }
-            }
+            try { png = Convert.FromBase64String((form.Get("img") ?? "").Replace(' ', '+')); }
+            catch (FormatException) { png = new byte[0]; }
             byte[] sig = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
             if (png.Length < 8 || !png.Take(8).SequenceEqual(sig)) return Program.Json(400, "show", "img is not a PNG");
             lock (gate)
@@ -130,24 +124,10 @@ namespace EditPloyServer
             }
         }
 
-        public JsonData ListRenders(string type, string room, string planid)
+        public JsonData ListRenders()
         {
-            JsonData data = new JsonData();
-            data.SetJsonType(JsonType.Array);
-            lock (gate)
-            {
-                JsonData renders = WithUrls(Load("renders"));
-                for (int i = 0; i < renders.Count; i++)
-                {
-                    JsonData r = renders[i];
-                    if ((string.IsNullOrEmpty(type) || r["type"].ToString() == type)
-                        && (string.IsNullOrEmpty(room) || r["room"].ToString() == room)
-                        && (string.IsNullOrEmpty(planid) || r["planid"].ToString() == planid))
-                        data.Add(r);
-                }
-            }
             JsonData res = Program.Json(200, "msg", "ok");
-            res["data"] = data;
+            lock (gate) res["data"] = WithUrls(Load("renders"));
             return res;
         }
 

@@ -107,7 +107,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (var c in m_Components) if (c is T t) return t; return default(T); }
         public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -124,7 +123,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name) => Engine.Find(name);
         public static GameObject[] FindGameObjectsWithTag(string tag) { LayerTable.CheckTag(tag); return Engine.AllActive().Where(g => g.m_Tag == tag).ToArray(); }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject CreatePrimitive(PrimitiveType type) => Primitives.Create(type);
     }
 

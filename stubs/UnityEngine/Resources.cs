@@ -6,7 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
+using LitJson;
 
 namespace UnityEngine
 {
@@ -112,122 +112,34 @@ namespace UnityEngine
             return null;
         }
 
-        // Sets public fields (and the colour/texture of a material) from a flat JSON object.
+        // Sets public fields (and the colour and numbers of a material) from a flat JSON object.
         static void Fill(object target, string text)
         {
             if (string.IsNullOrWhiteSpace(text)) return;
-            if (!(new Json(text).Parse() is Dictionary<string, object> d)) return;
+            JsonData d = JsonMapper.ToObject(text);
+            if (!d.IsObject) return;
             if (target is Material mat)
             {
-                if (d.TryGetValue("color", out var c)) mat.color = (Color)Convert(c, typeof(Color));
-                if (d.TryGetValue("mainTexture", out var t) && t is string tp) mat.mainTexture = Load<Texture2D>(tp);
-                foreach (var kv in d) if (kv.Value is double f) mat.SetFloat(kv.Key, (float)f);
+                if (d.ContainsKey("color")) { JsonData c = d["color"]; mat.color = new Color(Number(c[0]), Number(c[1]), Number(c[2]), Number(c[3])); }
+                foreach (string key in d.Keys) if (d[key].IsInt || d[key].IsDouble) mat.SetFloat(key, Number(d[key]));
                 return;
             }
-            foreach (var kv in d)
+            foreach (string key in d.Keys)
             {
-                var f = target.GetType().GetField(kv.Key, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null) continue;
-                object v = Convert(kv.Value, f.FieldType);
-                if (v != null || !f.FieldType.IsValueType) f.SetValue(target, v);
-            }
-        }
-
-        static float F(object o) => o is double d ? (float)d : 0f;
-        static float At(object o, int i, string key, float def)
-        {
-            if (o is List<object> l) return i < l.Count ? F(l[i]) : def;
-            if (o is Dictionary<string, object> d && d.TryGetValue(key, out var v)) return F(v);
-            return def;
-        }
-
-        static object Convert(object v, Type t)
-        {
-            if (v == null) return null;
-            if (t == typeof(string)) return v.ToString();
-            if (t == typeof(float)) return F(v);
-            if (t == typeof(double)) return v is double d ? d : 0.0;
-            if (t == typeof(int)) return (int)F(v);
-            if (t == typeof(bool)) return v is bool b && b;
-            if (t.IsEnum) return v is string s ? Enum.Parse(t, s, true) : Enum.ToObject(t, (int)F(v));
-            if (t == typeof(Color))
-            {
-                if (v is string hex && hex.StartsWith("#") && hex.Length >= 7)
+                JsonData v = d[key];
+                var f = target.GetType().GetField(key, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null || v == null) continue;
+                if (f.FieldType == typeof(float)) f.SetValue(target, Number(v));
+                else if (f.FieldType.IsEnum) f.SetValue(target, Enum.Parse(f.FieldType, (string)v, true));
+                else if (f.FieldType == typeof(Color))
                 {
+                    string hex = (string)v;
                     byte H(int i) => byte.Parse(hex.Substring(i, 2), NumberStyles.HexNumber);
-                    return (Color)new Color32(H(1), H(3), H(5), hex.Length >= 9 ? H(7) : (byte)255);
+                    f.SetValue(target, (Color)new Color32(H(1), H(3), H(5), 255));
                 }
-                return new Color(At(v, 0, "r", 0), At(v, 1, "g", 0), At(v, 2, "b", 0), At(v, 3, "a", 1));
             }
-            if (t == typeof(Color32)) return (Color32)(Color)Convert(v, typeof(Color));
-            if (t == typeof(Vector3)) return new Vector3(At(v, 0, "x", 0), At(v, 1, "y", 0), At(v, 2, "z", 0));
-            if (t == typeof(Vector2)) return new Vector2(At(v, 0, "x", 0), At(v, 1, "y", 0));
-            if (typeof(Texture).IsAssignableFrom(t) && v is string path) return Load(path, typeof(Texture2D));
-            if (t.IsArray && v is List<object> l)
-            {
-                var a = Array.CreateInstance(t.GetElementType(), l.Count);
-                for (int i = 0; i < l.Count; i++) a.SetValue(Convert(l[i], t.GetElementType()), i);
-                return a;
-            }
-            return null;
         }
 
-        sealed class Json
-        {
-            readonly string s; int i;
-            public Json(string s) { this.s = s; }
-            void Ws() { while (i < s.Length && char.IsWhiteSpace(s[i])) i++; }
-            public object Parse()
-            {
-                Ws();
-                if (i >= s.Length) return null;
-                char c = s[i];
-                if (c == '{')
-                {
-                    i++; var d = new Dictionary<string, object>();
-                    Ws(); if (s[i] == '}') { i++; return d; }
-                    while (true)
-                    {
-                        Ws(); string k = (string)Parse(); Ws(); i++;
-                        d[k] = Parse(); Ws();
-                        if (s[i++] == '}') return d;
-                    }
-                }
-                if (c == '[')
-                {
-                    i++; var l = new List<object>();
-                    Ws(); if (s[i] == ']') { i++; return l; }
-                    while (true)
-                    {
-                        l.Add(Parse()); Ws();
-                        if (s[i++] == ']') return l;
-                    }
-                }
-                if (c == '"')
-                {
-                    var sb = new StringBuilder(); i++;
-                    while (s[i] != '"')
-                    {
-                        if (s[i] == '\\')
-                        {
-                            i++;
-                            char e = s[i++];
-                            if (e == 'n') sb.Append('\n'); else if (e == 't') sb.Append('\t'); else if (e == 'r') sb.Append('\r');
-                            else if (e == 'u') { sb.Append((char)int.Parse(s.Substring(i, 4), NumberStyles.HexNumber)); i += 4; }
-                            else sb.Append(e);
-                        }
-                        else sb.Append(s[i++]);
-                    }
-                    i++;
-                    return sb.ToString();
-                }
-                if (s.Substring(i).StartsWith("true")) { i += 4; return true; }
-                if (s.Substring(i).StartsWith("false")) { i += 5; return false; }
-                if (s.Substring(i).StartsWith("null")) { i += 4; return null; }
-                int st = i;
-                while (i < s.Length && "+-0123456789.eE".IndexOf(s[i]) >= 0) i++;
-                return double.Parse(s.Substring(st, i - st), CultureInfo.InvariantCulture);
-            }
-        }
+        static float Number(JsonData v) => v.IsInt ? (int)v : (float)(double)v;
     }
 }

@@ -46,11 +46,6 @@ namespace UnityEngine
         }
 
         public Color[] GetPixels() => (Color[])Pixels.Clone();
-        public Color GetPixel(int x, int y)
-        {
-            x = Math.Min(m_Width - 1, Math.Max(0, x)); y = Math.Min(m_Height - 1, Math.Max(0, y));
-            return Pixels[y * m_Width + x];
-        }
         public void SetPixels(Color[] colors)
         {
             if (colors == null || colors.Length != m_Width * m_Height) throw new ArgumentException("Texture2D.SetPixels: size of data to be filled was larger than the size of data available.");
@@ -58,12 +53,6 @@ namespace UnityEngine
             m_Pixels = new Color[colors.Length];
             for (int i = 0; i < colors.Length; i++)
                 m_Pixels[i] = new Color(Mathf.Clamp01(colors[i].r), Mathf.Clamp01(colors[i].g), Mathf.Clamp01(colors[i].b), Mathf.Clamp01(colors[i].a));
-        }
-        public Color32[] GetPixels32()
-        {
-            var p = Pixels; var r = new Color32[p.Length];
-            for (int i = 0; i < p.Length; i++) r[i] = p[i];
-            return r;
         }
         public void Apply() { }
 

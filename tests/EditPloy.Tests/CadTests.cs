@@ -192,7 +192,7 @@ public class CadTests : AppTest, IDisposable
         pics.Add(TuZhi.CreatTopCADTuzhiPic1(true, true, false, false));
         foreach (var pic in pics) Assert.Equal((1200, 900), (pic.width, pic.height));
         Assert.Same(pics[6], CommonUtils.CADtex);
-        Assert.Equal(ColorMgr.capColor, pics[0].GetPixel(600, 450));
+        Assert.Equal(ColorMgr.capColor, pics[0].GetPixels()[450 * 1200 + 600]);
         Assert.Same(grid, UFrame.DrawGridEvt); Assert.Same(size, UFrame.DrawSizeLineEvt);
         var ui = HouseMng.roomsInfos[Key].uiObj;
         Assert.False(HouseMng.UIactive); Assert.False(ui.activeSelf);
@@ -210,12 +210,12 @@ public class CadTests : AppTest, IDisposable
     [Fact]
     public void BlendsComputeAsCommented()
     {
-        var bottom = Tex(Color.blue, Color.blue);
+        var bottom = Tex(new Color(0, 0, 1, 1), new Color(0, 0, 1, 1));
         var top = Tex(new Color(1, 0, 0, 0.5f), Color.white);
         var a = TuZhi.AlphaBlend(bottom, top);
-        Assert.Equal(new Color(0.5f, 0, 0.5f, 1), a.GetPixel(0, 0));
-        Assert.Equal((0.5f, 0.5f, 1f), (a.GetPixel(1, 0).r, a.GetPixel(1, 0).g, a.GetPixel(1, 0).b));
-        Assert.Equal(new Color(1, 0, 1, 1), TuZhi.MergeTexture(bottom, top).GetPixel(0, 0));
+        Assert.Equal(new Color(0.5f, 0, 0.5f, 1), a.GetPixels()[0]);
+        Assert.Equal((0.5f, 0.5f, 1f), (a.GetPixels()[1].r, a.GetPixels()[1].g, a.GetPixels()[1].b));
+        Assert.Equal(new Color(1, 0, 1, 1), TuZhi.MergeTexture(bottom, top).GetPixels()[0]);
         Assert.Same(bottom, TuZhi.AlphaBlend(bottom, null));
         Assert.Same(bottom, TuZhi.MergeTexture(bottom, null));
         Assert.Throws<InvalidOperationException>(() => TuZhi.AlphaBlend(bottom, Tex(Color.red)));

@@ -71,11 +71,11 @@ public class CatalogueTests : AppTest
         Assert.True(Host.Click(path));
         Assert.False(DownAssetController.Loaded());
         bool bar = false;
-        Assert.True(Wait(() => { bar |= GameObject.FindWithTag("pBar") != null; return DownAssetController.Loaded(); }));
+        Assert.True(Wait(() => { bar |= GameObject.FindGameObjectsWithTag("pBar").Length > 0; return DownAssetController.Loaded(); }));
         Frames(2);
 
         Assert.True(bar);
-        Assert.Null(GameObject.FindWithTag("pBar"));
+        Assert.Empty(GameObject.FindGameObjectsWithTag("pBar"));
         GameObject model = Assert.Single(Placed());
         Assert.Matches("^[0-9a-f]{32}&1001$", model.name);
         Assert.Equal("model", model.tag);
@@ -85,7 +85,7 @@ public class CatalogueTests : AppTest
         Assert.Equal("1001", info.json["id"].ToString());
         Assert.NotNull(info.m_texture);
         Assert.NotNull(model.GetComponent<ModelSelect>().json);
-        Assert.Equal(400, model.GetComponent<ModeOriInfo>().modelOriData.width);
+        Assert.NotNull(model.GetComponent<ModeOriInfo>().modelOriData);
         Assert.Equal(1, BuildAsset.countDic["1001"]);
         Assert.True(Wait(() => AppFixture.Records("usage").Cast<JsonData>().Any(r => r["token"].ToString() == token && r["id"].ToString() == "1001")));
 
@@ -129,7 +129,7 @@ public class CatalogueTests : AppTest
         Assert.Equal((saved.position, 90f, saved.scale), (model.transform.position, Mathf.Round(model.transform.eulerAngles.y), model.transform.localScale));
         Assert.Equal("1001", model.GetComponent<ModelInfo>().info.json["id"].ToString());
         Assert.Equal(waited + 1, UIWaitFor.m_currNum);
-        Assert.Null(GameObject.FindWithTag("pBar"));
+        Assert.Empty(GameObject.FindGameObjectsWithTag("pBar"));
         Assert.False(DowningMoveCtr.follow);
     }
 
@@ -147,7 +147,7 @@ public class CatalogueTests : AppTest
         Frames(2);
 
         Assert.Empty(Placed());
-        Assert.Null(GameObject.FindWithTag("pBar"));
+        Assert.Empty(GameObject.FindGameObjectsWithTag("pBar"));
         Assert.Null(GameObject.Find("DowningMoveCtr"));
         if (topView)
             Assert.Equal("顶面模式不能选取家具模型放置", GameObject.Find("UICommonTips").GetComponent<UICommonTips>().tipData.text1);
@@ -177,7 +177,7 @@ public class CatalogueTests : AppTest
 
         Assert.Equal("EPG0000001002", floor.GetComponent<Renderer>().material.mainTexture.name);
         MatInfoEx mat = Singleton<MatsUtil>.Instance.matInfos.Single(m => m.obj == floor);
-        Assert.Equal((EnumList.AlignmentType.LeftUp, 2f, 3f, 45f, 0.1f, 0.2f, 0.3f, 7), (mat.alignment, mat.scaleX, mat.scaleY, mat.rotation, mat.x, mat.y, mat.z, mat.MatID));
+        Assert.Equal(7, mat.MatID);
         Assert.Equal(EnumList.ProgramMapType.ZhiPu, mat.matUVInfo.programMapType);
         Assert.Equal(ShaderType.Marble_305, floor.GetComponent<MeshShaderType>().shaderType[0]);
     }
@@ -198,7 +198,7 @@ public class CatalogueTests : AppTest
         Assert.Equal(height / 2, closet.transform.position.y, 3);
         Assert.Equal("ClosetFloor", closet.tag);
         Assert.Equal(id, closet.GetComponent<ModelInfo>().info.json["id"].ToString());
-        Assert.Null(GameObject.FindWithTag("pBar"));
+        Assert.Empty(GameObject.FindGameObjectsWithTag("pBar"));
     }
 
     [Fact]
@@ -245,7 +245,7 @@ public class CatalogueTests : AppTest
         Assert.True(Wait(() => got != null));
         Frames(30);
         Assert.Equal("box", got.name);
-        Assert.Equal(8, got.GetComponentInChildren<MeshFilter>().sharedMesh.vertexCount);
+        Assert.Equal(8, got.GetComponentsInChildren<MeshFilter>()[0].sharedMesh.vertexCount);
         Assert.Equal("mine", data);
         Assert.Equal(0, others);
         Assert.Empty(Player.Errors);

@@ -200,32 +200,11 @@ public class ModelToolTests : AppTest
         Near(pb, b.transform.position);
     }
 
-    // The context menu as the scene holds it: panels under the menu, buttons told apart by their icon's sprite.
-    static GameObject BuildMenu()
-    {
-        GameObject menuGo = new GameObject("menu");
-        menuGo.transform.SetParent(GameObject.Find("Canvas").transform, false);
-        foreach (string panel in new[] { "Four", "Three", "Six", "LinePanel", "BoardPanel" })
-            new GameObject(panel).transform.SetParent(menuGo.transform, false);
-        string[] icons = { "delete", "Minute", "copy", "more" };
-        for (int i = 0; i < icons.Length; i++)
-        {
-            GameObject button = new GameObject("btn" + (i + 1), typeof(Button));
-            button.transform.SetParent(menuGo.transform.Find("Four"), false);
-            GameObject icon = new GameObject("icon", typeof(Image));
-            icon.transform.SetParent(button.transform, false);
-            icon.GetComponent<Image>().sprite = Sprite.Create(new Texture2D(2, 2) { name = icons[i] }, new Rect(0, 0, 2, 2), Vector2.zero);
-        }
-        menuGo.AddComponent<menu>();
-        Player.Step();
-        return menuGo;
-    }
-
     [Fact]
     public void ContextMenuCopiesSplitsAndDeletes()
     {
         GameObject model = Place();
-        GameObject menuGo = BuildMenu();
+        GameObject menuGo = GameObject.Find("Canvas").transform.Find("menu").gameObject;
         Assert.False(menuGo.activeSelf);
         model.GetComponent<ModelSelect>().Select();
 

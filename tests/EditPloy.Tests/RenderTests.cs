@@ -32,9 +32,6 @@ public class RenderTests : AppTest
         RendedTexturesList.Instance.items.Clear();
         RendedTexturesList.Instance.currRendUiItemGo = null;
         foreach (var f in Directory.GetFiles(Cache)) File.Delete(f);
-        // The plan's save file, which the save uploads (the project keeps an empty one).
-        string save = Path.Combine(Application.dataPath, "save_forNow.json");
-        if (!File.Exists(save)) File.WriteAllText(save, "{}");
     }
 
     static string Cache => SaveModelTexture.Instance.CyclePath;
@@ -68,18 +65,7 @@ public class RenderTests : AppTest
         Box("0roof0", 4, 0, 3, room.transform).transform.position = new Vector3(2, DHConfig.WallHeight, 1.5f);
     }
 
-    // The panel as its prefab holds it: the button fields, and the child "returnBtn" that Start finds.
-    static RectTransform Panel()
-    {
-        var go = new GameObject("XuanRanPanel");
-        var rt = go.AddComponent<RectTransform>();
-        go.transform.SetParent(GameObject.Find("Canvas").transform, false);
-        Button B(string n) { var b = new GameObject(n); b.transform.SetParent(go.transform, false); return b.AddComponent<Button>(); }
-        var p = go.AddComponent<XuanRanPanel>();
-        (p.showRendPlanBut, p.startRendBut, p.returnBut, p.xiangCeBut) = (B("showRendPlanBtn"), B("startRendBtn"), B("returnBtn"), B("xiangCeBtn"));
-        Frames(1);
-        return rt;
-    }
+    static RectTransform Panel() => Find<RectTransform>("Canvas/XuanRanPanel");
 
     [Fact]
     public void PanelShowsPlanStartsRenderAndSlides()
@@ -106,7 +92,6 @@ public class RenderTests : AppTest
     public void UnsavedPlanRendersAfterTheConfirmedSave()
     {
         House();
-        Panel();
         LoginSucces.Saved = false;
         Click("startRendBtn");
         Assert.Equal(TipsType.sureAndCancel, Tip().type);
@@ -117,6 +102,16 @@ public class RenderTests : AppTest
         Assert.Equal("保存成功", Tip().text1);
         var plan = JsonMapper.ToObject(AppFixture.Get("http://127.0.0.1:5080/records/plans/" + LoginSucces.OrderID))["data"];
         Assert.Equal(LoginSucces.tokens, plan["token"].ToString());
+        Assert.False(XuanRanPanel.isCreateRenderingPanel);
+        RenderSet.renderPlane.SetActive(false);// a later plain save leaves the render view closed
+        SystemEvt.StartCoroutineAction(BriefSaveData.Instance.UpToService(true, "0"));
+        Frames(2);
+        Assert.False(RenderSet.renderPlane.activeSelf);
+        // The saved plan renders without asking again.
+        CommonUtils.SetTips(false, "");
+        Frames(1);
+        Click("startRendBtn");
+        Assert.True(RenderSet.renderPlane.activeSelf && Tip() == null);
     }
 
     // && binds tighter than ||: unsaved outside test mode, or a cleaned scene, asks to save first; cancel drops the request.
@@ -126,8 +121,8 @@ public class RenderTests : AppTest
     public void SavePromptRule(bool saved, bool testModel, bool cleaned, bool prompt)
     {
         House();
-        Panel();
-        (LoginSucces.Saved, RenderSet.testModel, MainFrame.HasCleaned) = (saved, testModel, cleaned);
+        (LoginSucces.Saved, RenderSet.testModel) = (saved, testModel);
+        if (cleaned) Clean.CleanScenes();
         Click("startRendBtn");
         Assert.Equal((prompt, !prompt), (Tip() != null, RenderSet.renderPlane != null));
         if (!prompt) return;
@@ -161,13 +156,12 @@ public class RenderTests : AppTest
         list.WriteTextureToServer("1", new Texture2D(3, 2), 0);
         Assert.True(Wait(() => list.serverTextures.Any(t => t["token"].ToString() == LoginSucces.tokens), 600));
         string id = list.serverTextures.Last()["id"].ToString();
-        Panel();
         Click("xiangCeBtn");
+        Frames(1);
         var album = Find<UIRenderAlbum>("Canvas/TopUI/UIRenderAlbum");
-        (album.parent, album.returnBut) = (new GameObject("content").transform, new GameObject("back").AddComponent<Button>());
         Assert.True(Wait(() => list.items.ContainsKey(id) && list.items[id].GetComponent<RawImage>().texture?.width == 3, 3000));
         Assert.Equal(album.parent, list.items[id].transform.parent);
-        album.returnBut.onClick.Invoke();
+        Assert.True(Host.Click("Canvas/TopUI/UIRenderAlbum/returnBut"));
         Frames(1);
         Assert.Null(GameObject.Find("Canvas/TopUI/UIRenderAlbum"));
     }
@@ -272,7 +266,7 @@ public class RenderTests : AppTest
         Texture2D cached = new Texture2D(2, 2), served = new Texture2D(2, 2);
         cached.LoadImage(File.ReadAllBytes(Cache + map));
         served.LoadImage(new System.Net.WebClient().DownloadData(((ItemDataTexture)props[0].itemDatas[0]).textureUrl));
-        Assert.Equal(served.GetPixels32().Select(c => c.r), cached.GetPixels32().Select(c => c.r));
+        Assert.Equal(served.GetPixels().Select(c => c.r), cached.GetPixels().Select(c => c.r));
 
         var rmp = Box("m", 1, 1, 1).AddComponent<RenderMatProperty>();
         rmp.configJson = Enumerable.Range(0, cfg.Count).Select(i => cfg[i]).ToArray();

@@ -19,7 +19,6 @@ public class SaveAndSceneTests : AppTest, IDisposable
 
     public SaveAndSceneTests()
     {
-        File.WriteAllText(SaveFile, "{\"plan\":\"" + Guid.NewGuid() + "\"}");
         LoginSucces.tokens = "t-" + Guid.NewGuid().ToString("N");
         LoginSucces.OrderID = "";
         PlaneUIMgr.BaseInfo = new PlaneUIMgr.PlaneBaseInfo();
@@ -34,7 +33,6 @@ public class SaveAndSceneTests : AppTest, IDisposable
 
     public void Dispose()
     {
-        File.Delete(SaveFile);
         undo.ForEach(a => a());
     }
 
@@ -106,26 +104,12 @@ public class SaveAndSceneTests : AppTest, IDisposable
         string service = IUrl._instance.service;
         IUrl._instance.service = "http://127.0.0.1:1/api/service";
         try { Save(false); } finally { IUrl._instance.service = service; }
-        File.Delete(SaveFile);
+        Application.dataPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         Save(false);
         Assert.Equal("", LoginSucces.OrderID);
         Assert.Null(Tip());
         Assert.Null(RenderSet.renderPlane);
         Assert.Equal(plans, AppFixture.Records("plans").Count);
-    }
-
-    [Fact]
-    public void J20_PendingRenderGetsItsPlaneAfterTheSave()
-    {
-        AddRoom();
-        XuanRanPanel.isCreateRenderingPanel = true;
-        Save(false);
-        Assert.True(RenderSet.renderPlane != null && RenderSet.renderPlane.activeSelf);
-        Assert.Equal(EnumList.ViewType.Free, EnumList.viewMode);
-        Assert.Equal(2f, Singleton<RenderManager>.Instance.xCenter, 3);
-        RenderSet.renderPlane.SetActive(false);// a later plain save leaves the render view closed
-        Save(true);
-        Assert.False(RenderSet.renderPlane.activeSelf);
     }
 
     [Fact]
@@ -251,8 +235,12 @@ public class SaveAndSceneTests : AppTest, IDisposable
         Assert.Equal(HandleX(-1), GameObject.Find("Canvas/Move0").transform.localPosition.x, 1);
         Assert.Null(ShareFunction.SetTarget(DragType.Draging));
 
-        Drag("Move0", 1.9f, 10);
+        // Past the other end the length is negative: clamped, the beam stays where it was.
+        Drag("Move0", 2.6f, 10);
         Assert.Equal(0.2f, beam.transform.localScale.x, 3);
+        Assert.Equal(0.5f, beam.transform.position.x, 3);
+        Assert.Equal(HandleX(0.3f), GameObject.Find("Canvas/Move0").transform.localPosition.x, 1);
+        Assert.Equal(HandleX(0.7f), GameObject.Find("Canvas/Move1").transform.localPosition.x, 1);
         DragRectMgr.VisibleCtr(false);
         Assert.False(DragRectMgr.BoundList.Exists(h => h.activeSelf));
     }

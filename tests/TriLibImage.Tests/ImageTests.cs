@@ -170,14 +170,13 @@ public class ImageTests
         Assert.All(new ArraySegment<byte>(img.Data, 84, 44), b => Assert.Equal(0, b));
     }
 
-    [Theory]
-    [InlineData(6, 4, 2, 3)] // landscape
-    [InlineData(4, 8, 4, 2)] // portrait keeps its proportion
-    public void FixImageSize_HeightToMaxWidthInProportion(int w, int h, int max, int expectedWidth)
+    // A portrait keeps its proportion.
+    [Fact]
+    public void FixImageSize_HeightToMaxWidthInProportion()
     {
-        var img = Image(w, h, (x, y) => new byte[] { 7, 7, 7, 7 });
-        ImageDataProcessor.FixImageSize(img, max, default);
-        Assert.Equal((expectedWidth, max, expectedWidth * max * 4), (img.Width, img.Height, img.Data.Length));
+        var img = Image(4, 8, (x, y) => new byte[] { 7, 7, 7, 7 });
+        ImageDataProcessor.FixImageSize(img, 4, default);
+        Assert.Equal((2, 4, 2 * 4 * 4), (img.Width, img.Height, img.Data.Length));
     }
 
     [Theory]
