@@ -96,7 +96,7 @@ namespace EditPloyServer
                     Reply(ctx, Store.SaveRender(Forms.Read(req)));
                     return;
                 case "/api/renderList":
-                    Reply(ctx, Store.ListRenders());
+                    Reply(ctx, Store.List("renders"));
                     return;
             }
 

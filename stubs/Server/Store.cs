@@ -124,13 +124,6 @@ namespace EditPloyServer
             }
         }
 
-        public JsonData ListRenders()
-        {
-            JsonData res = Program.Json(200, "msg", "ok");
-            lock (gate) res["data"] = WithUrls(Load("renders"));
-            return res;
-        }
-
         // The picture address follows the port the server runs on now.
         static JsonData WithUrl(JsonData rec)
         {
