@@ -177,6 +177,7 @@ public class BShotRenderManager : Singleton<BShotRenderManager>
         float s = (float)BocsCyclesServer._sample / (float)BocsCyclesServer._samples;
         if (s == 1)
         {
+            renderTexture = BocsCyclesServer.CyclesGetRender();
             EndRender();
             return;
         }

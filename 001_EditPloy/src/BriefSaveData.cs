@@ -54,18 +54,13 @@ public class BriefSaveData : Singleton<BriefSaveData>
             saveUrl = IUrl._instance.editService;
         UnityWebRequest www = UnityWebRequest.Post(saveUrl, form);
         CommonUtils.SendHead(www);
-        // The busy-wait blocks the main thread until the request finishes, so the whole save runs
-        // within one frame despite being a coroutine.
-        www.SendWebRequest();
-        while (!www.isDone)
-        {
-        }
+        // The coroutine waits for the answer over the following frames.
+        yield return www.SendWebRequest();
 
         if (www.isDone && www.error == null)
         {
             JsonData data = JsonMapper.ToObject(www.downloadHandler.text);
-            // Only code "200" counts as success; other responses and transport errors are silently
-            // ignored.
+            // Only code "200" counts as success; other responses and transport errors show 保存失败.
             if (data["code"].ToString() == "200")
             {
                 LoginSucces.Saved = true;
@@ -83,7 +78,12 @@ public class BriefSaveData : Singleton<BriefSaveData>
                     XuanRanPanel.isCreateRenderingPanel = false;
                 }
             }
+            else
+                CommonUtils.SetTips(true, "保存失败", false);
         }
+        else
+            CommonUtils.SetTips(true, "保存失败", false);
+        www.Dispose();
         yield return null;
     }
 }

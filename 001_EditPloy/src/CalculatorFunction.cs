@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
@@ -59,14 +60,15 @@ public class CalculatorFunction : Singleton<CalculatorFunction>
         return str;
     }
     /// <summary>
-    /// Replaces every entry of replaceStrList in order. An entry absent from GetCalculatorStr maps
-    /// to itself and leaves the text unchanged.
+    /// Replaces every entry of replaceStrList in order, only where no letter touches it, so "or"
+    /// leaves "#floor" whole. An entry absent from GetCalculatorStr maps to itself and leaves the
+    /// text unchanged.
     /// </summary>
     public string FormulaConversion(string str)
     {
         for (int i = 0; i < replaceStrList.Count; i++)
         {
-            str = str.Replace(replaceStrList[i], GetCalculatorStr(replaceStrList[i]));
+            str = Regex.Replace(str, "(?<![A-Za-z])" + Regex.Escape(replaceStrList[i]) + "(?![A-Za-z])", GetCalculatorStr(replaceStrList[i]));
         }
         return str;
     }

@@ -60,10 +60,12 @@ public class DownTextures : ReadAssetBase{
         {
             // The size is only a starting point; LoadImage replaces it with the image's own size
             // and format.
-            Texture2D texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.RGB24, true);
+            Texture2D texture = new Texture2D(2, 2, TextureFormat.RGB24, true);
             texture.LoadImage(www.bytes);
             www.Dispose();
             yield return texture;
         }
+        else
+            www.Dispose();
     }
 }

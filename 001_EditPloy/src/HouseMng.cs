@@ -199,12 +199,11 @@ public class HouseMng
         }
     }
     /// <summary>
-    /// The guard compares against ShowRoom, which is false outside 2D/top view, so in other views
-    /// turning names off does nothing while turning them on still updates the field.
+    /// Like OnShowArea, the guard checks the raw field, so names can be turned off in any view.
     /// </summary>
     public static void OnShowRoom(bool b)
     {
-        if (ShowRoom == b) return;
+        if (showRoom == b) return;
         showRoom = b;
 
         foreach (var item in roomsInfos)
@@ -224,7 +223,7 @@ public class HouseMng
         }
     }
     /// <summary>
-    /// Unlike OnShowRoom, this guard checks the raw field, so it ignores the current view mode.
+    /// The guard checks the raw field, so it ignores the current view mode.
     /// </summary>
     public static void OnShowArea(bool b)
     {

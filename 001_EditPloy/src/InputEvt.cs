@@ -85,6 +85,8 @@ public class InputEvt
             if (secondClicked - firstClicked < Interval)
             {
                 DoubleClick?.Invoke();
+                // A double click ends the pair, so the next release starts a new one.
+                firstClicked = 0;
             }
             else
             {

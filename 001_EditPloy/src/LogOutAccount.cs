@@ -31,14 +31,15 @@ public class LogOutAccount : MonoBehaviour
         while (!request.isDone)
         {
         }
-        // The reply is parsed only when no error came back; on error the request is never disposed
-        // here.
+        // The reply is parsed only when no error came back; the request is disposed either way.
         if (request.isDone && request.error == null)
         {
             JsonData Back = JsonMapper.ToObject(request.downloadHandler.text);
             request.Dispose();
             yield return new WaitForEndOfFrame();
         }
+        else
+            request.Dispose();
 
     }
 }

@@ -185,12 +185,12 @@ public class RenderLights : Singleton<RenderLights>
             // A region with no points divides by zero here and gives a NaN centre.
             centerPos /= vector3S.Count;
 
-            // With fewer than three points, no pair is measured, so min stays +∞ and max stays −∞.
+            // With fewer than two points, no pair is measured, so min stays +∞ and max stays −∞.
             float min = float.PositiveInfinity;
             float max = float.NegativeInfinity;
             for (int m = 0; m < vector3S.Count; m++)
             {
-                for (int n = 1 + m; n < vector3S.Count - 1; n++)
+                for (int n = 1 + m; n < vector3S.Count; n++)
                 {
                     float distance = Vector3.Distance(vector3S[m], vector3S[n]);
                     if (distance < min)

@@ -94,6 +94,7 @@ public class RenderManager : Singleton<RenderManager>
     {
         //结束使用渲染摄像机
         Singleton<RendCamera>.Instance.RestoreCamera();
+        Clear();
 
         // The camera is restored before the view switches back to 3D, and only then is the
         // rendering flag cleared.

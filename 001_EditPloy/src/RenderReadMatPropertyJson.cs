@@ -21,9 +21,8 @@ public class RenderReadMatPropertyJson : Singleton<RenderReadMatPropertyJson>
             }
             else
             {
-                // Returns rather than skipping: the first entry without "ruledata" ends the whole
-                // read, keeping entries already added and dropping all later ones.
-                return;
+                // An entry without "ruledata" is skipped; later entries are still read.
+                continue;
             }
 
 

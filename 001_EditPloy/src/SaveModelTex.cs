@@ -82,6 +82,7 @@ public class SaveModelTex
         stream.Close();
         stream.Dispose();
         RenderTexture.ReleaseTemporary(temp);
+        Object.Destroy(myTexture2D);
     }
 
     /// <summary>

@@ -104,8 +104,10 @@ public class RenderTests : AppTest
         Assert.Equal(LoginSucces.tokens, plan["token"].ToString());
         Assert.False(XuanRanPanel.isCreateRenderingPanel);
         RenderSet.renderPlane.SetActive(false);// a later plain save leaves the render view closed
+        CommonUtils.SetTips(false, "");
+        Frames(1);
         SystemEvt.StartCoroutineAction(BriefSaveData.Instance.UpToService(true, "0"));
-        Frames(2);
+        Assert.True(Wait(() => Tip() != null));
         Assert.False(RenderSet.renderPlane.activeSelf);
         // The saved plan renders without asking again.
         CommonUtils.SetTips(false, "");
@@ -227,6 +229,10 @@ public class RenderTests : AppTest
         Assert.Null(GameObject.Find("ROOT/House3D/RoomsLightParent/TheLight"));
         var rl = RenderLights.Instance;
         Assert.False(rl.addEdHouseLights || rl.addEdSunLights || rl.addEdRoomLights || rl.addEdPhysicsLight);
+        // The formal end leaves the next render a new camera and a fresh album list.
+        RenderManager.Instance.XEndRend();
+        Assert.Null(RendCamera.Instance.rendCamera);
+        Assert.False(RendedTexturesList.Instance.readedTextures);
     }
 
     [Theory]
@@ -278,13 +284,13 @@ public class RenderTests : AppTest
     }
 
     [Fact]
-    public void ReadPropertyStopsAtFirstEntryWithoutRuledataAndKeepsOldEntries()
+    public void ReadPropertySkipsEntryWithoutRuledataAndKeepsOldEntries()
     {
         var json = JsonMapper.ToObject(("[{'id':'1','name':'a','ruledata':[{'type':'1','id':'13','name':'c','value':'#fff'},{'type':'9','id':'2','name':'x','value':'1'}]}," +
             "{'id':'2','name':'b'},{'id':'3','name':'c','ruledata':[]}]").Replace('\'', '"'));
         var list = new List<MatProperty> { new MatProperty("0", "old", new List<ItemDataBase>()) };
         RenderReadMatPropertyJson.Instance.ReadProperty(json, list);
-        Assert.Equal(new[] { "0", "1" }, list.Select(p => p.id));
+        Assert.Equal(new[] { "0", "1", "3" }, list.Select(p => p.id));
         Assert.IsType<ItemDataColor>(Assert.Single(list[1].itemDatas));
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -38,11 +39,17 @@ public class SaveAndSceneTests : AppTest, IDisposable
 
     static string Tip() => GameObject.Find("UICommonTips")?.GetComponent<UICommonTips>().tipData.text1;
 
+    // The call returns before the back end answers; the save ends over later frames.
     static void Save(bool edit)
     {
-        SystemEvt.StartCoroutineAction(BriefSaveData.Instance.UpToService(edit, "0"));
-        Frames(2);
+        bool done = false;
+        LoginSucces.Saved = false;
+        SystemEvt.StartCoroutineAction(Then(BriefSaveData.Instance.UpToService(edit, "0"), () => done = true));
+        Assert.False(LoginSucces.Saved);
+        Assert.True(Wait(() => done));
     }
+
+    static IEnumerator Then(IEnumerator routine, Action after) { yield return routine; after(); }
 
     static JsonData Plan(string id) => JsonMapper.ToObject(AppFixture.Get("http://127.0.0.1:5080/records/plans/" + id))["data"];
 
@@ -91,21 +98,26 @@ public class SaveAndSceneTests : AppTest, IDisposable
         Assert.Equal("修改成功", Tip());
         Assert.Equal("B", Plan(id)["name"].ToString());
 
-        // 404 for an unknown plan, an unreachable back end, no save file: no id, no tip, no plan, no render plane.
-        CommonUtils.SetTips(false, "");
-        Frames(1);
+        // 404 for an unknown plan, an unreachable back end: 保存失败; no save file: no tip. No id, no plan, no render plane.
         AddRoom();
         XuanRanPanel.isCreateRenderingPanel = true;
         int plans = AppFixture.Records("plans").Count;
         LoginSucces.OrderID = "no-such-plan";
         Save(true);
         Assert.Equal("no-such-plan", LoginSucces.OrderID);
+        Assert.Equal("保存失败", Tip());
         LoginSucces.OrderID = "";
         string service = IUrl._instance.service;
         IUrl._instance.service = "http://127.0.0.1:1/api/service";
+        CommonUtils.SetTips(false, "");
+        Frames(1);
         try { Save(false); } finally { IUrl._instance.service = service; }
+        Assert.Equal("保存失败", Tip());
+        CommonUtils.SetTips(false, "");
+        Frames(1);
         Application.dataPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-        Save(false);
+        SystemEvt.StartCoroutineAction(BriefSaveData.Instance.UpToService(false, "0"));
+        Frames(2);
         Assert.Equal("", LoginSucces.OrderID);
         Assert.Null(Tip());
         Assert.Null(RenderSet.renderPlane);
@@ -343,6 +355,8 @@ public class SaveAndSceneTests : AppTest, IDisposable
             CalculatorFunction.CalculatorParamDataList.Add(new CalculatorFunction.CalculatorParamData { type = t, name = n, value = v });
         CalculatorFunction.replaceStrList.AddRange(new[] { "#abs", "AND", "or", "+" });
         Assert.Equal("Mathf.Abs(600) + 1 && 'red' == c || #b OR 2", CalculatorFunction.Instance.Cal("#abs(#w) + 1 AND #color == c or #b OR 2"));
+        CalculatorFunction.replaceStrList.Add("#floor");// "or" leaves the word it stands in
+        Assert.Equal("Mathf.Floor(600) || 1", CalculatorFunction.Instance.Cal("#floor(#w) or 1"));
         Assert.Equal("输入为空", CalculatorFunction.Instance.Cal(""));
     }
 
