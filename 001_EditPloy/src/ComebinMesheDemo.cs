@@ -21,6 +21,9 @@ public class ComebinMesheDemo : MonoBehaviour {
         }
         //获取当前物体（父物体下所有的MeshFilter）
         MeshFilter[] meshFilters = this.gameObject.GetComponentsInChildren<MeshFilter>();
+        // World matrices are taken before any scale reset below, so every merged child keeps the
+        // size it is shown at.
+        Matrix4x4[] matrices = System.Array.ConvertAll(meshFilters, f => f.transform.localToWorldMatrix);
         //（Key:材质名称，Value：材质球）
         System.Collections.Generic.Dictionary<string, Material> materialDictionary = new System.Collections.Generic.Dictionary<string, Material>();
         //（Key:材质名称，Value：CombineInstances concrete）
@@ -31,7 +34,8 @@ public class ComebinMesheDemo : MonoBehaviour {
         {
             CombineInstance instance = new CombineInstance();
             // A child named "Cube" is kept as it is. It is briefly unparented so that this
-            // transform's scale can be reset to one, then it is re-attached.
+            // transform's scale can be reset to one, then it is re-attached; the others keep the
+            // matrices taken above.
             if (meshFilters[i].transform.name == "Cube")
             {
                 meshFilters[i].transform.parent = transform.parent;
@@ -41,9 +45,9 @@ public class ComebinMesheDemo : MonoBehaviour {
             }
 
             //保存mesh对象
-            instance.mesh = meshFilters[i].mesh;
+            instance.mesh = meshFilters[i].sharedMesh;
             //保存world坐标系矩阵
-            instance.transform = meshFilters[i].transform.localToWorldMatrix;
+            instance.transform = matrices[i];
             // Only renderers with exactly one shared material are merged and destroyed.
             // Multi-material children are left in place.
             if (meshFilters[i].GetComponent<MeshRenderer>())

@@ -422,6 +422,7 @@ public class OverrideModelToolPlaneController
                 yield return CreateContain(data["data"].Count - 1, data["data"], typeID);
             }
         }
+        www.Dispose();
     }
 
     static IEnumerator CreateContain(int value, JsonData info, string typeID)
@@ -490,7 +491,8 @@ public class OverrideModelToolPlaneController
         Parent.AddComponent<BoxCollider>();
         Parent.AddComponent<MeshFilter>();
 
-        MeshFilter[] filters = Parent.GetComponentsInChildren<MeshFilter>();
+        // The parent's own filter has no mesh yet; only the members' meshes are combined.
+        MeshFilter[] filters = System.Array.FindAll(Parent.GetComponentsInChildren<MeshFilter>(), f => f.gameObject != Parent);
         CombineInstance[] combine = new CombineInstance[filters.Length];
         // Uses world matrices, so the combined mesh sits in world space on the parent, not
         // relative to it.

@@ -45,10 +45,10 @@ namespace Zenrovik.EditPloy
 
         PlaneEx plane_;
 
-        // Handed out and taken in as copies, so changing one never moves another polygon's plane.
+        // Handed out as the polygon's own plane (callers clone it before changing it), taken in as a copy.
         public PlaneEx Plane
         {
-            get { return plane_ != null ? plane_.Clone() : null; }
+            get { return plane_; }
             set { plane_ = value != null ? value.Clone() : null; }
         }
 

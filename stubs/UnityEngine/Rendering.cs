@@ -187,10 +187,11 @@ namespace UnityEngine
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
             var verts = new List<Vector3>(); var tris = new List<int>();
-            foreach (var ci in combine)
+            for (int i = 0; i < combine.Length; i++)
             {
+                CombineInstance ci = combine[i];
                 Mesh m = ci.mesh;
-                if (m == null) continue;
+                if (m == null) { Debug.LogError("Combine mesh instance " + i + " is null."); continue; }
                 int off = verts.Count;
                 Matrix4x4 mat = useMatrices ? ci.transform : Matrix4x4.identity;
                 foreach (var v in m.m_Vertices) verts.Add(mat.MultiplyPoint3x4(v));

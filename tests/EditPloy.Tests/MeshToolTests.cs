@@ -15,8 +15,8 @@ public class MeshToolTests : AppTest
         return new SimplePolygon(v, null);
     }
 
-    // Unit cube, faces counter-clockwise seen from outside.
-    static void SetUpCube()
+    // Unit cube, faces counter-clockwise seen from outside (from inside for a room).
+    static void SetUpCube(bool room = false)
     {
         Camera.main.transform.position = new Vector3(0.5f, 2.5f, -1.5f);
         Camera.main.transform.rotation = Quaternion.Euler(45, 0, 0);
@@ -30,6 +30,8 @@ public class MeshToolTests : AppTest
         mesh.AddPolygon(Face(0, 0, 1, 1, 0, 1, 1, 1, 1, 0, 1, 1));
         mesh.AddPolygon(Face(0, 0, 0, 0, 0, 1, 0, 1, 1, 0, 1, 0));
         mesh.AddPolygon(Face(1, 0, 0, 1, 1, 0, 1, 1, 1, 1, 0, 1));
+        if (room)
+            foreach (var face in mesh.AllPolygons()) face.Invert();
         EditPolyEx.Context.EditableMesh = mesh;
         EditPolyEx.Context.CompileAll();
         CollectCommandManager.Clear();
@@ -54,9 +56,9 @@ public class MeshToolTests : AppTest
     }
 
     // Picks the top face and drags it up to 1.3, ending the drag with a click.
-    static PushPullTool DragTopUp()
+    static PushPullTool DragTopUp(bool room = false)
     {
-        SetUpCube();
+        SetUpCube(room);
         var tool = new PushPullTool();
         tool.OnEnable();
         tool.Start();
@@ -161,5 +163,18 @@ public class MeshToolTests : AppTest
         Assert.Equal(6, Faces().Count);
         Assert.Equal(8, VertexCount());
         Assert.True(Closed());
+    }
+
+    [Fact]
+    public void LoweringARoomCeilingKeepsTheWallsFacingIn()
+    {
+        var tool = DragTopUp(room: true);
+        void FacingIn() => Assert.All(Faces(), f => Assert.True(Vector3.Dot(f.Plane.Normal, f.GetPositions()[0] - new Vector3(0.5f, 0.5f, 0.5f)) < 0));
+        tool.SetPropertie("250");
+        Assert.Equal(0.75f, Top(), 4);
+        FacingIn();
+        tool.OnKeyDown(KeyCode.Escape);
+        Assert.Equal(1f, Top(), 4);
+        FacingIn();
     }
 }

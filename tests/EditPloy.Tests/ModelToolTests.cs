@@ -82,6 +82,29 @@ public class ModelToolTests : AppTest
     }
 
     [Fact]
+    public void MaterialModeKeepsTheScaleOfChildrenAfterACube()
+    {
+        GameObject model = Place();
+        Mesh mesh = model.transform.Find("box/stool").GetComponent<MeshFilter>().sharedMesh;
+        model.transform.localScale = Vector3.one * 2;
+        foreach (string name in new[] { "Cube", "leg" })
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(model.transform, false);
+            child.transform.localPosition = new Vector3(0.5f, 0, 0);
+            child.AddComponent<MeshFilter>().sharedMesh = mesh;
+        }
+        model.transform.Find("leg").gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "leg" };
+        Vector3 shown = model.transform.TransformPoint(new Vector3(0.5f, 0, 0) + mesh.bounds.center);
+        Act(model, "TiHuanMaterial");
+
+        Transform leg = model.transform.Find("Combine/leg");
+        Bounds merged = leg.GetComponent<MeshFilter>().sharedMesh.bounds;
+        Near(shown, leg.TransformPoint(merged.center));
+        Near(mesh.bounds.size * 2, merged.size);
+    }
+
+    [Fact]
     public void CopyFollowsTheCursorUntilDroppedWithANewNameAndOneUndoStep()
     {
         GameObject model = Place();
@@ -183,7 +206,12 @@ public class ModelToolTests : AppTest
         GameObject a = Place(300), b = Place(500);
         Vector3 pa = a.transform.position, pb = b.transform.position;
         DataMgr.MultipleSelecteMgr.AddRange(new[] { a, b });
+        var log = new System.IO.StringWriter();
+        var stderr = Console.Error;
+        Console.SetError(log);
         Act(a, "AddGroup");
+        Console.SetError(stderr);
+        Assert.Equal("", log.ToString());
         GameObject group = a.transform.parent.gameObject;
         Assert.Same(group, b.transform.parent.gameObject);
         Near((pa + pb) / 2, group.transform.position);

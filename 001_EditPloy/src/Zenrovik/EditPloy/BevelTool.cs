@@ -775,6 +775,7 @@ namespace Zenrovik.EditPloy
             {
                 EditorUtil.WarningDialog("Bevel Tool : Nothing has been selected.");
                 EditPolyEx.SwitchToolToDefault();
+                return;
             }
 
             // The backup is taken before compiling the selection, so Cancel restores the mesh

@@ -181,7 +181,7 @@ namespace Zenrovik.EditPloy
                                     && polygons[i].Plane.IsPerpendicular(polygon_.Plane)
                                 )
                                 {
-                                    polygon_plane = polygons[i].Plane;
+                                    polygon_plane = polygons[i].Plane.Clone();
                                     b = true;
                                     break;
                                 }
@@ -197,8 +197,9 @@ namespace Zenrovik.EditPloy
 
                         if (polygon_plane != null)
                         {
-                            // The neighbour's plane is flipped into the side face's orientation
-                            // before projecting, so projection never reverses the side face.
+                            // A copy of the neighbour's plane is flipped into the side face's
+                            // orientation before projecting, so projection never reverses the side
+                            // face and the neighbour keeps its own plane.
                             if (!polygon_plane.IsTowardSameDirection(side_polygon.Plane))
                             {
                                 polygon_plane.Invert();

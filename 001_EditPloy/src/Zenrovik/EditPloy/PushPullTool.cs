@@ -791,7 +791,7 @@ namespace Zenrovik.EditPloy
 
             if (polygon != null)
             {
-                if (MirrorHelper.IsMirrored(polygon))
+                if (polygon.IsOpen() || MirrorHelper.IsMirrored(polygon))
                 {
                     return null;
                 }
