@@ -43,7 +43,7 @@ public class CommInter
     private static IEnumerator LoadImg(RawImage m_rawImg, string m_id)
     {
         // The id and token are concatenated without escaping, so they must already be URL-safe.
-        UnityWebRequest www = UnityWebRequest.Get(IUrl._instance.goods_info + "&id=" + m_id + "&token=" + script.loginRegister.LoginSucces.tokens);
+        using UnityWebRequest www = UnityWebRequest.Get(IUrl._instance.goods_info + "&id=" + m_id + "&token=" + script.loginRegister.LoginSucces.tokens);
         CommonUtils.SendHead(www);
         yield return www.SendWebRequest();
         // After the yield the request has finished, so isDone is true here. Only the error check
@@ -62,8 +62,8 @@ public class CommInter
                     {
                         Debug.Log(mData1["data"]["img"].ToString());
                         string _url = mData1["data"]["img"].ToString();
-                        // The using block disposes the texture request. The outer request is not
-                        // disposed.
+                        // The using block disposes the texture request. The outer request is
+                        // disposed when the coroutine ends.
                         using (UnityWebRequest _wt = UnityWebRequestTexture.GetTexture(_url))
                         {
                             CommonUtils.SendHead(_wt);

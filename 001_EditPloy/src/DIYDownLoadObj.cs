@@ -45,7 +45,7 @@ public class DIYDownLoadObj : ReadAssetBase // 基础的下载模型
     {
         func = _func;
         _data = data_;
-        UnityWebRequest www = UnityWebRequest.Get(url);
+        using UnityWebRequest www = UnityWebRequest.Get(url);
         CommonUtils.SendHead(www); // 发送头部
         yield return www.SendWebRequest();
         // Because SendWebRequest was yielded, isDone is already true here and this loop does not
@@ -68,11 +68,11 @@ public class DIYDownLoadObj : ReadAssetBase // 基础的下载模型
                 if (ReadJsonTool.Instance.ContainsKey(json["data"], "file"))
                 {
                     string data = json["data"]["file"].ToString(); // 模型下载链接
-                    UnityWebRequest www2 = UnityWebRequest.Get(data);
+                    using UnityWebRequest www2 = UnityWebRequest.Get(data);
                     CommonUtils.SendHead(www2); // 发送头部
                     www2.SendWebRequest();
                     // LoadingObj issues its own TriLib request for the same link, so the result of
-                    // www2 is not read.
+                    // www2 is not read; it is disposed at the end of this block.
                     SystemEvt.StartCoroutineAction(LoadingObj(data));
                 }
             }

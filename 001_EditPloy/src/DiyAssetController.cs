@@ -29,7 +29,7 @@ public class DiyAssetController : ReadAssetBase
                 pBar = new BaseInitGood().PBarControl(json);
             }
             string data = json["data"]["file"].ToString(); // 模型下载链接
-            UnityWebRequest www = UnityWebRequest.Get(data);
+            using UnityWebRequest www = UnityWebRequest.Get(data);
             CommonUtils.SendHead(www); // 发送头部
             www.SendWebRequest();
             while (!www.isDone)
@@ -58,6 +58,7 @@ public class DiyAssetController : ReadAssetBase
             }
             else
             {
+                if (pBar) GameObject.Destroy(pBar);
                 callback?.Invoke();
             }
         }
@@ -129,6 +130,10 @@ public class DiyAssetController : ReadAssetBase
             {
                 yield return initDiyModel.InitCreateSuccess(closet, json, callback);
             }
+        }
+        else
+        {
+            callback?.Invoke();
         }
     }
 }

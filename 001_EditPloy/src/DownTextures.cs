@@ -24,7 +24,7 @@ public class DownTextures : ReadAssetBase{
             hashtable.Add("sign", CommonUtils.EncryptString((time + "YOUR_SIGN_SALT")));
             WWW www= new WWW(temp["img"].ToString(), null, hashtable);
             yield return www;
-            // On error nothing is applied and neither callback runs.
+            // On error nothing is applied and only the callback runs.
             if (www.error == null)
             {
                 var texTex = www.texture;
@@ -39,6 +39,9 @@ public class DownTextures : ReadAssetBase{
                 else{
                     yield return initTexture.InitCreateSuccess(texTex,json,programMapType,action,callback);
                 }
+            }
+            else{
+                callback?.Invoke();
             }
             www.Dispose();
         }

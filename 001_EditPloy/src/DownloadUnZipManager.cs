@@ -135,8 +135,9 @@ public class DownloadUnZipManager : Singleton<DownloadUnZipManager>
                         {
                             this.path = texts2;
                         }
-                        // Overwrites an existing file. The parent directory must already exist
-                        // from an earlier directory entry.
+                        // Overwrites an existing file. The parent directory is made when the zip
+                        // has no entry of its own for it.
+                        Directory.CreateDirectory(Path.GetDirectoryName(entryPath));
                         streamWriter = File.Create(entryPath);
                         int size = 2048;
                         byte[] data = new byte[size];

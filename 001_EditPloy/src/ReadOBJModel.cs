@@ -108,6 +108,14 @@ public class ReadOBJModel : ReadAssetBase
     }
 
   
+    protected override void OnError(object context)
+    {
+        base.OnError(context);
+        // A failed download or parse also runs the callback and destroys the bar.
+        callback?.Invoke();
+        if (pBar)
+            GameObject.Destroy(pBar);
+    }
 
     protected override void OnTexturesLoad(object data)
     {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using ICSharpCode.SharpZipLib.Zip;
 using LitJson;
 using script.loginRegister;
 using UnityEngine;
@@ -153,6 +154,24 @@ public class CatalogueTests : AppTest
             Assert.Equal("顶面模式不能选取家具模型放置", GameObject.Find("UICommonTips").GetComponent<UICommonTips>().tipData.text1);
     }
 
+    // Model, closet layout and tile picture missing on the back end: no bar stays and each loader's
+    // callback (StopDown in LoadGood) still runs.
+    [Fact]
+    public void J5_AFailedDownloadRemovesTheBarAndRunsTheCallback()
+    {
+        int called = 0;
+        JsonData model = Item("1001"), closet = Item("1003"), tile = Item("1002");
+        model["data"]["file"] = closet["data"]["file"] = tile["data"]["img"] = "http://127.0.0.1:5080/files/missing.obj";
+        SystemEvt.StartCoroutineAction(new ReadOBJModel().ReadObjM(model, null, null, () => called++));
+        SystemEvt.StartCoroutineAction(new DiyAssetController().LoadBlock(closet, null, () => called++));
+        SystemEvt.StartCoroutineAction(new DownTextures().DownTex(tile, null, "1002", false, callback: () => called++));
+        Assert.True(Wait(() => called == 3));
+        Frames(2);
+
+        Assert.Empty(GameObject.FindGameObjectsWithTag("pBar"));
+        Assert.Empty(Placed());
+    }
+
     [Fact]
     public void J6_TileTextureIsDispatchedToListenersAndRestoredOnASurface()
     {
@@ -271,6 +290,21 @@ public class CatalogueTests : AppTest
         SystemEvt.StartCoroutineAction(Then(mgr.DownloadUnzip(Item("1003")), () => done = true));
         Assert.True(Wait(() => done));
         Assert.Equal("衣柜", mgr.json["modelName"].ToString());
+
+        // A zip with no entries for its folders, stored where the back end hands it out.
+        string src = Path.Combine(Application.persistentDataPath, "src");
+        Directory.CreateDirectory(src);
+        using (var zip = new ZipOutputStream(File.Create(Path.Combine(src, "flat.zip"))))
+        {
+            zip.PutNextEntry(new ZipEntry("item9/part/box.obj"));
+            zip.Write(new byte[] { 118, 32, 48, 32, 48, 32, 48 }, 0, 7);
+        }
+        JsonData flat = Item("1005");
+        flat["data"]["file"] = AliyunOss.Instance.OssAb(src, "flat.zip");
+        done = false;
+        SystemEvt.StartCoroutineAction(Then(mgr.DownloadUnzip(flat), () => done = true));
+        Assert.True(Wait(() => done));
+        Assert.Equal("v 0 0 0", File.ReadAllText(Path.Combine(dir, "item9", "part", "box.obj")));
 
         mgr.DeleteMeshJson();
         Assert.Empty(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
