@@ -67,10 +67,12 @@ public class CADExport : Singleton<CADExport>
             // object's result.
             modelV3 = ModelTopDataCAD.Instance.GetV3New(modelObj[i]);
             List<int[]> faceCountList = new List<int[]>();
-            // Mesh vertices are in the object's local space; no transform is applied, so each mesh
-            // is drawn about its own origin.
+            // Mesh vertices are taken to world space, so each mesh is drawn where the object stands.
             List<Vector3> vector3List = new List<Vector3>(modelObj[i].GetComponent<MeshFilter>().mesh.vertices);
-            faceCountList.Add(modelObj[i].GetComponent<MeshFilter>().mesh.triangles);
+            for (int v = 0; v < vector3List.Count; v++) vector3List[v] = modelObj[i].transform.TransformPoint(vector3List[v]);
+            // One face per triangle.
+            int[] triangles = modelObj[i].GetComponent<MeshFilter>().mesh.triangles;
+            for (int t = 0; t + 2 < triangles.Length; t += 3) faceCountList.Add(new int[] { triangles[t], triangles[t + 1], triangles[t + 2] });
             PCadNew(vector3List, faceCountList);
         }
 
@@ -97,8 +99,7 @@ public class CADExport : Singleton<CADExport>
         entityObj.Add(line);
 
         SFB.ExtensionFilter[] extensions = new SFB.ExtensionFilter[]{new SFB.ExtensionFilter("",new string[]{ "dxf" }) };
-        // The save path is used as returned; the dialog may hand back an empty string if the user
-        // cancels.
+        // The dialog hands back an empty string if the user cancels; then nothing is saved.
         string path = SFB.StandaloneFileBrowser.SaveFilePanel("导出CAD", "", "",  extensions);
         DxfDocument doc = new DxfDocument();
         foreach (var item in entityObjs)
@@ -107,13 +108,13 @@ public class CADExport : Singleton<CADExport>
         }
         doc.AddEntity(entityObj);
         // Logs the result of Save at error level so it shows up in the console.
-        Debug.LogError(doc.Save(path));
+        if (path != "") Debug.LogError(doc.Save(path));
         // Clearing here keeps the next export from repeating these entities.
         entityObjs.Clear();
         entityObj.Clear();
         cenX = 0;
         cenY = 0;
-        CommonUtils.SetTips(true, "导出成功");
+        if (path != "") CommonUtils.SetTips(true, "导出成功");
     }
 
     /// <summary>
@@ -173,12 +174,12 @@ public class CADExport : Singleton<CADExport>
             doc.AddEntity(item);
         }
         doc.AddEntity(entityObj);
-        Debug.LogError(doc.Save(path));
+        if (path != "") Debug.LogError(doc.Save(path));
         entityObjs.Clear();
         entityObj.Clear();
         cenX = 0;
         cenY = 0;
-        CommonUtils.SetTips(true, "导出成功");
+        if (path != "") CommonUtils.SetTips(true, "导出成功");
     }
     /// <summary>
     /// Draws a quad on the XZ plane (y dropped) with a dimension on each edge plus a Face3d fill.
@@ -247,16 +248,13 @@ public class CADExport : Singleton<CADExport>
         {
             v3 = self.TransformPoint(item);
             Vector2 vector2 = (new Vector2(v3.x, v3.z + 50));
-            // Drops repeated points so a closing vertex equal to the first is not drawn twice; an
-            // empty polygon fails on the next line.
+            // Drops repeated points so a closing vertex equal to the first is not drawn twice.
             if (!vector2s.Contains(vector2))
             {
                 vector2s.Add(vector2);
             }
         }
-        // Appends the last point again; the final loop pass then closes the outline from that
-        // point back to the first.
-        vector2s.Add(vector2s[vector2s.Count - 1]);
+        // The final loop pass closes the outline from the last point back to the first.
         for (int i = 0; i < vector2s.Count; i++)
         {
             Line line;
@@ -340,22 +338,23 @@ public class CADExport : Singleton<CADExport>
 
     }
     /// <summary>
-    /// Flattens vertices onto XZ for a netDxf Mesh; the triangle indices point into the original
-    /// vertex list, so dropping duplicates can move later vertices to other indices.
+    /// Flattens vertices onto XZ for a netDxf Mesh; vertices that flatten to the same point are
+    /// merged and the face indices are renumbered to the merged list.
     /// </summary>
     public void PCadNew(List<Vector3> vector3so, List<int[]> face)
     {
         List<netDxf.Vector3> vector2s = new List<netDxf.Vector3>();
+        List<int> index = new List<int>();
         foreach (var item in vector3so)
         {
 
-            // The Contains test uses (x,y,z) while the list stores (x,z,0), so the two rarely
-            // match.
-            if (!vector2s.Contains(new netDxf.Vector3(item.x, item.y, item.z)))
+            if (!vector2s.Contains(new netDxf.Vector3(item.x, item.z, 0)))
             {
                 vector2s.Add(new netDxf.Vector3(item.x, item.z, 0));
             }
+            index.Add(vector2s.LastIndexOf(new netDxf.Vector3(item.x, item.z, 0)));
         }
+        foreach (int[] f in face) for (int k = 0; k < f.Length; k++) f[k] = index[f[k]];
         netDxf.Entities.Mesh mesh = new netDxf.Entities.Mesh(vector2s, face);
         mesh.Color = AciColor.Blue;
         entityObj.Add(mesh);

@@ -103,8 +103,7 @@ public class ShareFunction
                 }
                 else
                 {
-                    // Here the vertical gap uses spacing.x, while the branch above uses spacing.y.
-                    float num1 = top + ((i / row) * cellSize.y) + ((i / row) * spacing.x) + cellSize.y;
+                    float num1 = top + ((i / row) * cellSize.y) + ((i / row) * spacing.y) + cellSize.y;
                     gridRect.sizeDelta = new Vector2(cellSize.x * row + spacing.x + left, num1);
                     CommonUtils.SetLog("这里执行了san次????" + cellSize.x * row + "==" + num1);
                 }
@@ -122,7 +121,7 @@ public class ShareFunction
                 else
                 {
 
-                    float num1 = left + ((i / row) * cellSize.x) + ((i / row) * spacing.y) + cellSize.x;
+                    float num1 = left + ((i / row) * cellSize.x) + ((i / row) * spacing.x) + cellSize.x;
                     gridRect.sizeDelta = new Vector2(num1, cellSize.y * row + spacing.y + top);
 
                 }
@@ -333,6 +332,8 @@ public class ShareFunction
         // 临时设置相关相机的targetTexture为rt, 并手动渲染相关相机
         camera.targetTexture = rt;
         camera.Render();
+        camera1.targetTexture = rt;
+        camera1.Render();
 
         // 激活这个rt, 并从中中读取像素。
         RenderTexture.active = rt;
@@ -345,7 +346,7 @@ public class ShareFunction
 
         // 重置相关参数，以使用camera继续在屏幕上显示
         camera.targetTexture = null;
-        camera1 = null;
+        camera1.targetTexture = null;
         RenderTexture.active = prev;
         GameObject.Destroy(rt);
         return screenShot;
@@ -371,20 +372,19 @@ public class ShareFunction
             Color bottom = bottomPixels[i];
             Color top = topPixels[i];
             float origTopAlpha = top.a;
-            // Pure white top pixels are weighted as clear for the bottom's share, so the bottom
-            // shows through them.
+            // Pure white top pixels count as clear, so the bottom shows through them.
             if (top == Color.white)
             {
                 top.a = 0;
+                origTopAlpha = 0;
             }
             float a = 1f - top.a;
             // Source-over blend. Example: top (1,0,0,0.5) over bottom (0,0,1,1) gives newAlpha 1
             // and colour (0.5,0,0.5).
             Color col = top * origTopAlpha + bottom * bottom.a * a;
             float newAlpha = origTopAlpha + a * bottom.a;
-            // If both alphas are 0, newAlpha is 0 and this divide gives NaN or infinity in the
-            // colour channels.
-            col /= newAlpha;
+            // If both alphas are 0, newAlpha is 0 and the colour stays 0.
+            if (newAlpha > 0) col /= newAlpha;
             col.a = newAlpha;
             res[i] = col;
         }

@@ -50,6 +50,8 @@ public class TuZhi
         Singleton<UIManager>.Instance.UIState(false);
 
         Camera tuzhiCamera = CreateTuzhiCamera();
+        // The background is drawn over the plan, so this camera keeps the plan's colours.
+        tuzhiCamera.clearFlags = CameraClearFlags.Depth;
 
    
         GameObject bg = Object.Instantiate(Resources.Load("Prefabs/TuZhiBackGround")) as GameObject;
@@ -60,10 +62,10 @@ public class TuZhi
         Texture2D ba1 = CaptureTwoCamera(camera, tuzhiCamera, new Rect(0, 0, size.x, size.y));
  
         Singleton<UIManager>.Instance.UIState(true);
-        Object.DestroyImmediate(camera);
+        Object.DestroyImmediate(camera.gameObject);
         Object.DestroyImmediate(bg);
 
-        Object.DestroyImmediate(tuzhiCamera);
+        Object.DestroyImmediate(tuzhiCamera.gameObject);
 
         CommonUtils.CADtex = ba1;
 
@@ -85,7 +87,7 @@ public class TuZhi
         // tex only supplies the output width and height; its pixels are not read.
         Texture2D ba1 = ShareFunction.CaptureCamera(camera, new Rect(0, 0, tex.width, tex.height));
         Object.DestroyImmediate(bg);
-        Object.DestroyImmediate(camera);
+        Object.DestroyImmediate(camera.gameObject);
         return ba1;
     }
     /// <summary>
@@ -117,6 +119,7 @@ public class TuZhi
         camera.Render();
       
         camera1.targetTexture = rt;
+        camera1.Render();
         // ReadPixels reads from the active render texture, so rt must be active here. The previous
         // one is restored below.
         RenderTexture.active = rt;
@@ -134,7 +137,7 @@ public class TuZhi
 
         camera.targetTexture = null;
 
-        camera1 = null;
+        camera1.targetTexture = null;
         RenderTexture.active = saveRenderTexture;
         GameObject.Destroy(rt);
        
@@ -174,7 +177,7 @@ public class TuZhi
             // 0.5 + 0.5 * 1 = 1.
             float OutA = Use1 + Use2 * bottomColor.a;
 
-            var Outt =( bottomColor + topColor);
+            var Outt =( bottomColor * Use2 + topColor * Use1);
             Outt.a = OutA;
             finalColors[i] = Outt;
 
@@ -310,10 +313,12 @@ public class TuZhi
         // The scene capture is the bottom layer and the UI capture the top. Both are size.x by
         // size.y, so the size check passes.
         Texture2D ba1 = AlphaBlend(ly, ui);
+        Object.Destroy(ly);
+        Object.Destroy(ui);
         Singleton<UIManager>.Instance.UIState(true);
 
 
-        Object.DestroyImmediate(camera);
+        Object.DestroyImmediate(camera.gameObject);
         CommonUtils.CADtex = ba1;
 
         HouseMng.SetRoomUIActive(bRoomUI);
@@ -347,20 +352,20 @@ public class TuZhi
             
             Color bottomColor = bottomColors[i];
             Color topColor = topColors[i];
-          // The original alpha feeds the output. A white pixel's zeroed alpha only removes the top
-          // weight from Use2.
+          // A white pixel counts as clear, so the bottom shows through it.
           float  alpha = topColor.a;
             if (topColor == Color.white)
             {
                
                 topColor.a = 0;
+                alpha = 0;
             }
             float Use2 = 1 - topColor.a;
             float OutA =alpha+ Use2 * bottomColor.a;
 
-            // Colour is the alpha-weighted mix divided by OutA. For red at alpha 0.5 over opaque
-            // blue, OutA = 1 and the colour is (0.5, 0, 0.5).
-            var Outt = (topColor*alpha + bottomColor * bottomColor.a * Use2) / OutA;
+            // Colour is the alpha-weighted mix divided by OutA (left 0 where OutA is 0). For red at
+            // alpha 0.5 over opaque blue, OutA = 1 and the colour is (0.5, 0, 0.5).
+            var Outt = (topColor*alpha + bottomColor * bottomColor.a * Use2) / (OutA > 0 ? OutA : 1);
             Outt.a = OutA;
             finalColors[i] = Outt;
 

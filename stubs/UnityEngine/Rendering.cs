@@ -60,11 +60,11 @@ namespace UnityEngine
             return new Ray(transform.position, near - transform.position);
         }
 
-        // Not a renderer: fills the target with the background colour.
+        // Not a renderer: fills the target with the background colour (a Depth camera keeps the colours).
         public void Render()
         {
             RenderTexture rt = targetTexture;
-            if (rt == null) return;
+            if (rt == null || clearFlags == CameraClearFlags.Depth) return;
             Color c = backgroundColor;
             var px = rt.Pixels;
             for (int i = 0; i < px.Length; i++) px[i] = c;

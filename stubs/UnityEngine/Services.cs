@@ -89,7 +89,7 @@ namespace UnityEngine
     [Flags]
     public enum EventModifiers { None = 0, Shift = 1 }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
     public enum LightType { Spot, Directional, Point, Area, Rectangle = Area }
     public enum LightShadows { None, Hard, Soft }
     public enum PrimitiveType { Cube, Plane }

@@ -103,10 +103,11 @@ public class CadTests : AppTest, IDisposable
     static void Call(object o, string method) => o.GetType().GetMethod(method, Type.EmptyTypes).Invoke(o, null);
     static IEnumerable<object> Controls(object c) => ((IEnumerable)Get(c, "Controls")).Cast<object>().SelectMany(k => new[] { k }.Concat(Controls(k)));
 
-    // Reads the file with Debian's ezdxf: first line the audit's error count, then "TYPE COLOUR detail" per entity.
+    // Reads the file with Debian's ezdxf: first line the audit's error count, then "TYPE COLOUR detail" per entity
+    // (a 3DFACE's detail is its first three corners).
     static string[] ReadDxf(string file)
     {
-        const string py = "import sys\nfrom ezdxf import recover\ndoc,aud=recover.readfile(sys.argv[1])\nprint(len(aud.errors))\nfor e in doc.modelspace():\n t=e.dxftype(); d=e.dxf\n x=d.text if t=='TEXT' else ('%g %.2f'%(d.angle,e.get_measurement()) if t=='DIMENSION' else ('%g,%g %g,%g'%(d.start[0],d.start[1],d.end[0],d.end[1]) if t=='LINE' else ''))\n print(t,d.get('color',256),x)\n";
+        const string py = "import sys\nfrom ezdxf import recover\ndoc,aud=recover.readfile(sys.argv[1])\nprint(len(aud.errors))\nfor e in doc.modelspace():\n t=e.dxftype(); d=e.dxf\n x=d.text if t=='TEXT' else ('%g %.2f'%(d.angle,e.get_measurement()) if t=='DIMENSION' else ('%g,%g %g,%g'%(d.start[0],d.start[1],d.end[0],d.end[1]) if t=='LINE' else (' '.join('%g,%g'%(p[0],p[1]) for p in (d.vtx0,d.vtx1,d.vtx2)) if t=='3DFACE' else '')))\n print(t,d.get('color',256),x)\n";
         string script = file + ".py";
         File.WriteAllText(script, py);
         var psi = new ProcessStartInfo("/usr/bin/python3", $"\"{script}\" \"{file}\"") { UseShellExecute = false, RedirectStandardOutput = true, StandardOutputEncoding = System.Text.Encoding.UTF8 };
@@ -146,9 +147,16 @@ public class CadTests : AppTest, IDisposable
     [Fact]
     public void ExportWritesPlanDxfAtChosenPath()
     {
+        var cube = GameObject.FindGameObjectsWithTag("model")[0].transform;
+        cube.position = V(1, 0.5f, 1); cube.eulerAngles = V(0, 90, 0); cube.localScale = V(2, 1, 1);
         var dxf = ReadDxf(Export(CADExport.Instance.Export, Path.Combine(dir, "plan.dxf")));
         Assert.Equal("0", dxf[0]);
-        Assert.True(Count(dxf, "3DFACE 5") > 0); // the model's mesh
+        // the model's mesh: one face per triangle, where the cube stands (x 0.5..1.5, z 0..2); top and bottom cover 1 x 2 each
+        var faces = dxf.Where(l => l.StartsWith("3DFACE 5 ")).Select(l => l.Split(' ').Skip(2).Select(c => c.Split(',').Select(double.Parse).ToArray()).ToArray()).ToList();
+        Assert.Equal(12, faces.Count);
+        var all = faces.SelectMany(f => f).ToList();
+        Assert.Equal((0.5, 1.5, 0.0, 2.0), (Math.Round(all.Min(c => c[0]), 3), Math.Round(all.Max(c => c[0]), 3), Math.Round(all.Min(c => c[1]), 3), Math.Round(all.Max(c => c[1]), 3)));
+        Assert.Equal(4, faces.Sum(f => Math.Abs((f[1][0] - f[0][0]) * (f[2][1] - f[0][1]) - (f[2][0] - f[0][0]) * (f[1][1] - f[0][1])) / 2), 3);
         Assert.Equal(4, Count(dxf, "LINE 7 "));  // frame
         Assert.Equal(9, Count(dxf, "LINE 5 ")); // inner border, divider, two table rows
         Assert.Equal(new[] { "沙发", "1001", "Table", "1002" }, dxf.Where(l => l.StartsWith("TEXT")).Select(l => l.Split(new[] { ' ' }, 3)[2]));
@@ -161,6 +169,7 @@ public class CadTests : AppTest, IDisposable
         CADExport.cenX = 100;
         Export(CADExport.Instance.Export, null);
         Assert.Empty(Directory.GetFiles(dir));
+        Assert.False(Singleton<UIManager>.Instance.panels.ContainsKey("UICommonTips")); // no "导出成功"
         Assert.Equal(0, CADExport.cenX);
         var dxf = ReadDxf(Export(CADExport.Instance.Export, Path.Combine(dir, "again.dxf")));
         Assert.Equal(4, Count(dxf, "LINE 7 "));
@@ -177,7 +186,7 @@ public class CadTests : AppTest, IDisposable
         Assert.Contains("LINE 256 0,50 4,50", dxf); // floor outline, 50 up
         Assert.Contains("LINE 256 100,0 103,0", dxf); // second wall's elevation starts at x = 100
         var dims = dxf.Where(l => l.StartsWith("DIMENSION")).Select(l => l.Split(' ')[2] + " " + l.Split(' ')[3]).ToList();
-        Assert.Equal(21, dims.Count);
+        Assert.Equal(20, dims.Count); // 4 per wall, 4 for the floor outline
         Assert.Contains("180 4.00", dims); Assert.Contains("270 3.00", dims); Assert.Contains("0 4.00", dims); Assert.Contains("90 2.80", dims);
     }
 
@@ -212,14 +221,26 @@ public class CadTests : AppTest, IDisposable
     {
         var bottom = Tex(new Color(0, 0, 1, 1), new Color(0, 0, 1, 1));
         var top = Tex(new Color(1, 0, 0, 0.5f), Color.white);
-        var a = TuZhi.AlphaBlend(bottom, top);
-        Assert.Equal(new Color(0.5f, 0, 0.5f, 1), a.GetPixels()[0]);
-        Assert.Equal((0.5f, 0.5f, 1f), (a.GetPixels()[1].r, a.GetPixels()[1].g, a.GetPixels()[1].b));
-        Assert.Equal(new Color(1, 0, 1, 1), TuZhi.MergeTexture(bottom, top).GetPixels()[0]);
+        foreach (var a in new[] { TuZhi.AlphaBlend(bottom, top), ShareFunction.AlphaBlend(bottom, top) })
+        {
+            Assert.Equal(new Color(0.5f, 0, 0.5f, 1), a.GetPixels()[0]);
+            Assert.Equal(new Color(0, 0, 1, 1), a.GetPixels()[1]); // white is clear: the bottom shows through
+        }
+        Assert.Equal(new Color(0.5f, 0, 0.5f, 1), TuZhi.MergeTexture(bottom, top).GetPixels()[0]);
         Assert.Same(bottom, TuZhi.AlphaBlend(bottom, null));
         Assert.Same(bottom, TuZhi.MergeTexture(bottom, null));
         Assert.Throws<InvalidOperationException>(() => TuZhi.AlphaBlend(bottom, Tex(Color.red)));
         Assert.Throws<InvalidOperationException>(() => TuZhi.MergeTexture(bottom, Tex(Color.red)));
+    }
+
+    [Fact]
+    public void CaptureTwoCameraRendersBothCameras()
+    {
+        Camera Cam(Color c) { var cam = new GameObject("cam").AddComponent<Camera>(); cam.clearFlags = CameraClearFlags.SolidColor; cam.backgroundColor = c; return cam; }
+        Camera red = Cam(Color.red), blue = Cam(new Color(0, 0, 1, 1));
+        foreach (var shot in new[] { TuZhi.CaptureTwoCamera(red, blue, new Rect(0, 0, 4, 3)), ShareFunction.CaptureTwoCamera(red, blue, new Rect(0, 0, 4, 3)) })
+            Assert.Equal(new Color(0, 0, 1, 1), shot.GetPixels()[0]); // the second camera drew last
+        Assert.Null(blue.targetTexture);
     }
 
     [Fact]
