@@ -54,4 +54,7 @@ public abstract class AppTest
 
     // The back end answers on its own thread: frames at a few ms each.
     protected static bool Wait(Func<bool> done, int frames = 1000) => RunUntil(() => { System.Threading.Thread.Sleep(5); return done(); }, frames);
+
+    // Runs a coroutine, then after() once it has ended.
+    protected static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, Action after) { yield return routine; after(); }
 }

@@ -310,12 +310,6 @@ public class CatalogueTests : AppTest
         Assert.Empty(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
     }
 
-    static System.Collections.IEnumerator Then(System.Collections.IEnumerator job, Action done)
-    {
-        yield return job;
-        done();
-    }
-
     [Fact]
     public void J27_PanelsOpenWithTheirDataAndClose_ProductPictureIsShown()
     {

@@ -250,7 +250,6 @@ public class RenderTests : AppTest
         return it.Current;
     }
 
-    static IEnumerator Then(IEnumerator e, Action a) { yield return e; a(); }
     static string[] Nodes(BocsCyclesMaterial m) => (string[])typeof(BocsCyclesMaterial).GetField("_nodes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m);
 
     [Fact]

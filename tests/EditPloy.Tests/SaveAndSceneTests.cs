@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -48,8 +47,6 @@ public class SaveAndSceneTests : AppTest, IDisposable
         Assert.False(LoginSucces.Saved);
         Assert.True(Wait(() => done));
     }
-
-    static IEnumerator Then(IEnumerator routine, Action after) { yield return routine; after(); }
 
     static JsonData Plan(string id) => JsonMapper.ToObject(AppFixture.Get("http://127.0.0.1:5080/records/plans/" + id))["data"];
 
