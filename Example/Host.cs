@@ -24,8 +24,8 @@ public static class Host
     // What the app's Unity scene holds that the scripts look up.
     public static void BuildScene()
     {
-        Application.dataPath = Path.Combine(Root, "001_EditPloy");
-        Application.streamingAssetsPath = Path.Combine(Root, "001_EditPloy", "StreamingAssets");
+        Application.dataPath = Path.Combine(Root, "EditPloy");
+        Application.streamingAssetsPath = Path.Combine(Root, "EditPloy", "StreamingAssets");
         Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "EditPloy");
         Directory.CreateDirectory(Application.persistentDataPath);
 
