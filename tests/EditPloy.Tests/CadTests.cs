@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 using Point = AnalyticGeometry2D.Point;
 
-// J18 (CAD data, DXF export) and J19 (plan pictures, their save dialog) on one 4 x 3 room.
+// CAD data and DXF export, and plan pictures with their save dialog, on one 4 x 3 room.
 public class CadTests : AppTest, IDisposable
 {
     static readonly Point Key = new Point(0, 0);

@@ -10,7 +10,7 @@ using UnityStandIn;
 using Xunit;
 using Tool = OverrideModelToolPlaneController;
 
-// J5 catalogue models, J6 tiles, J7 closets, J8 doors/windows, J9 download by URL, J10 packages, J27 panels and product pictures.
+// Catalogue models, tiles, closets, doors and windows, download by URL, packages, panels and product pictures.
 public class CatalogueTests : AppTest
 {
     readonly string token = "cat-" + Guid.NewGuid().ToString("N");
@@ -62,7 +62,7 @@ public class CatalogueTests : AppTest
     }
 
     [Fact]
-    public void J5_PressOnACatalogueButtonPlacesTheModel()
+    public void PressOnACatalogueButtonPlacesTheModel()
     {
         CommInter.OnOpenWindow(EnumList.PanelName.UICommSliderPanel, new UICommSliderPanelData(EnumList.CommIngType.none, 0, 1, null));
         SystemEvt.StartCoroutineAction(FunctionInterFace.RefreshSpeciesList("11"));
@@ -98,7 +98,7 @@ public class CatalogueTests : AppTest
     }
 
     [Fact]
-    public void J5_ReplaceModePutsTheNewModelInTheSelectedOnesPlace()
+    public void ReplaceModePutsTheNewModelInTheSelectedOnesPlace()
     {
         GameObject old = Load("1001");
         Drop();
@@ -121,7 +121,7 @@ public class CatalogueTests : AppTest
     }
 
     [Fact]
-    public void J5_RestorePutsTheModelAtItsSavedTransformWithoutABar()
+    public void RestorePutsTheModelAtItsSavedTransformWithoutABar()
     {
         int waited = UIWaitFor.m_currNum;
         var saved = new GoodData { position = new Vector3(1, 0.3f, 2), angle = new Vector3(0, 90, 0), scale = new Vector3(1, 2, 1), groupid = "" };
@@ -140,7 +140,7 @@ public class CatalogueTests : AppTest
     [InlineData("9999", false)]
     [InlineData("R75RRIRTVXEV", false)]
     [InlineData("1001", true)]
-    public void J5_AnItemThatIsNotPlacedStillReleasesTheDownload(string id, bool topView)
+    public void AnItemThatIsNotPlacedStillReleasesTheDownload(string id, bool topView)
     {
         if (topView) EnumList.viewMode = EnumList.ViewType.Top;
         Host.Click(Button(id));
@@ -157,7 +157,7 @@ public class CatalogueTests : AppTest
     // Model, closet layout and tile picture missing on the back end: no bar stays and each loader's
     // callback (StopDown in LoadGood) still runs.
     [Fact]
-    public void J5_AFailedDownloadRemovesTheBarAndRunsTheCallback()
+    public void AFailedDownloadRemovesTheBarAndRunsTheCallback()
     {
         int called = 0;
         JsonData model = Item("1001"), closet = Item("1003"), tile = Item("1002");
@@ -173,7 +173,7 @@ public class CatalogueTests : AppTest
     }
 
     [Fact]
-    public void J6_TileTextureIsDispatchedToListenersAndRestoredOnASurface()
+    public void TileTextureIsDispatchedToListenersAndRestoredOnASurface()
     {
         MessageDef.IsCommTexture got = null;
         Action<MessageDef.IsCommTexture> listener = m => got = m;
@@ -201,11 +201,11 @@ public class CatalogueTests : AppTest
         Assert.Equal(ShaderType.Marble_305, floor.GetComponent<MeshShaderType>().shaderType[0]);
     }
 
-    // Started by a DownDIYBtn press (J9), which loads the item like any catalogue press.
+    // Started by a DownDIYBtn press, which loads the item like any catalogue press.
     [Theory]
     [InlineData("1003", EnumList.PayProjec.YiGui, "ROOT/YiGui/衣柜", 4, 1.2f, 2f)]
     [InlineData("1004", EnumList.PayProjec.ChuGui, "ROOT/ChuGui/地柜", 2, 0.8f, 0.8f)]
-    public void J7_ClosetIsBuiltFromItsLayoutUnderItsProjectRoot(string id, EnumList.PayProjec project, string path, int parts, float width, float height)
+    public void ClosetIsBuiltFromItsLayoutUnderItsProjectRoot(string id, EnumList.PayProjec project, string path, int parts, float width, float height)
     {
         EnumList.payProject = project;
         Host.Click(new GameObject(id).AddComponent<DownDIYBtn>().name);
@@ -221,7 +221,7 @@ public class CatalogueTests : AppTest
     }
 
     [Fact]
-    public void J8_DoorsAndWindowsAreCreatedPerKind_UIVisibleTogglesTheirSymbols()
+    public void DoorsAndWindowsAreCreatedPerKind_UIVisibleTogglesTheirSymbols()
     {
         Singleton<DWManager>.Instance.UI_Visible(true);
         string[] ids = { "1101", "1102", "1103", "1104", "1105", "1106" };
@@ -252,7 +252,7 @@ public class CatalogueTests : AppTest
     }
 
     [Fact]
-    public void J9_LoadModelHandsTheObjectAndDataToTheCallbackOnlyForAModelRecord()
+    public void LoadModelHandsTheObjectAndDataToTheCallbackOnlyForAModelRecord()
     {
         int others = 0;
         AssetDownloadMgr.LoadModel(IUrl._instance.goods_info + "&goods_id=9999", (go, d) => others++, null);
@@ -271,7 +271,7 @@ public class CatalogueTests : AppTest
     }
 
     [Fact]
-    public void J10_PackageIsUnpackedUnderOBJWithoutTheEscapingEntry()
+    public void PackageIsUnpackedUnderOBJWithoutTheEscapingEntry()
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "cat-" + Guid.NewGuid().ToString("N"));
         var mgr = DownloadUnZipManager.Instance;
@@ -311,7 +311,7 @@ public class CatalogueTests : AppTest
     }
 
     [Fact]
-    public void J27_PanelsOpenWithTheirDataAndClose_ProductPictureIsShown()
+    public void PanelsOpenWithTheirDataAndClose_ProductPictureIsShown()
     {
         var data = new UIPropertyData("1001", "方凳", null, null);
         CommInter.OnOpenWindow(EnumList.PanelName.UIProperty, data);

@@ -5,7 +5,7 @@ using UnityStandIn;
 using Xunit;
 using Zenrovik.EditPloy;
 
-// J3 push/pull and J4 bevel, driven through the tools' own handlers on a unit cube.
+// Push/pull and bevel, driven through the tools' own handlers on a unit cube.
 public class MeshToolTests : AppTest
 {
     static SimplePolygon Face(params float[] c)

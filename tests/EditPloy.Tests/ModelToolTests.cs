@@ -6,7 +6,7 @@ using UnityStandIn;
 using Xunit;
 using Tool = OverrideModelToolPlaneController;
 
-// J11 model tools and context menu, J12 undo/redo, J13 cleaning the scene, on models placed from the catalogue (item 1001).
+// Model tools and context menu, undo/redo and cleaning the scene, on models placed from the catalogue (item 1001).
 public class ModelToolTests : AppTest
 {
     public ModelToolTests()

@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J14 render panel, J15 render run, J16 material config to render nodes, J17 light layout.
+// Render panel, render run, material config to render nodes, light layout.
 public class RenderTests : AppTest
 {
     public RenderTests()

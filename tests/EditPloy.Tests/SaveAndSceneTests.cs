@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
-// J20 save, J21 sign-out, J22 house, J23 structures, J24 render marker, J25 input, J26 formulas, J28 helpers.
+// Save, sign-out, house, structures, render marker, input, formulas and helpers.
 public class SaveAndSceneTests : AppTest, IDisposable
 {
     static string SaveFile => Path.Combine(Application.dataPath, "save_forNow.json");
@@ -63,7 +63,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     static void AddRoom() => DrawHouseUnit.Instance.regions.Add(new List<Point> { new Point(0, 0), new Point(4, 0), new Point(4, 3), new Point(0, 3) });
 
     [Fact]
-    public void J20_NewPlanSaveDeliversTheFormAndTakesTheId()
+    public void NewPlanSaveDeliversTheFormAndTakesTheId()
     {
         PlaneUIMgr.BaseInfo = new PlaneUIMgr.PlaneBaseInfo { UserName = "li", telphone = "138", fengge = "modern", houseType = "3室" };
         CommonUtils.CADtex = new Texture2D(2, 2);
@@ -84,7 +84,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J20_EditKeepsTheIdAndFailuresChangeNothing()
+    public void EditKeepsTheIdAndFailuresChangeNothing()
     {
         PlaneUIMgr.BaseInfo.planeName = "A";
         Save(false);
@@ -122,7 +122,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J21_QuitSignsOutWithTheTokenBeforeExit()
+    public void QuitSignsOutWithTheTokenBeforeExit()
     {
         string token = "quit-" + Guid.NewGuid().ToString("N");
         string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Example.exe");
@@ -139,7 +139,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J22_HouseLayersAreMadeOnDemandAndAgainAfterClear()
+    public void HouseLayersAreMadeOnDemandAndAgainAfterClear()
     {
         Assert.Same(HouseMng.Root, HouseMng.Draft2D.parent);
         Assert.Same(HouseMng.Root, HouseMng.HouseFL.parent);
@@ -151,7 +151,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J22_RoomLabelsRoofAndNames()
+    public void RoomLabelsRoofAndNames()
     {
         var p = new Point(0, 0);
         HouseMng.RoofVisible(true);
@@ -195,7 +195,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J23_StructureButtonsMakeStructuresIn2D()
+    public void StructureButtonsMakeStructuresIn2D()
     {
         ViewState.OnViewState(EnumList.ViewType.Free);
         string[] names = { "zhuzi", "hengliang", "ditai", "hole" };
@@ -224,7 +224,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J23_HandlesSitAtTheEndsAndResizeAlongX()
+    public void HandlesSitAtTheEndsAndResizeAlongX()
     {
         Camera.main.transform.position = new Vector3(0, 20, 0);
         Camera.main.transform.eulerAngles = new Vector3(90, 0, 0);
@@ -255,7 +255,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J24_RenderMarkerFollowsDropsDragsAndTurns()
+    public void RenderMarkerFollowsDropsDragsAndTurns()
     {
         AddRoom();
         Assert.True(XuanRanPanel.InitialRender());
@@ -300,7 +300,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J25_InputEventsFireEachFrame()
+    public void InputEventsFireEachFrame()
     {
         var log = new List<string>();
         foreach (var n in new[] { "LeftMouseBtnDown", "LeftMouseBtnUp", "DoubleClick", "OnMouseMove", "OnMouseDrag", "Key_Delete_Down", "Key_ESC_Down", "ReturnDown", "KeypadEnterDown" })
@@ -328,7 +328,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J25_CursorAppliedAndDroppedOverUI()
+    public void CursorAppliedAndDroppedOverUI()
     {
         CursorCtr.Apply(EnumList.CursorStyle.Draw, 3, 4);
         Assert.Equal("m_draw", Cursor.current.name);
@@ -344,7 +344,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J26_FormulaParametersAndWordsConverted()
+    public void FormulaParametersAndWordsConverted()
     {
         CalculatorFunction.CalculatorParamDataList.Clear();
         CalculatorFunction.replaceStrList.Clear();
@@ -358,7 +358,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J28_ModelHelpersRecentreAndMergeMeshes()
+    public void ModelHelpersRecentreAndMergeMeshes()
     {
         var root = new GameObject("model");
         var mat = new Material(Shader.Find("Standard")) { name = "wood" };
@@ -383,7 +383,7 @@ public class SaveAndSceneTests : AppTest, IDisposable
     }
 
     [Fact]
-    public void J28_LayersMasksAndSharedRules()
+    public void LayersMasksAndSharedRules()
     {
         Assert.Equal((int)EnumList.Layer.JieGou, LyMgr.L_JieGou);
         Assert.Equal(0, LyMgr.Mask_2D & (1 << LyMgr.L_RoofLayer));

@@ -49,7 +49,7 @@ public class ImageTests
         TextureType = type
     };
 
-    [Theory] // J1
+    [Theory]
     [InlineData(false, 0)]
     [InlineData(true, 8)]
     public void LoadRaw_DecodesPngAndJpegToRgba(bool jpeg, int tolerance)
@@ -76,7 +76,7 @@ public class ImageTests
         Assert.Same(old, img.Data);
     }
 
-    [Fact] // J2
+    [Fact]
     public void ProcessMaterialTexture_DecodedNormalMapIsSwappedAndHandedOn()
     {
         var img = new ImageData();
