@@ -58,11 +58,10 @@ public class OverrideModelToolPlaneController
     {
         // Replaces the shared holder rather than editing it, so each selection starts from a fresh
         // ProductTool.
-        ProductTool _pTool = new ProductTool
+        instance.pTool = new ProductTool
         {
             current = obj
         };
-        instance.pTool = _pTool;
     }
 
     #region 公共方法
@@ -100,13 +99,13 @@ public class OverrideModelToolPlaneController
             _pTool.current.transform.Find("rayParent").gameObject.SetActive(false);
         }
 
-        GameObject obj_Cupy = GameObject.Instantiate(_pTool.current);
-        obj_Cupy.transform.SetParent(_pTool.current.transform.parent);
-        obj_Cupy.transform.position = _pTool.current.transform.position;
-        obj_Cupy.transform.localScale = _pTool.current.transform.localScale;
-        obj_Cupy.tag = _pTool.current.tag;
-        obj_Cupy.layer = _pTool.current.layer;
-        CopyFollowMouse follow = obj_Cupy.AddComponent<CopyFollowMouse>();
+        GameObject copy = GameObject.Instantiate(_pTool.current);
+        copy.transform.SetParent(_pTool.current.transform.parent);
+        copy.transform.position = _pTool.current.transform.position;
+        copy.transform.localScale = _pTool.current.transform.localScale;
+        copy.tag = _pTool.current.tag;
+        copy.layer = _pTool.current.layer;
+        CopyFollowMouse follow = copy.AddComponent<CopyFollowMouse>();
         follow.ReferenceHight = _pTool.current.transform.position.y;
         follow.ori = _pTool.current;
 
@@ -121,39 +120,39 @@ public class OverrideModelToolPlaneController
             {
                 // Name format is GUID&id plus "FZ", so each copy gets a unique name while keeping
                 // the source id.
-                obj_Cupy.transform.GetChild(i).name = ShareFunction.GetGUID() + "&" +
-                                                      _pTool.current.transform.GetChild(i)
-                                                          .GetComponent<ModelInfo>()
-                                                          .info.json["id"] + "FZ";
-                obj_Cupy.transform.GetChild(i).GetComponent<ModelInfo>().info =
+                copy.transform.GetChild(i).name = ShareFunction.GetGUID() + "&" +
+                                                  _pTool.current.transform.GetChild(i)
+                                                      .GetComponent<ModelInfo>()
+                                                      .info.json["id"] + "FZ";
+                copy.transform.GetChild(i).GetComponent<ModelInfo>().info =
                     _pTool.current.transform.GetChild(i).GetComponent<ModelInfo>().info;
-                obj_Cupy.transform.GetChild(i).GetComponent<ModeOriInfo>().modelOriData =
+                copy.transform.GetChild(i).GetComponent<ModeOriInfo>().modelOriData =
                     _pTool.current.transform.GetChild(i).GetComponent<ModeOriInfo>().modelOriData;
 
                 BuildAsset.countDic[_pTool.current.transform.GetChild(i).GetComponent<ModelInfo>().info.json["id"]
                     .ToString()] += 1;
-                obj_Cupy.transform.GetChild(i).GetComponent<ModelSelect>().json =
+                copy.transform.GetChild(i).GetComponent<ModelSelect>().json =
                     _pTool.current.transform.GetChild(i).GetComponent<ModelSelect>().json;
             }
         }
         else //普通物体
         {
-            obj_Cupy.name =
+            copy.name =
                 ShareFunction.GetGUID() + "&" + _pTool.current.GetComponent<ModelInfo>().info.json["id"] + "FZ";
-            obj_Cupy.GetComponent<ModelInfo>().info = _pTool.current.GetComponent<ModelInfo>().info;
-            obj_Cupy.GetComponent<ModeOriInfo>().modelOriData = _pTool.current.GetComponent<ModeOriInfo>().modelOriData;
+            copy.GetComponent<ModelInfo>().info = _pTool.current.GetComponent<ModelInfo>().info;
+            copy.GetComponent<ModeOriInfo>().modelOriData = _pTool.current.GetComponent<ModeOriInfo>().modelOriData;
             BuildAsset.countDic[_pTool.current.GetComponent<ModelInfo>().info.json["id"].ToString()] += 1;
 
-            obj_Cupy.GetComponent<ModelSelect>().json = _pTool.current.GetComponent<ModelSelect>().json;
+            copy.GetComponent<ModelSelect>().json = _pTool.current.GetComponent<ModelSelect>().json;
         }
 
         // Registered before the undo record, so undo of the add can find the copy in the model
         // list.
-        DataMgr.AllModelInfoList.Add(obj_Cupy);
+        DataMgr.AllModelInfoList.Add(copy);
 
         #region 撤销
 
-        var record = obj_Cupy.GetComponent<TuoDongRecord>();
+        var record = copy.GetComponent<TuoDongRecord>();
         if (record)
         {
             // Origin position, angle and scale are captured first so the Add undo entry restores
@@ -198,9 +197,9 @@ public class OverrideModelToolPlaneController
 
     static void XuanZhuan()
     {
-        Vector3 rote = _pTool.current.transform.eulerAngles;
+        Vector3 angles = _pTool.current.transform.eulerAngles;
         // Each call adds 90 degrees around y; four calls return to the start angle.
-        _pTool.current.transform.eulerAngles = new Vector3(rote.x, rote.y + 90, rote.z);
+        _pTool.current.transform.eulerAngles = new Vector3(angles.x, angles.y + 90, angles.z);
         TuoDongRecord record = _pTool.current.GetComponent<TuoDongRecord>();
         // Models inside a combination skip per-model undo, since the combination records its own.
         if (record != null && !record.IsCommbinary)
@@ -237,10 +236,10 @@ public class OverrideModelToolPlaneController
             // combined undo entry sees them all.
             for (int i = 0; i < DataMgr.GroupGos[keyStr].Count; i++)
             {
-                TuoDongRecord _record = DataMgr.GroupGos[keyStr][i].GetComponent<TuoDongRecord>();
-                if (_record)
+                TuoDongRecord record = DataMgr.GroupGos[keyStr][i].GetComponent<TuoDongRecord>();
+                if (record)
                 {
-                    var redodata = _record.AddModelUndoRedo();
+                    var redodata = record.AddModelUndoRedo();
                     modelList.Add(redodata);
                 }
             }
@@ -456,14 +455,14 @@ public class OverrideModelToolPlaneController
         float posx = 0;
         float posy = 0;
         float posz = 0;
-        List<Vector3> list = new List<Vector3>();
+        List<Vector3> positions = new List<Vector3>();
         GameObject Parent = new GameObject("Parent");
         Parent.AddComponent<MeshCollider>();
         // Colliders and floor dragging are turned off on members so only the group parent takes
         // input.
         for (int i = 0; i < objs.Count; i++)
         {
-            list.Add(objs[i].transform.position);
+            positions.Add(objs[i].transform.position);
             objs[i].GetComponent<MeshCollider>().enabled = false;
             objs[i].GetComponent<BoxCollider>().enabled = false;
             objs[i].GetComponent<TuoDongFloor>().enabled = false;
@@ -482,9 +481,9 @@ public class OverrideModelToolPlaneController
         Parent.transform.position = new Vector3(posx / Parent.transform.childCount,
             posy / Parent.transform.childCount, posz / Parent.transform.childCount);
         // Moving the parent drags its children, so their saved world positions are put back.
-        for (int j = 0; j < list.Count; j++)
+        for (int j = 0; j < positions.Count; j++)
         {
-            Parent.transform.GetChild(j).position = list[j];
+            Parent.transform.GetChild(j).position = positions[j];
         }
 
 
