@@ -39,11 +39,11 @@ public class CollectCommandManager
             while (currRevokeNode != linkedListCommand.Last)
             {
                 //就先将最后一个节点移除
-                BaseCommand node2 = linkedListCommand.Last.Value;
+                BaseCommand removedCommand = linkedListCommand.Last.Value;
                 // After an undo, the commands past currRevokeNode are redo steps. A new command
                 // discards them from the tail.
                 linkedListCommand.RemoveLast();
-                CommandEvent.InvokeRemoveLinkEvent(node2);
+                CommandEvent.InvokeRemoveLinkEvent(removedCommand);
             }
         }
         //否则则清空所有的命令节点
@@ -62,9 +62,9 @@ public class CollectCommandManager
             // count 18 it removes three.
             for (int i = 0; i < (count - maxCommandCout) + 1; i++)
             {
-                BaseCommand node2 = linkedListCommand.First.Value;
+                BaseCommand removedCommand = linkedListCommand.First.Value;
                 linkedListCommand.RemoveFirst();
-                CommandEvent.InvokeRemoveLinkEvent(node2);
+                CommandEvent.InvokeRemoveLinkEvent(removedCommand);
             }
         }
 
