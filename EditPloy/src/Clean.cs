@@ -78,8 +78,8 @@ public class Clean
         {
             // GetComponentsInChildren without true skips inactive objects, so only active groups
             // are deleted.
-            var sggl_groups = DownAssetController.GroupModel.transform.GetComponentsInChildren<TuoDongFloorGroup>();
-            foreach (var item in sggl_groups)
+            var groups = DownAssetController.GroupModel.transform.GetComponentsInChildren<TuoDongFloorGroup>();
+            foreach (var item in groups)
             {
                 item.ReDelete();
             }
@@ -87,23 +87,23 @@ public class Clean
         // 遍历模型模式下的模拟点
         if (DownAssetController.Model != null)
         {
-            ModelInfo[] hold_mats = DownAssetController.Model.transform.GetComponentsInChildren<ModelInfo>();
+            ModelInfo[] modelInfos = DownAssetController.Model.transform.GetComponentsInChildren<ModelInfo>();
             List<ModelUndoRedo> undos = new List<ModelUndoRedo>();
-            for (int i = 0; i < hold_mats.Length; i++)
+            for (int i = 0; i < modelInfos.Length; i++)
             {
                 // Inactive models are treated as already deleted and are skipped.
-                if (hold_mats[i].gameObject.activeSelf)
+                if (modelInfos[i].gameObject.activeSelf)
                 {
                     // Undo data must be captured before ReDelete changes the model.
-                    if (hold_mats[i].GetComponent<TuoDongRecord>() != null)
+                    if (modelInfos[i].GetComponent<TuoDongRecord>() != null)
                     {
                         //记录撤销回退删除时的相关参数
-                        ModelUndoRedo undoRedo = hold_mats[i].GetComponent<TuoDongRecord>().AddModelUndoRedo();
+                        ModelUndoRedo undoRedo = modelInfos[i].GetComponent<TuoDongRecord>().AddModelUndoRedo();
                         undos.Add(undoRedo);
                     }
                     // Assumes every active ModelInfo also has a ModelSelect. Otherwise this line
                     // throws.
-                    hold_mats[i].GetComponent<ModelSelect>().ReDelete();
+                    modelInfos[i].GetComponent<ModelSelect>().ReDelete();
                 }
             }
             // With no recordable models, no empty command is pushed.
