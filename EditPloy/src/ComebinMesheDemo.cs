@@ -84,10 +84,10 @@ public class ComebinMesheDemo : MonoBehaviour {
         Combine.transform.localScale = Vector3.one;
         Combine.transform.localPosition = Vector3.zero;
 
-        int num = 0;
+        int groupCount = 0;
         foreach (var item in materialDictionary)
         {
-            num++;
+            groupCount++;
             GameObject obj = new GameObject(item.Key);
             obj.transform.parent = Combine.transform;
             obj.transform.localPosition = Vector3.zero;
@@ -95,12 +95,11 @@ public class ComebinMesheDemo : MonoBehaviour {
             filter.mesh = new Mesh();
             if (combineList.ContainsKey(item.Key))
             {
-                string key = item.Key;
                 try
                 {
                     // A failed merge is only printed. The object still gets a renderer, with an
                     // empty or partial mesh.
-                    filter.mesh.CombineMeshes(combineList[key].ToArray());
+                    filter.mesh.CombineMeshes(combineList[item.Key].ToArray());
                 }
                 catch (System.Exception e)
                 {
@@ -118,7 +117,7 @@ public class ComebinMesheDemo : MonoBehaviour {
                     if (Combine.transform.Find("Default-Material (Instance)"))
                     {
                         Destroy(Combine.transform.Find("Default-Material (Instance)").gameObject);
-                        num--;
+                        groupCount--;
                     }
                 }
                 else
