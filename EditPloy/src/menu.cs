@@ -59,13 +59,13 @@ public class menu : MonoBehaviour
         }
         // The clone keeps the source's parent, world position, scale, tag and layer, so it lands
         // exactly on the original.
-        GameObject obj = Instantiate(OverrideModelToolPlaneController.yigui);
-        obj.transform.SetParent(OverrideModelToolPlaneController.yigui.transform.parent);
-        obj.transform.position = OverrideModelToolPlaneController.yigui.transform.position;
-        obj.transform.localScale = OverrideModelToolPlaneController.yigui.transform.localScale;
-        obj.tag = OverrideModelToolPlaneController.yigui.tag;
-        obj.layer = OverrideModelToolPlaneController.yigui.layer;
-        obj.GetComponent<ModelSelect>().modelData = OverrideModelToolPlaneController.yigui.GetComponent<ModelSelect>().modelData;
+        GameObject copy = Instantiate(OverrideModelToolPlaneController.yigui);
+        copy.transform.SetParent(OverrideModelToolPlaneController.yigui.transform.parent);
+        copy.transform.position = OverrideModelToolPlaneController.yigui.transform.position;
+        copy.transform.localScale = OverrideModelToolPlaneController.yigui.transform.localScale;
+        copy.tag = OverrideModelToolPlaneController.yigui.tag;
+        copy.layer = OverrideModelToolPlaneController.yigui.layer;
+        copy.GetComponent<ModelSelect>().modelData = OverrideModelToolPlaneController.yigui.GetComponent<ModelSelect>().modelData;
 
     }
     public void Click(string name)
