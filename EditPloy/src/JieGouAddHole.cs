@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class JieGouAddHole
 {
-    public static void VisibleCtr(bool bl)
+    public static void VisibleCtr(bool visible)
     {
         if (DragRectMgr.BoundList != null)
         {
@@ -11,7 +11,7 @@ public class JieGouAddHole
                 // The implicit bool skips entries whose objects have already been destroyed.
                 if (DragRectMgr.BoundList[i] == true)
                 {
-                    DragRectMgr.BoundList[i].SetActive(bl);
+                    DragRectMgr.BoundList[i].SetActive(visible);
                 }
             }
         }
