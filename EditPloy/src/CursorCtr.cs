@@ -8,22 +8,22 @@ public class CursorCtr {
     /// <summary>
     /// Maps each cursor style to its texture; None maps to null, which is Unity's default cursor.
     /// </summary>
-    static Dictionary<EnumList.CursorStyle, Texture2D> cursor = new Dictionary<EnumList.CursorStyle, Texture2D>();
+    static Dictionary<EnumList.CursorStyle, Texture2D> cursorTextures = new Dictionary<EnumList.CursorStyle, Texture2D>();
 
     private static Vector2 offset = Vector2.zero;
 
 	static CursorCtr () 
 	{
-        cursor.Add(EnumList.CursorStyle.None, null);
-        cursor.Add(EnumList.CursorStyle.Wait, Resources.Load<Texture2D>("Textures/Main/Cursor/m_wait"));
-        cursor.Add(EnumList.CursorStyle.Drag, Resources.Load<Texture2D>("Textures/Main/Cursor/m_drag"));
-        cursor.Add(EnumList.CursorStyle.Draw, Resources.Load<Texture2D>("Textures/Main/Cursor/m_draw"));
-        cursor.Add(EnumList.CursorStyle.DrawMini, Resources.Load<Texture2D>("Textures/Main/Cursor/m_draw_Mini"));
-        cursor.Add(EnumList.CursorStyle.Ruler, Resources.Load<Texture2D>("Textures/Main/Cursor/ruler"));
-        cursor.Add(EnumList.CursorStyle.Brush, Resources.Load<Texture2D>("Textures/Main/Cursor/m_brush"));
-        cursor.Add(EnumList.CursorStyle.Straw, Resources.Load<Texture2D>("Textures/Main/Cursor/straw"));
-        cursor.Add(EnumList.CursorStyle.Extrude, Resources.Load<Texture2D>("Textures/Main/Cursor/m_stretching"));
-        cursor.Add(EnumList.CursorStyle.Offset, Resources.Load<Texture2D>("Textures/Main/Cursor/m_offset"));
+        cursorTextures.Add(EnumList.CursorStyle.None, null);
+        cursorTextures.Add(EnumList.CursorStyle.Wait, Resources.Load<Texture2D>("Textures/Main/Cursor/m_wait"));
+        cursorTextures.Add(EnumList.CursorStyle.Drag, Resources.Load<Texture2D>("Textures/Main/Cursor/m_drag"));
+        cursorTextures.Add(EnumList.CursorStyle.Draw, Resources.Load<Texture2D>("Textures/Main/Cursor/m_draw"));
+        cursorTextures.Add(EnumList.CursorStyle.DrawMini, Resources.Load<Texture2D>("Textures/Main/Cursor/m_draw_Mini"));
+        cursorTextures.Add(EnumList.CursorStyle.Ruler, Resources.Load<Texture2D>("Textures/Main/Cursor/ruler"));
+        cursorTextures.Add(EnumList.CursorStyle.Brush, Resources.Load<Texture2D>("Textures/Main/Cursor/m_brush"));
+        cursorTextures.Add(EnumList.CursorStyle.Straw, Resources.Load<Texture2D>("Textures/Main/Cursor/straw"));
+        cursorTextures.Add(EnumList.CursorStyle.Extrude, Resources.Load<Texture2D>("Textures/Main/Cursor/m_stretching"));
+        cursorTextures.Add(EnumList.CursorStyle.Offset, Resources.Load<Texture2D>("Textures/Main/Cursor/m_offset"));
         // Frees assets loaded but not held; the cursor textures stay because the dictionary keeps
         // them.
         Resources.UnloadUnusedAssets();
@@ -38,7 +38,7 @@ public class CursorCtr {
     public static void Apply(EnumList.CursorStyle style, float xOffset = 0, float yOffset = 0)
     {
         // Throws KeyNotFoundException for a style not added in the static constructor.
-        Apply(cursor[style], xOffset, yOffset);
+        Apply(cursorTextures[style], xOffset, yOffset);
     }
     /// <summary>
     /// 贴图方式替换鼠标指针
