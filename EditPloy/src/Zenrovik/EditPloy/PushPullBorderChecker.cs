@@ -35,20 +35,18 @@ namespace Zenrovik.EditPloy
         // 음의 방향과 양의 방향 검출 polygon 
         readonly OppositePolygonContext[] opposite_contexts_ = new OppositePolygonContext[2];
         /// <summary>
-        /// Slot 0 of opposite_contexts_; despite its name it holds the Backward detection, which is
-        /// used for Push.
-        /// </summary>
-        readonly OppositePolygonContext forward_opposite_context_ = new OppositePolygonContext();
-        /// <summary>
-        /// Slot 1 of opposite_contexts_; despite its name it holds the Forward detection, which is
-        /// used for Pull.
+        /// Slot 0 of opposite_contexts_; it holds the Backward detection, which is used for Push.
         /// </summary>
         readonly OppositePolygonContext backward_opposite_context_ = new OppositePolygonContext();
+        /// <summary>
+        /// Slot 1 of opposite_contexts_; it holds the Forward detection, which is used for Pull.
+        /// </summary>
+        readonly OppositePolygonContext forward_opposite_context_ = new OppositePolygonContext();
 
         public PushPullBorderChecker()
         {
-            opposite_contexts_[0] = forward_opposite_context_;
-            opposite_contexts_[1] = backward_opposite_context_;
+            opposite_contexts_[0] = backward_opposite_context_;
+            opposite_contexts_[1] = forward_opposite_context_;
         }
 
         public void FindOppositePolygon(EditableMesh editable_mesh, SimplePolygon polygon)
