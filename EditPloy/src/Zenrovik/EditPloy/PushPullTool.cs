@@ -569,47 +569,47 @@ namespace Zenrovik.EditPloy
                         // side polygon과 동일 평면에 모든 edge가 포함된 candidate는 mesh에서 삭제하고 subtract한다.
                         for (int m = 0; m < ppc.candidatePolygonsAndIDs.Count; ++m)
                         {
-                            SimplePolygon c = ppc.candidatePolygonsAndIDs[m].Polygon;
-                            bool side_subtracted = side_polygon.IsPlaneEquivalent(c) && side_polygon.AllEdgesIncluded(c);
-                            bool subtracted_side_subtracted = subtracted_side_polygon.IsPlaneEquivalent(c) && subtracted_side_polygon.AllEdgesIncluded(c);
+                            SimplePolygon candidate = ppc.candidatePolygonsAndIDs[m].Polygon;
+                            bool side_subtracted = side_polygon.IsPlaneEquivalent(candidate) && side_polygon.AllEdgesIncluded(candidate);
+                            bool subtracted_side_subtracted = subtracted_side_polygon.IsPlaneEquivalent(candidate) && subtracted_side_polygon.AllEdgesIncluded(candidate);
 
                             if (side_subtracted || subtracted_side_subtracted)
                             {
-                                editableMesh.RemovePolygon(editableMesh.FindEquivalentPolygon(c));
+                                editableMesh.RemovePolygon(editableMesh.FindEquivalentPolygon(candidate));
 
                                 if (side_subtracted)
                                 {
-                                    side_polygon.Subtract(c);
-                                    subtracted_side_polygon.Subtract(c.Clone().Invert());
+                                    side_polygon.Subtract(candidate);
+                                    subtracted_side_polygon.Subtract(candidate.Clone().Invert());
                                 }
                                 if (subtracted_side_subtracted)
                                 {
-                                    subtracted_side_polygon.Subtract(c);
-                                    side_polygon.Subtract(c.Clone().Invert());
+                                    subtracted_side_polygon.Subtract(candidate);
+                                    side_polygon.Subtract(candidate.Clone().Invert());
                                 }
-                                candidates.Remove(c);
+                                candidates.Remove(candidate);
                             }
                         }
 
                         // 남은 candidates에 대해 각각 intersection test를 한다.
-                        EIntersection[] intersections1 = new EIntersection[candidates.Count];
-                        EIntersection[] intersections2 = new EIntersection[candidates.Count];
+                        EIntersection[] side_intersections = new EIntersection[candidates.Count];
+                        EIntersection[] subtracted_side_intersections = new EIntersection[candidates.Count];
 
                         for (int m = 0; m < candidates.Count; ++m)
                         {
-                            intersections1[m] = SimplePolygon.IntersectionTest(candidates[m], side_polygon);
-                            intersections2[m] = SimplePolygon.IntersectionTest(candidates[m], subtracted_side_polygon);
+                            side_intersections[m] = SimplePolygon.IntersectionTest(candidates[m], side_polygon);
+                            subtracted_side_intersections[m] = SimplePolygon.IntersectionTest(candidates[m], subtracted_side_polygon);
 
                             // Intersection wins: the list is cut to that one candidate and its
                             // results moved to index 0.
-                            if (intersections1[m] == EIntersection.Intersection || intersections2[m] == EIntersection.Intersection)
+                            if (side_intersections[m] == EIntersection.Intersection || subtracted_side_intersections[m] == EIntersection.Intersection)
                             {
                                 // intersection이 발생한 candidate만 남긴다.
-                                SimplePolygon temp = candidates[m];
+                                SimplePolygon intersecting_candidate = candidates[m];
                                 candidates.Clear();
-                                candidates.Add(temp);
-                                intersections1[0] = intersections1[m];
-                                intersections2[0] = intersections2[m];
+                                candidates.Add(intersecting_candidate);
+                                side_intersections[0] = side_intersections[m];
+                                subtracted_side_intersections[0] = subtracted_side_intersections[m];
 
                                 break;
                             }
@@ -620,13 +620,13 @@ namespace Zenrovik.EditPloy
                         {
                             // Adjacency on the forward side then narrows to one candidate, after
                             // any intersection pick.
-                            if (intersections1[m] == EIntersection.Adjacency)
+                            if (side_intersections[m] == EIntersection.Adjacency)
                             {
-                                SimplePolygon temp = candidates[m];
+                                SimplePolygon adjacent_candidate = candidates[m];
                                 candidates.Clear();
-                                candidates.Add(temp);
-                                intersections1[0] = intersections1[m];
-                                intersections2[0] = EIntersection.None;
+                                candidates.Add(adjacent_candidate);
+                                side_intersections[0] = side_intersections[m];
+                                subtracted_side_intersections[0] = EIntersection.None;
                                 break;
                             }
                         }
@@ -641,10 +641,10 @@ namespace Zenrovik.EditPloy
 
                         for ( int m = 0; m < candidates.Count; ++m )
                         {
-                            EIntersection curr_intersection = intersections1[m];
-                            EIntersection curr_intersection1 = intersections2[m];
+                            EIntersection curr_intersection = side_intersections[m];
+                            EIntersection curr_subtracted_intersection = subtracted_side_intersections[m];
 
-                            if (curr_intersection == EIntersection.None && curr_intersection1 == EIntersection.None)
+                            if (curr_intersection == EIntersection.None && curr_subtracted_intersection == EIntersection.None)
                             {
                                 continue;
                             }
@@ -658,9 +658,9 @@ namespace Zenrovik.EditPloy
 
                             // The reversed side face is used on a real intersection, or on
                             // adjacency when pushing.
-                            if (curr_intersection1 == EIntersection.Intersection || (curr_intersection1 == EIntersection.Adjacency && height < 0) )
+                            if (curr_subtracted_intersection == EIntersection.Intersection || (curr_subtracted_intersection == EIntersection.Adjacency && height < 0) )
                             {
-                                curr_intersection = curr_intersection1;
+                                curr_intersection = curr_subtracted_intersection;
                                 subtracted_added_polygon = subtracted_side_polygon;
                             }
 
@@ -683,7 +683,7 @@ namespace Zenrovik.EditPloy
                                         editableMesh.AddExclusiveORPolygon(subtracted_added_polygon, subtracted_added_polygon != side_polygon);
                                     }
                                 }
-                                else if (curr_intersection1 == EIntersection.Adjacency)
+                                else if (curr_subtracted_intersection == EIntersection.Adjacency)
                                 {
                                     editableMesh.AddPolygon(subtracted_added_polygon);
                                 }
@@ -787,7 +787,7 @@ namespace Zenrovik.EditPloy
             hitPos = Vector3.zero;
 
             Ray ray = EditPolyEx.LocalRay;
-            var polygon = EditPolyEx.Context.EditableMesh.FindPolygon(ray, out float cd, EditPolyEx.Context.LocalToWorldMatrix);
+            var polygon = EditPolyEx.Context.EditableMesh.FindPolygon(ray, out float closest_distance, EditPolyEx.Context.LocalToWorldMatrix);
 
             if (polygon != null)
             {
@@ -797,7 +797,7 @@ namespace Zenrovik.EditPloy
                 }
                 // hitPos is the ray point at the returned distance; it stays zero when nothing is
                 // hit.
-                hitPos = ray.origin + ray.direction * cd;
+                hitPos = ray.origin + ray.direction * closest_distance;
             }
             return polygon;
         }
