@@ -173,7 +173,7 @@ namespace Zenrovik.EditPloy
 
                         if (polygons != null)
                         { 
-                            bool b = false;
+                            bool found_plane = false;
                             for (int i = 0; i < polygons.Count; ++i)
                             {
                                 if (!polygons[i].IsNonplanarQuad()
@@ -182,13 +182,13 @@ namespace Zenrovik.EditPloy
                                 )
                                 {
                                     polygon_plane = polygons[i].Plane.Clone();
-                                    b = true;
+                                    found_plane = true;
                                     break;
                                 }
                             }
                             // A neighbour exists but none is planar, closed and perpendicular: the
                             // side face is kept but not projected.
-                            if (!b)continue;
+                            if (!found_plane)continue;
                         }
                         else
                         {
