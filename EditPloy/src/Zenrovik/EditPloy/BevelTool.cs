@@ -805,7 +805,7 @@ namespace Zenrovik.EditPloy
             {
                 // Ending during a bevel moves canvas 1 down to canvas 0, which commits the
                 // preview.
-                EditPolyEx.Context.EditableMesh.MovePolygonsBetweenShelves(1, 0);
+                EditPolyEx.Context.EditableMesh.MovePolygonsBetweenShelves(EDBCanvasFlags.Model, EDBCanvasFlags.Hole);
                 EditPolyEx.Context.CompileAll();
             }
 
@@ -822,7 +822,7 @@ namespace Zenrovik.EditPloy
             // so the next change starts a new bevel.
             if (stage_ != BevelToolStage.Bevel)
             {
-                EditPolyEx.Context.EditableMesh.MovePolygonsBetweenShelves(1, 0);
+                EditPolyEx.Context.EditableMesh.MovePolygonsBetweenShelves(EDBCanvasFlags.Model, EDBCanvasFlags.Hole);
                 EditPolyEx.Context.CompileAll();
                 stage_ = BevelToolStage.Ready;
             }
@@ -852,7 +852,7 @@ namespace Zenrovik.EditPloy
             {
                 using (new CanvasReconstructor(null))
                 {
-                    EditPolyEx.Context.EditableMesh.Canvas = 1;
+                    EditPolyEx.Context.EditableMesh.Canvas = EDBCanvasFlags.Model;
                     for (int i = 0; i < EditPolyEx.Context.EditableMesh.GetPolygonCount(); i++)
                     {
                         SimplePolygon polygon = EditPolyEx.Context.EditableMesh.GetPolygon(i);
@@ -863,7 +863,7 @@ namespace Zenrovik.EditPloy
                     }
                 }
 
-                EditPolyEx.Context.EditableMesh.MovePolygonsBetweenShelves(1, 0);
+                EditPolyEx.Context.EditableMesh.MovePolygonsBetweenShelves(EDBCanvasFlags.Model, EDBCanvasFlags.Hole);
                 EditPolyEx.Context.CompileAll();
                 stage_ = BevelToolStage.Finished;
                 EditPolyEx.SwitchToolToDefault();
@@ -943,7 +943,7 @@ namespace Zenrovik.EditPloy
                 {
                     using (new CanvasReconstructor(null))
                     {
-                        EditPolyEx.Context.EditableMesh.Canvas = 1;
+                        EditPolyEx.Context.EditableMesh.Canvas = EDBCanvasFlags.Model;
                         // Canvas 1 holds the live preview. It is cleared and rebuilt from scratch
                         // on every property change, so repeated edits never stack on top of each
                         // other.
