@@ -1533,10 +1533,10 @@ namespace Zenrovik.EditPloy
                                 continue;
                             }
                         }
-                        // Despite its name, dir2 is a position: the previous vertex in the loop,
-                        // wrapping around. For j = 0 in a closed loop of 4 it is pos_set[3].
-                        Vector3 dir2 = pos_set[(j - 1 + pos_set.Count) % pos_set.Count];
-                        Vector3 dir3 = new Edge(pos, dir2).GetDir().normalized;
+                        // prev_pos is the previous vertex in the loop, wrapping around. For j = 0
+                        // in a closed loop of 4 it is pos_set[3].
+                        Vector3 prev_pos = pos_set[(j - 1 + pos_set.Count) % pos_set.Count];
+                        Vector3 dir3 = new Edge(pos, prev_pos).GetDir().normalized;
                         // dir4 is the normalized sum of the unit vectors toward the previous and
                         // next loop vertices, which makes it the bisector of the corner at pos.
                         Vector3 dir4 = (dir3 + edge.GetDir().normalized).normalized;
