@@ -123,7 +123,7 @@ public class CADExport : Singleton<CADExport>
     /// </summary>
     public void ExportYZ()
     {
-        Transform chuangHu = GameObject.Find("OutWalls").transform;
+        Transform outWalls = GameObject.Find("OutWalls").transform;
         Transform floorTransform = HouseMng.HouseFL;
 
 
@@ -151,20 +151,20 @@ public class CADExport : Singleton<CADExport>
             GetFaceFloor(floorTransform.GetChild(i).GetComponent<PolygonInfo>().polygon, floorTransform.GetChild(i));
         }
 
-        float cz1 = 0;
+        float offsetX = 0;
         // Every elevation is drawn at the full configured wall height, starting at y = 0.
-        float cz2 = DHConfig.WallHeight;
-        UnityEngine.Vector2 ss = new UnityEngine.Vector2(50, 0);
-        for (int i = 0; i < chuangHu.childCount; i++)
+        float wallHeight = DHConfig.WallHeight;
+        UnityEngine.Vector2 origin = new UnityEngine.Vector2(50, 0);
+        for (int i = 0; i < outWalls.childCount; i++)
         {
             // Wall width is taken as the distance between polygon points 1 and 2, so each polygon
             // needs at least three points.
-            float w = Vector3.Distance(chuangHu.GetChild(i).GetComponent<PolygonInfo>().polygon[1], chuangHu.GetChild(i).GetComponent<PolygonInfo>().polygon[2]);
+            float wallWidth = Vector3.Distance(outWalls.GetChild(i).GetComponent<PolygonInfo>().polygon[1], outWalls.GetChild(i).GetComponent<PolygonInfo>().polygon[2]);
             // The first elevation starts at x = 50 and each next one 50 further, so a wall wider
             // than about 50 overlaps the following one.
-            ss = new UnityEngine.Vector2(50 + cz1, ss.y);
-            GetFaceRYZ(ss, w, cz2);
-            cz1 += 50;
+            origin = new UnityEngine.Vector2(50 + offsetX, origin.y);
+            GetFaceRYZ(origin, wallWidth, wallHeight);
+            offsetX += 50;
         }
         SFB.ExtensionFilter[] extensions = new SFB.ExtensionFilter[] { new SFB.ExtensionFilter("", new string[] { "dxf" }) };
         string path = SFB.StandaloneFileBrowser.SaveFilePanel("导出CAD", "", "", extensions);
@@ -207,7 +207,6 @@ public class CADExport : Singleton<CADExport>
         Vector2 a2 = new Vector2(v3p2.x, v3p2.z);
         Vector2 a3 = new Vector2(v3p3.x, v3p3.z);
         Vector2 a4 = new Vector2(v3p4.x, v3p4.z);
-        Vector2[] Vector2s = new Vector2[] { a1, a2, a3, a4 };
         Face3d face3d = new Face3d(a1, a2, a3, a4);
         entityObj.Add(face3d);
     }
@@ -243,11 +242,11 @@ public class CADExport : Singleton<CADExport>
     public void GetFaceFloor(List<Vector3> vector3s, Transform self)
     {
         List<Vector2> vector2s = new List<Vector2>();
-        Vector3 v3 = new Vector3();
+        Vector3 worldPoint = new Vector3();
         foreach (Vector3 item in vector3s)
         {
-            v3 = self.TransformPoint(item);
-            Vector2 vector2 = (new Vector2(v3.x, v3.z + 50));
+            worldPoint = self.TransformPoint(item);
+            Vector2 vector2 = (new Vector2(worldPoint.x, worldPoint.z + 50));
             // Drops repeated points so a closing vertex equal to the first is not drawn twice.
             if (!vector2s.Contains(vector2))
             {
@@ -298,20 +297,20 @@ public class CADExport : Singleton<CADExport>
         Vector2 a2 = new Vector2(x2, y1);
         Vector2 a3 = new Vector2(x2, y2);
         Vector2 a4 = new Vector2(x1, y2);
-        List<EntityObject> jx = new List<EntityObject>();
+        List<EntityObject> edges = new List<EntityObject>();
         Line line1 = new Line(a1, a2);
         Line line2 = new Line(a2, a3);
         Line line3 = new Line(a3, a4);
         Line line4 = new Line(a4, a1);
-        jx.Add(line1);
-        jx.Add(line2);
-        jx.Add(line3);
-        jx.Add(line4);
-        foreach (var item in jx)
+        edges.Add(line1);
+        edges.Add(line2);
+        edges.Add(line3);
+        edges.Add(line4);
+        foreach (var item in edges)
         {
             item.Color = aciColor;
         }
-        return jx;
+        return edges;
     }
     /// <summary>
     /// 创建底部信息表
@@ -326,13 +325,13 @@ public class CADExport : Singleton<CADExport>
         {
             Line line1 = new Line(new Vector2(zuo, di + 1.2), new Vector2(chang, (di + 1.2)));
             Line line2 = new Line(new Vector2(chang + 2, (di)), new Vector2(chang + 2, (di + 1.2)));
-            Text text = new Text(cADInfo.cadName[i], new Vector2(chang + 2.2, (di + 0.6)), 0.3);
-            Text text1 = new Text(cADInfo.cadID[i], new Vector2(chang + 0.2, (di + 0.6)), 0.3);
+            Text nameText = new Text(cADInfo.cadName[i], new Vector2(chang + 2.2, (di + 0.6)), 0.3);
+            Text idText = new Text(cADInfo.cadID[i], new Vector2(chang + 0.2, (di + 0.6)), 0.3);
             line1.Color = line2.Color = AciColor.Blue;
             entityObj.Add(line1);
             entityObj.Add(line2);
-            entityObj.Add(text);
-            entityObj.Add(text1);
+            entityObj.Add(nameText);
+            entityObj.Add(idText);
             di += 1.2;
         }
 
@@ -341,29 +340,28 @@ public class CADExport : Singleton<CADExport>
     /// Flattens vertices onto XZ for a netDxf Mesh; vertices that flatten to the same point are
     /// merged and the face indices are renumbered to the merged list.
     /// </summary>
-    public void PCadNew(List<Vector3> vector3so, List<int[]> face)
+    public void PCadNew(List<Vector3> points, List<int[]> face)
     {
-        List<netDxf.Vector3> vector2s = new List<netDxf.Vector3>();
-        List<int> index = new List<int>();
-        foreach (var item in vector3so)
+        List<netDxf.Vector3> vertices = new List<netDxf.Vector3>();
+        List<int> mergedIndex = new List<int>();
+        foreach (var item in points)
         {
 
-            if (!vector2s.Contains(new netDxf.Vector3(item.x, item.z, 0)))
+            if (!vertices.Contains(new netDxf.Vector3(item.x, item.z, 0)))
             {
-                vector2s.Add(new netDxf.Vector3(item.x, item.z, 0));
+                vertices.Add(new netDxf.Vector3(item.x, item.z, 0));
             }
-            index.Add(vector2s.LastIndexOf(new netDxf.Vector3(item.x, item.z, 0)));
+            mergedIndex.Add(vertices.LastIndexOf(new netDxf.Vector3(item.x, item.z, 0)));
         }
-        foreach (int[] f in face) for (int k = 0; k < f.Length; k++) f[k] = index[f[k]];
-        netDxf.Entities.Mesh mesh = new netDxf.Entities.Mesh(vector2s, face);
+        foreach (int[] f in face) for (int k = 0; k < f.Length; k++) f[k] = mergedIndex[f[k]];
+        netDxf.Entities.Mesh mesh = new netDxf.Entities.Mesh(vertices, face);
         mesh.Color = AciColor.Blue;
         entityObj.Add(mesh);
     }
-    public void PCad(List<Vector3> vector3so)
+    public void PCad(List<Vector3> points)
     {
-        List<Vector3> s2 = new List<Vector3>(vector3so);
         List<Vector2> vector2s = new List<Vector2>();
-        foreach (var item in s2)
+        foreach (var item in points)
         {
             // Scales by 2 after shifting z by 50; e.g. (1, _, 3) becomes (2, 106).
             vector2s.Add(new Vector2(item.x * 2, (item.z + 50) * 2));
@@ -388,7 +386,7 @@ public class CADExport : Singleton<CADExport>
             {
                 for (int i = 0; i < listVector2.Length - 1; i++)
                 {
-                    bool isSorted = false;
+                    bool swapped = false;
                     for (int j = 0; j < listVector2.Length - i - 1; j++)
                     {
                         if (listVector2[j].X > listVector2[j + 1].X)
@@ -396,7 +394,7 @@ public class CADExport : Singleton<CADExport>
                             Vector2 temp = listVector2[j];
                             listVector2[j] = listVector2[j + 1];
                             listVector2[j + 1] = temp;
-                            isSorted = true;
+                            swapped = true;
                         }
                         else if (listVector2[j].X == listVector2[j + 1].X)
                         {
@@ -405,13 +403,13 @@ public class CADExport : Singleton<CADExport>
                                 Vector2 temp = listVector2[j];
                                 listVector2[j] = listVector2[j + 1];
                                 listVector2[j + 1] = temp;
-                                isSorted = true;
+                                swapped = true;
                             }
                         }
                     }
                     // No swap in a pass means the array is already ordered, so the sort stops
                     // early.
-                    if (!isSorted)
+                    if (!swapped)
                     {
                         break;
                     }
@@ -462,13 +460,13 @@ public class CADExport : Singleton<CADExport>
         {
             if (p1.Y > p2.Y)
             {
-                LinearDimension dLine = new LinearDimension(p1, p2, 00.3, 270);
+                LinearDimension dLine = new LinearDimension(p1, p2, 0.3, 270);
                 dLine.Color = AciColor.Green;
                 entityObj.Add(dLine);
             }
             else
             {
-                LinearDimension dLine = new LinearDimension(p2, p1, 00.3, 90);
+                LinearDimension dLine = new LinearDimension(p2, p1, 0.3, 90);
                 dLine.Color = AciColor.Green;
                 entityObj.Add(dLine);
             }
@@ -477,13 +475,13 @@ public class CADExport : Singleton<CADExport>
         {
             if (p1.X > p2.X)
             {
-                LinearDimension dLine = new LinearDimension(p1, p2, 00.3, 180);
+                LinearDimension dLine = new LinearDimension(p1, p2, 0.3, 180);
                 dLine.Color = AciColor.Green;
                 entityObj.Add(dLine);
             }
             else
             {
-                LinearDimension dLine = new LinearDimension(p2, p1, 00.3, 0);
+                LinearDimension dLine = new LinearDimension(p2, p1, 0.3, 0);
                 dLine.Color = AciColor.Green;
                 entityObj.Add(dLine);
             }
