@@ -79,33 +79,33 @@ public class ShareFunction
     /// <param name="id">0代表初始</param>
     public static void SetGridContentLayoutValue(GameObject gridContentLayout, int i, int id)
     {
-        GridLayoutGroup GridLayout = gridContentLayout.GetComponent<GridLayoutGroup>();
+        GridLayoutGroup gridLayout = gridContentLayout.GetComponent<GridLayoutGroup>();
         RectTransform gridRect = gridContentLayout.GetComponent<RectTransform>();
         if (id == 0) gridRect.sizeDelta = Vector2.zero;
-        var left = GridLayout.padding.left;
-        var right = GridLayout.padding.right;
-        var top = GridLayout.padding.top;
-        var bottom = GridLayout.padding.bottom;
-        var row = GridLayout.constraintCount;
-        var cellSize = GridLayout.cellSize;
-        var spacing = GridLayout.spacing;
-        var startAxis = GridLayout.startAxis;
-        switch (GridLayout.constraint)
+        var left = gridLayout.padding.left;
+        var right = gridLayout.padding.right;
+        var top = gridLayout.padding.top;
+        var bottom = gridLayout.padding.bottom;
+        var row = gridLayout.constraintCount;
+        var cellSize = gridLayout.cellSize;
+        var spacing = gridLayout.spacing;
+        var startAxis = gridLayout.startAxis;
+        switch (gridLayout.constraint)
         {
             case GridLayoutGroup.Constraint.FixedColumnCount:
                 // At an index that starts a new row, the height counts only the rows before it;
                 // the else branch adds one more cellSize.y for the partly filled row.
                 if (i % row == 0)
                 {
-                    float _Num = top + ((i / row) * cellSize.y) + ((i / row) * spacing.y);
-                    gridRect.sizeDelta = new Vector2(cellSize.x * row + spacing.x + left, _Num);
-                    CommonUtils.SetLog("这里执行了两次????" + cellSize.x * row + "==" + _Num);
+                    float height = top + ((i / row) * cellSize.y) + ((i / row) * spacing.y);
+                    gridRect.sizeDelta = new Vector2(cellSize.x * row + spacing.x + left, height);
+                    CommonUtils.SetLog("这里执行了两次????" + cellSize.x * row + "==" + height);
                 }
                 else
                 {
-                    float num1 = top + ((i / row) * cellSize.y) + ((i / row) * spacing.y) + cellSize.y;
-                    gridRect.sizeDelta = new Vector2(cellSize.x * row + spacing.x + left, num1);
-                    CommonUtils.SetLog("这里执行了san次????" + cellSize.x * row + "==" + num1);
+                    float height = top + ((i / row) * cellSize.y) + ((i / row) * spacing.y) + cellSize.y;
+                    gridRect.sizeDelta = new Vector2(cellSize.x * row + spacing.x + left, height);
+                    CommonUtils.SetLog("这里执行了san次????" + cellSize.x * row + "==" + height);
                 }
                 break;
             case GridLayoutGroup.Constraint.FixedRowCount:
@@ -114,15 +114,15 @@ public class ShareFunction
                 // constraintCount items.
                 if (i % row == 0)
                 {
-                    float num0 = left + ((i / row) * cellSize.x) + ((i / row) * spacing.x);
-                    gridRect.sizeDelta = new Vector2(num0, cellSize.y * row + spacing.y + top);
+                    float width = left + ((i / row) * cellSize.x) + ((i / row) * spacing.x);
+                    gridRect.sizeDelta = new Vector2(width, cellSize.y * row + spacing.y + top);
 
                 }
                 else
                 {
 
-                    float num1 = left + ((i / row) * cellSize.x) + ((i / row) * spacing.x) + cellSize.x;
-                    gridRect.sizeDelta = new Vector2(num1, cellSize.y * row + spacing.y + top);
+                    float width = left + ((i / row) * cellSize.x) + ((i / row) * spacing.x) + cellSize.x;
+                    gridRect.sizeDelta = new Vector2(width, cellSize.y * row + spacing.y + top);
 
                 }
                 break;
@@ -154,10 +154,10 @@ public class ShareFunction
     /// <param name="_action"></param>
     public static void EventSelf(GameObject obj, EventTriggerType type, Action<BaseEventData> _action)
     {
-        UnityEngine.Events.UnityAction<BaseEventData> alsoSendEvents = new UnityEngine.Events.UnityAction<BaseEventData>(_action);
+        UnityEngine.Events.UnityAction<BaseEventData> listener = new UnityEngine.Events.UnityAction<BaseEventData>(_action);
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = type;
-        entry.callback.AddListener(alsoSendEvents);
+        entry.callback.AddListener(listener);
         obj.AddComponent<EventTrigger>().triggers.Add(entry);
     }
     /// <summary>
@@ -378,11 +378,11 @@ public class ShareFunction
                 top.a = 0;
                 origTopAlpha = 0;
             }
-            float a = 1f - top.a;
+            float inverseTopAlpha = 1f - top.a;
             // Source-over blend. Example: top (1,0,0,0.5) over bottom (0,0,1,1) gives newAlpha 1
             // and colour (0.5,0,0.5).
-            Color col = top * origTopAlpha + bottom * bottom.a * a;
-            float newAlpha = origTopAlpha + a * bottom.a;
+            Color col = top * origTopAlpha + bottom * bottom.a * inverseTopAlpha;
+            float newAlpha = origTopAlpha + inverseTopAlpha * bottom.a;
             // If both alphas are 0, newAlpha is 0 and the colour stays 0.
             if (newAlpha > 0) col /= newAlpha;
             col.a = newAlpha;
@@ -399,14 +399,14 @@ public class ShareFunction
     public static void SaveLog(String path, String name, String info)
     {
         StreamWriter sw;
-        FileInfo t = new FileInfo(path + "//" + name);
-        if (!t.Exists)
+        FileInfo file = new FileInfo(path + "//" + name);
+        if (!file.Exists)
         {
-            sw = t.CreateText();
+            sw = file.CreateText();
         }
         else
         {
-            sw = t.CreateText();
+            sw = file.CreateText();
         }
         sw.WriteLine(info);
         sw.Close();
