@@ -44,7 +44,7 @@ public class TuZhi
         camera.transform.position = new Vector3(rect.center.x, 10, rect.center.y);
         // Orthographic size is half the view height, so this is half the plan's larger side plus
         // margins. A plan of 8 by 6 with slOffset 0.5 gives 4 + 0.5 + 0.4 = 4.9.
-        camera.orthographicSize = (float)(Mathf.Max(rect.height, rect.width) / 2.0f + DHConfig.slOffset + 0.4f);
+        camera.orthographicSize = Mathf.Max(rect.height, rect.width) / 2.0f + DHConfig.slOffset + 0.4f;
         camera.depth =-2f;
         Cam.UpdateUiPos(camera);
         Singleton<UIManager>.Instance.UIState(false);
@@ -59,7 +59,7 @@ public class TuZhi
         bg.transform.position = new Vector3(0, 0, 0);
 
 
-        Texture2D ba1 = CaptureTwoCamera(camera, tuzhiCamera, new Rect(0, 0, size.x, size.y));
+        Texture2D capture = CaptureTwoCamera(camera, tuzhiCamera, new Rect(0, 0, size.x, size.y));
  
         Singleton<UIManager>.Instance.UIState(true);
         Object.DestroyImmediate(camera.gameObject);
@@ -67,13 +67,13 @@ public class TuZhi
 
         Object.DestroyImmediate(tuzhiCamera.gameObject);
 
-        CommonUtils.CADtex = ba1;
+        CommonUtils.CADtex = capture;
 
         HouseMng.OnShowRoom(brname);
         HouseMng.OnShowArea(brsize);
         UFrame.DrawGridEvt = act_DrawGrid;
         UFrame.DrawSizeLineEvt = act_DrawSize;
-        return ba1;
+        return capture;
     }
 
     public static Texture2D CreatTopCADTuzhi(Texture2D tex)
@@ -85,10 +85,10 @@ public class TuZhi
 
         bg.transform.position = new Vector3(0, 0, 0);
         // tex only supplies the output width and height; its pixels are not read.
-        Texture2D ba1 = ShareFunction.CaptureCamera(camera, new Rect(0, 0, tex.width, tex.height));
+        Texture2D capture = ShareFunction.CaptureCamera(camera, new Rect(0, 0, tex.width, tex.height));
         Object.DestroyImmediate(bg);
         Object.DestroyImmediate(camera.gameObject);
-        return ba1;
+        return capture;
     }
     /// <summary>
     /// 创建图纸背景相机
@@ -171,28 +171,28 @@ public class TuZhi
             {
                  topColor.a = 0;
             }
-            float Use1 = topColor.a ;
-            float Use2 = 1- topColor.a;
+            float topAlpha = topColor.a ;
+            float bottomWeight = 1- topColor.a;
             // Output alpha uses the over rule: a top alpha of 0.5 over a bottom alpha of 1 gives
             // 0.5 + 0.5 * 1 = 1.
-            float OutA = Use1 + Use2 * bottomColor.a;
+            float outAlpha = topAlpha + bottomWeight * bottomColor.a;
 
-            var Outt =( bottomColor * Use2 + topColor * Use1);
-            Outt.a = OutA;
-            finalColors[i] = Outt;
+            var outColor =( bottomColor * bottomWeight + topColor * topAlpha);
+            outColor.a = outAlpha;
+            finalColors[i] = outColor;
 
         }
 
 
 
-        var t = new Texture2D(aTop.width, aTop.height);
-        t.SetPixels(finalColors);
-        t.Apply();
-        return t;
+        var result = new Texture2D(aTop.width, aTop.height);
+        result.SetPixels(finalColors);
+        result.Apply();
+        return result;
     }
 
     public static void ShowSaveDiolag()
-    { string path2 = UnityEngine.Application.streamingAssetsPath + "/ScreenShot.png";
+    { string shotPath = UnityEngine.Application.streamingAssetsPath + "/ScreenShot.png";
         SaveFileDialog dialog = new SaveFileDialog();
         dialog.Filter = "png|*.png";
         string savePath = "";
@@ -207,15 +207,15 @@ public class TuZhi
                 File.Delete(savePath);
             }
             // File.Copy fails if the target exists, hence the delete above. The temporary
-            // screenshot must already exist at path2.
-            File.Copy(path2, savePath);
+            // screenshot must already exist at shotPath.
+            File.Copy(shotPath, savePath);
         }
        
         else
         {
             // The dialog was cancelled, so the temporary screenshot is discarded. After a save it
             // is kept.
-            File.Delete(path2);
+            File.Delete(shotPath);
         }
     }
     /// <summary>
@@ -246,7 +246,7 @@ public class TuZhi
 
         System.Action act_DrawGrid = UFrame.DrawGridEvt;
         UFrame.DrawGridEvt = null;
-        bool brWall = HouseMng.ShowRoom;
+        bool brname = HouseMng.ShowRoom;
         bool brsize = HouseMng.ShouArea;
 
         HouseMng.OnShowRoom(showroomname);
@@ -296,13 +296,13 @@ public class TuZhi
         camera.cullingMask = showjiaju ? (LyMgr.Mask_Capture | LyMgr.Mask_Furniture) : LyMgr.Mask_Capture;
         camera.backgroundColor = ColorMgr.capColor;
         camera.orthographic = true;
-        camera.orthographicSize = (float)(Mathf.Max(rect1.height, rect1.width) / 2.0f + DHConfig.slOffset + 0.4f);
+        camera.orthographicSize = Mathf.Max(rect1.height, rect1.width) / 2.0f + DHConfig.slOffset + 0.4f;
         camera.depth = -2f;
         Cam.UpdateUiPos(camera);
         Singleton<UIManager>.Instance.UIState(false);
 
 
-        Texture2D ly = ShareFunction.CaptureCamera(camera, new Rect(0, 0, size.x, size.y));
+        Texture2D sceneShot = ShareFunction.CaptureCamera(camera, new Rect(0, 0, size.x, size.y));
 
 
         Texture2D ui = null;
@@ -312,23 +312,23 @@ public class TuZhi
      
         // The scene capture is the bottom layer and the UI capture the top. Both are size.x by
         // size.y, so the size check passes.
-        Texture2D ba1 = AlphaBlend(ly, ui);
-        Object.Destroy(ly);
+        Texture2D capture = AlphaBlend(sceneShot, ui);
+        Object.Destroy(sceneShot);
         Object.Destroy(ui);
         Singleton<UIManager>.Instance.UIState(true);
 
 
         Object.DestroyImmediate(camera.gameObject);
-        CommonUtils.CADtex = ba1;
+        CommonUtils.CADtex = capture;
 
         HouseMng.SetRoomUIActive(bRoomUI);
-            HouseMng.OnShowRoom(brWall);
+            HouseMng.OnShowRoom(brname);
             HouseMng.OnShowArea(brsize);
           // The floor layer is set active again whatever its state was before the call.
           HouseMng.SetHouseFLActive(true);
         UFrame.DrawGridEvt = act_DrawGrid;
         UFrame.DrawSizeLineEvt = act_DrawSize;
-        return ba1;
+        return capture;
     }
 
    
@@ -360,23 +360,23 @@ public class TuZhi
                 topColor.a = 0;
                 alpha = 0;
             }
-            float Use2 = 1 - topColor.a;
-            float OutA =alpha+ Use2 * bottomColor.a;
+            float bottomWeight = 1 - topColor.a;
+            float outAlpha =alpha+ bottomWeight * bottomColor.a;
 
-            // Colour is the alpha-weighted mix divided by OutA (left 0 where OutA is 0). For red at
-            // alpha 0.5 over opaque blue, OutA = 1 and the colour is (0.5, 0, 0.5).
-            var Outt = (topColor*alpha + bottomColor * bottomColor.a * Use2) / (OutA > 0 ? OutA : 1);
-            Outt.a = OutA;
-            finalColors[i] = Outt;
+            // Colour is the alpha-weighted mix divided by outAlpha (left 0 where outAlpha is 0). For red at
+            // alpha 0.5 over opaque blue, outAlpha = 1 and the colour is (0.5, 0, 0.5).
+            var outColor = (topColor*alpha + bottomColor * bottomColor.a * bottomWeight) / (outAlpha > 0 ? outAlpha : 1);
+            outColor.a = outAlpha;
+            finalColors[i] = outColor;
 
         }
 
 
 
        
-        var t = new Texture2D(aTop.width, aTop.height);
-        t.SetPixels(finalColors);
-        t.Apply();
-        return t;
+        var result = new Texture2D(aTop.width, aTop.height);
+        result.SetPixels(finalColors);
+        result.Apply();
+        return result;
     }
 }
