@@ -23,57 +23,57 @@ public class DrawCADManager : Singleton<DrawCADManager>
         var roomsEnumerator = CreateHouse.roomsInfos.GetEnumerator();
         while (roomsEnumerator.MoveNext())
         {
-            var rKey = roomsEnumerator.Current.Key;
-            var rValue = roomsEnumerator.Current.Value;
+            var roomKey = roomsEnumerator.Current.Key;
+            var room = roomsEnumerator.Current.Value;
             List<Vector3> allPoints = new List<Vector3>();//当前拐角所有点{位置利用g_params.inDHEdge位置但平面图y轴就是高度}
             List<Vector3> allPointsHeight = new List<Vector3>();//当前拐角所有点顶部点位置
             //当前拐角live墙体Transform(key), 墙体需要打孔的点(value)
             Dictionary<Transform, InWallPointList> InWallPointLists = new Dictionary<Transform, InWallPointList>();
             //获取当前拐角位置及高度点位
-            for (int i = 0; i < rValue.points.Count; i++)
+            for (int i = 0; i < room.points.Count; i++)
             {
                 // Room points are 2D (x,y), mapped to world XZ on the floor; the roof copy sits at
                 // wall height.
-                Vector3 filPoint = new Vector3(rValue.points[i].x, 0f, rValue.points[i].y);
-                allPoints.Add(filPoint);
-                Vector3 filPointTop = new Vector3(rValue.points[i].x, DHConfig.WallHeight, rValue.points[i].y);
-                allPointsHeight.Add(filPointTop);
+                Vector3 floorPoint = new Vector3(room.points[i].x, 0f, room.points[i].y);
+                allPoints.Add(floorPoint);
+                Vector3 roofPoint = new Vector3(room.points[i].x, DHConfig.WallHeight, room.points[i].y);
+                allPointsHeight.Add(roofPoint);
             }
             //获取当前拐角下live墙体及墙体需要打孔的点
-            for (int i = 0; i < rValue.inDHEdges.Count; i++)
+            for (int i = 0; i < room.inDHEdges.Count; i++)
             {
-                var format = rValue.inDHEdges[i];
-                var format_PolygonInfo = format.instanceObj.GetComponent<PolygonInfo>();
-                List<Vector3> format_outCutPoints = new List<Vector3>();//单个live墙体开口点
-                List<List<Vector3>> format_holdCutPoints = new List<List<Vector3>>();//单个live墙体开洞点
-                for (int j = 0; j < format_PolygonInfo.outPolygon.Count; j++)
+                var edge = room.inDHEdges[i];
+                var edgePolygon = edge.instanceObj.GetComponent<PolygonInfo>();
+                List<Vector3> outCutPoints = new List<Vector3>();//单个live墙体开口点
+                List<List<Vector3>> holdCutPoints = new List<List<Vector3>>();//单个live墙体开洞点
+                for (int j = 0; j < edgePolygon.outPolygon.Count; j++)
                 {
                     // Polygon points are offset by the object position only; rotation and scale
                     // are not applied.
-                    format_outCutPoints.Add(format_PolygonInfo.outPolygon[j] + format.instanceObj.transform.position);
+                    outCutPoints.Add(edgePolygon.outPolygon[j] + edge.instanceObj.transform.position);
                 }
-                for (int j = 0; j < format_PolygonInfo.holdPolygons.Count; j++)
+                for (int j = 0; j < edgePolygon.holdPolygons.Count; j++)
                 {
-                    var jaformat = new List<Vector3>(format_PolygonInfo.holdPolygons[j]);
-                    for (int jj = 0; jj < jaformat.Count; jj++)
+                    var holePoints = new List<Vector3>(edgePolygon.holdPolygons[j]);
+                    for (int k = 0; k < holePoints.Count; k++)
                     {
                         // Shifts a copy of the hole polygon, so the stored outline stays as it is.
-                        jaformat[jj] = jaformat[jj] + format.instanceObj.transform.position;
+                        holePoints[k] = holePoints[k] + edge.instanceObj.transform.position;
                     }
-                    format_holdCutPoints.Add(jaformat);
+                    holdCutPoints.Add(holePoints);
                 }
                 // A wall seen twice in a room keeps only its first entry.
-                if (!InWallPointLists.ContainsKey(format.instanceObj.transform))
-                    InWallPointLists.Add(format.instanceObj.transform, new InWallPointList(format_outCutPoints, format_holdCutPoints, format));
+                if (!InWallPointLists.ContainsKey(edge.instanceObj.transform))
+                    InWallPointLists.Add(edge.instanceObj.transform, new InWallPointList(outCutPoints, holdCutPoints, edge));
             }
-            if (!cadData.ContainsKey(rKey))
-                cadData.Add(rKey, new Dictionary<List<Vector3>, CADDataWallRoofFloor>());
-            var cadDataDict = cadData[rKey];
+            if (!cadData.ContainsKey(roomKey))
+                cadData.Add(roomKey, new Dictionary<List<Vector3>, CADDataWallRoofFloor>());
+            var cadDataDict = cadData[roomKey];
             // allPoints is always a new list, so this check always passes.
             if (!cadDataDict.ContainsKey(allPoints))
-                cadDataDict.Add(allPoints, new CADDataWallRoofFloor(new List<Transform>() { HouseMng.floorObjs[rKey].transform },  CADDataType.Floor, allPoints, new List<List<Vector3>>(), new List<CADModelData>(),null));
+                cadDataDict.Add(allPoints, new CADDataWallRoofFloor(new List<Transform>() { HouseMng.floorObjs[roomKey].transform },  CADDataType.Floor, allPoints, new List<List<Vector3>>(), new List<CADModelData>(),null));
             if (!cadDataDict.ContainsKey(allPointsHeight))
-                cadDataDict.Add(allPointsHeight, new CADDataWallRoofFloor(new List<Transform>() { CreateHouse.roofObjs[rKey].transform }, CADDataType.Roof, allPointsHeight, new List<List<Vector3>>(), new List<CADModelData>(), null));
+                cadDataDict.Add(allPointsHeight, new CADDataWallRoofFloor(new List<Transform>() { CreateHouse.roofObjs[roomKey].transform }, CADDataType.Roof, allPointsHeight, new List<List<Vector3>>(), new List<CADModelData>(), null));
             foreach (var item in InWallPointLists)
             {
                 // Keys are the new per-wall lists, so Add does not clash.
