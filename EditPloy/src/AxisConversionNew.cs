@@ -57,16 +57,16 @@ public class AxisConversionNew : Singleton<AxisConversionNew>
         MeshFilter filter = obj.GetComponent<MeshFilter>();
         if (filter)
         {
-            Vector3[] limeshvs = filter.mesh.vertices;
-            for (int i = 0; i < limeshvs.Length; i++)
+            Vector3[] vertices = filter.mesh.vertices;
+            for (int i = 0; i < vertices.Length; i++)
             {
                 // Shifts x and z by the centre but keeps y. Example: centre (2,5,3) moves a vertex
                 // at (2,5,3) to (0,5,0).
-                limeshvs[i] = limeshvs[i] - center;
-                limeshvs[i] = new Vector3(limeshvs[i].x, limeshvs[i].y + center.y, limeshvs[i].z);
+                vertices[i] = vertices[i] - center;
+                vertices[i] = new Vector3(vertices[i].x, vertices[i].y + center.y, vertices[i].z);
             }
 
-            filter.mesh.vertices = limeshvs;
+            filter.mesh.vertices = vertices;
             filter.mesh.RecalculateBounds();
         }
 
