@@ -94,10 +94,10 @@ public class HouseMng
         public GameObject uiObj;// 房间UI
         public AnalyticGeometry2D.Point uiPos;// UI位置
         public string roomName;// 房间名称
-        public RoomInfo(GameObject ui, AnalyticGeometry2D.Point cener, string name)
+        public RoomInfo(GameObject ui, AnalyticGeometry2D.Point center, string name)
         {
             uiObj = ui;
-            uiPos = cener;
+            uiPos = center;
             roomName = name;
         }
     }
