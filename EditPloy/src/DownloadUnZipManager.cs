@@ -87,35 +87,35 @@ public class DownloadUnZipManager : Singleton<DownloadUnZipManager>
     /// <summary>
     /// Returns false on any exception. Entries written before the error stay on disk.
     /// </summary>
-    private bool SaveZip(byte[] ZipByte, string password = null)
+    private bool SaveZip(byte[] zipByte, string password = null)
     {
         bool success = true;
         FileStream streamWriter = null;
         ZipInputStream zipInputStream = null;
-        ZipEntry ent = null;
+        ZipEntry entry = null;
         if (!Directory.Exists(CyclePathJson))
         {
             Directory.CreateDirectory(CyclePathJson);
         }
         try
         {
-            zipInputStream = new ZipInputStream(new MemoryStream(ZipByte));
+            zipInputStream = new ZipInputStream(new MemoryStream(zipByte));
             if (!string.IsNullOrEmpty(password))
             {
                 zipInputStream.Password = password;
             }
-            while ((ent = zipInputStream.GetNextEntry()) != null)
+            while ((entry = zipInputStream.GetNextEntry()) != null)
             {
-                if (!string.IsNullOrEmpty(ent.Name))
+                if (!string.IsNullOrEmpty(entry.Name))
                 {
-                    string entryPath = Path.Combine(CyclePathJson, ent.Name);
+                    string entryPath = Path.Combine(CyclePathJson, entry.Name);
                     //统一使用/分割目录
                     entryPath = entryPath.Replace('\\', '/');
                     // Entries whose resolved path falls outside the OBJ folder, such as ones using
                     // "..", are skipped.
                     if (!IsInsideFolder(CyclePathJson, entryPath))
                     {
-                        Debug.Log("跳过目录外的条目:" + ent.Name);
+                        Debug.Log("跳过目录外的条目:" + entry.Name);
                         continue;
                     }
                     if (entryPath.EndsWith("/"))
@@ -127,13 +127,13 @@ public class DownloadUnZipManager : Singleton<DownloadUnZipManager>
                     }
                     else
                     {
-                        string[] texts = entryPath.Split('/');
-                        string texts2 = texts[texts.Length - 1];
+                        string[] pathParts = entryPath.Split('/');
+                        string fileName = pathParts[pathParts.Length - 1];
                         // The last file name containing "obj" is remembered for loading. A name
                         // with "obj" anywhere in it matches.
-                        if (texts2.Contains("obj"))
+                        if (fileName.Contains("obj"))
                         {
-                            this.path = texts2;
+                            this.path = fileName;
                         }
                         // Overwrites an existing file. The parent directory is made when the zip
                         // has no entry of its own for it.
@@ -177,9 +177,9 @@ public class DownloadUnZipManager : Singleton<DownloadUnZipManager>
                 zipInputStream.Close();
                 zipInputStream.Dispose();
             }
-            if (ent != null)
+            if (entry != null)
             {
-                ent = null;
+                entry = null;
             }
 
             System.GC.Collect();
