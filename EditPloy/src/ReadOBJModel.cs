@@ -15,15 +15,15 @@ public class ReadOBJModel : ReadAssetBase
 
     JsonData json;
     BaseStorageGood storageModelData;
-    Transform isReplace;
+    Transform replacedObj;
     GameObject pBar;
     System.Action callback;
 
-    public IEnumerator ReadObjM(JsonData _json, BaseStorageGood _storageModelData, Transform _isReplace = null, System.Action _callback = null)
+    public IEnumerator ReadObjM(JsonData _json, BaseStorageGood _storageModelData, Transform _replacedObj = null, System.Action _callback = null)
     {
         json = _json;
         storageModelData = _storageModelData;
-        isReplace = _isReplace;
+        replacedObj = _replacedObj;
         callback = _callback;
         pBar = null;
         // A restore shows no progress bar. A fresh placement builds one from the JSON.
@@ -58,13 +58,13 @@ public class ReadOBJModel : ReadAssetBase
                     }
                     else
                     {
-                        if (isReplace == null)//非替换模型
+                        if (replacedObj == null)//非替换模型
                         {
                             SystemEvt.StartCoroutineAction(initObjModel.InitCreateSuccess(rootObj, json, callback));
                         }
                         else  //替换模型
                         {
-                            SystemEvt.StartCoroutineAction(initObjModel.ReplaceModel(rootObj, json, isReplace, callback));
+                            SystemEvt.StartCoroutineAction(initObjModel.ReplaceModel(rootObj, json, replacedObj, callback));
                         }
                     }
                     // The initialiser may have re-parented the model. The size is saved from that
