@@ -67,13 +67,13 @@ public class DIYDownLoadObj : ReadAssetBase // 基础的下载模型
                 }
                 if (ReadJsonTool.Instance.ContainsKey(json["data"], "file"))
                 {
-                    string data = json["data"]["file"].ToString(); // 模型下载链接
-                    using UnityWebRequest www2 = UnityWebRequest.Get(data);
-                    CommonUtils.SendHead(www2); // 发送头部
-                    www2.SendWebRequest();
+                    string modelUrl = json["data"]["file"].ToString(); // 模型下载链接
+                    using UnityWebRequest modelRequest = UnityWebRequest.Get(modelUrl);
+                    CommonUtils.SendHead(modelRequest); // 发送头部
+                    modelRequest.SendWebRequest();
                     // LoadingObj issues its own TriLib request for the same link, so the result of
-                    // www2 is not read; it is disposed at the end of this block.
-                    SystemEvt.StartCoroutineAction(LoadingObj(data));
+                    // modelRequest is not read; it is disposed at the end of this block.
+                    SystemEvt.StartCoroutineAction(LoadingObj(modelUrl));
                 }
             }
         }

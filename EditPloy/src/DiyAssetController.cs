@@ -28,8 +28,8 @@ public class DiyAssetController : ReadAssetBase
             {
                 pBar = new BaseInitGood().PBarControl(json);
             }
-            string data = json["data"]["file"].ToString(); // 模型下载链接
-            using UnityWebRequest www = UnityWebRequest.Get(data);
+            string modelUrl = json["data"]["file"].ToString(); // 模型下载链接
+            using UnityWebRequest www = UnityWebRequest.Get(modelUrl);
             CommonUtils.SendHead(www); // 发送头部
             www.SendWebRequest();
             while (!www.isDone)
