@@ -53,28 +53,28 @@ public class CommInter
             if (www.error == null)
             {
                 Debug.Log(www.downloadHandler.text);
-                JsonData mData1 = JsonMapper.ToObject(www.downloadHandler.text);
+                JsonData goodsInfo = JsonMapper.ToObject(www.downloadHandler.text);
                 // Any code other than "200" is ignored silently. A missing "code" key throws
                 // inside the coroutine.
-                if (mData1["code"].ToString() == "200")
+                if (goodsInfo["code"].ToString() == "200")
                 {
-                    if (ReadJsonTool.Instance.ContainsKey(mData1["data"], "img"))
+                    if (ReadJsonTool.Instance.ContainsKey(goodsInfo["data"], "img"))
                     {
-                        Debug.Log(mData1["data"]["img"].ToString());
-                        string _url = mData1["data"]["img"].ToString();
+                        Debug.Log(goodsInfo["data"]["img"].ToString());
+                        string imgUrl = goodsInfo["data"]["img"].ToString();
                         // The using block disposes the texture request. The outer request is
                         // disposed when the coroutine ends.
-                        using (UnityWebRequest _wt = UnityWebRequestTexture.GetTexture(_url))
+                        using (UnityWebRequest imgRequest = UnityWebRequestTexture.GetTexture(imgUrl))
                         {
-                            CommonUtils.SendHead(_wt);
-                            yield return _wt.SendWebRequest();
-                            if (_wt.isDone)
+                            CommonUtils.SendHead(imgRequest);
+                            yield return imgRequest.SendWebRequest();
+                            if (imgRequest.isDone)
                             {
-                                if (_wt.error == null)
+                                if (imgRequest.error == null)
                                 {
                                     // If the RawImage was destroyed while the image was
                                     // downloading, this assignment fails.
-                                    m_rawImg.texture = DownloadHandlerTexture.GetContent(_wt);
+                                    m_rawImg.texture = DownloadHandlerTexture.GetContent(imgRequest);
                                 }
                             }
                         }
