@@ -13,31 +13,31 @@ public class DownTextures : ReadAssetBase{
     /// <returns></returns>
     public IEnumerator DownTex(JsonData json,BaseStorageGood storageModelData, string id, bool showCurs, EnumList.ProgramMapType programMapType = EnumList.ProgramMapType.WuFengZhiPu,Action<Texture2D> action=null,Action callback=null)
     {
-        var temp = json["data"];
-        if (Singleton<ReadJsonTool>.Instance.ContainsKey(temp, "img"))
+        var data = json["data"];
+        if (Singleton<ReadJsonTool>.Instance.ContainsKey(data, "img"))
         {
             // The signature is built from the timestamp, so each request carries a fresh time and
             // sign pair.
             var time = CommonUtils.GetTimeStamp(true).ToString();
-            var hashtable = new Dictionary<string, string>();
-            hashtable.Add("time", time);
-            hashtable.Add("sign", CommonUtils.EncryptString((time + "YOUR_SIGN_SALT")));
-            WWW www= new WWW(temp["img"].ToString(), null, hashtable);
+            var headers = new Dictionary<string, string>();
+            headers.Add("time", time);
+            headers.Add("sign", CommonUtils.EncryptString((time + "YOUR_SIGN_SALT")));
+            WWW www= new WWW(data["img"].ToString(), null, headers);
             yield return www;
             // On error nothing is applied and only the callback runs.
             if (www.error == null)
             {
-                var texTex = www.texture;
-                texTex.name = temp["guid"].ToString();
+                var texture = www.texture;
+                texture.name = data["guid"].ToString();
 
                 InitTexture initTexture=new InitTexture();
                 initTexture.id=id;
                 initTexture.showCurs=showCurs;
                 if(storageModelData!=null){
-                    yield return initTexture.RestoreModel(texTex,json,storageModelData,callback);
+                    yield return initTexture.RestoreModel(texture,json,storageModelData,callback);
                 }
                 else{
-                    yield return initTexture.InitCreateSuccess(texTex,json,programMapType,action,callback);
+                    yield return initTexture.InitCreateSuccess(texture,json,programMapType,action,callback);
                 }
             }
             else{

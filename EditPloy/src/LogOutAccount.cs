@@ -34,7 +34,7 @@ public class LogOutAccount : MonoBehaviour
         // The reply is parsed only when no error came back; the request is disposed either way.
         if (request.isDone && request.error == null)
         {
-            JsonData Back = JsonMapper.ToObject(request.downloadHandler.text);
+            JsonData reply = JsonMapper.ToObject(request.downloadHandler.text);
             request.Dispose();
             yield return new WaitForEndOfFrame();
         }
