@@ -25,26 +25,26 @@ public class SaveModelTex
                     // negative, such as "-1234.png". An unnamed texture gets a new GUID, so it
                     // gets a new file on every call.
                     string widthHeight = tex.width.ToString() + tex.height.ToString();
-                    string texGUID;
+                    string cacheKey;
                     if (tex.name.Length == 0)
                     {
-                        texGUID = ShareFunction.GetGUID();
+                        cacheKey = ShareFunction.GetGUID();
                     }
                     else
                     {
-                        texGUID = tex.name + widthHeight;
+                        cacheKey = tex.name + widthHeight;
                     }
                     // string.GetHashCode is not guaranteed to be stable across runtimes, so cached
                     // file names may not match files written by another runtime.
-                    int guid = texGUID.GetHashCode();
-                    if (!File.Exists(Singleton<SaveModelTexture>.Instance.CyclePath + guid + (".png")))
+                    int keyHash = cacheKey.GetHashCode();
+                    if (!File.Exists(Singleton<SaveModelTexture>.Instance.CyclePath + keyHash + (".png")))
                     {
-                        SaveRenderTextureToPNG(tex, Singleton<SaveModelTexture>.Instance.CyclePath, guid + (".png"));
+                        SaveRenderTextureToPNG(tex, Singleton<SaveModelTexture>.Instance.CyclePath, keyHash + (".png"));
                     }
 
                     // Every renderer with a textured material needs a BocsCyclesMaterial. The
                     // material slot index is mapped to the file name, not the full path.
-                    goRenders[i].GetComponent<BocsCyclesMaterial>().matsMainTexture.Add(j, guid + (".png"));
+                    goRenders[i].GetComponent<BocsCyclesMaterial>().matsMainTexture.Add(j, keyHash + (".png"));
                 }
             }
         }
@@ -76,7 +76,7 @@ public class SaveModelTex
         Texture2D myTexture2D = new Texture2D(temp.width, temp.height, TextureFormat.ARGB32, false);
         myTexture2D.ReadPixels(new Rect(0, 0, temp.width, temp.height), 0, 0);
         byte[] bytes = myTexture2D.EncodeToPNG();
-        var stream = new FileInfo(path + name).OpenWrite() as Stream;
+        var stream = new FileInfo(path + name).OpenWrite();
         stream.Write(bytes, 0, bytes.Length);
         stream.Flush();
         stream.Close();
@@ -96,23 +96,23 @@ public class SaveModelTex
         if (texture != null)
         {
             string widthHeight = texture.width.ToString() + texture.height.ToString();
-            string texGUID;
+            string cacheKey;
             if (texture.name.Length == 0)
             {
-                texGUID = ShareFunction.GetGUID();
+                cacheKey = ShareFunction.GetGUID();
             }
             else
             {
-                texGUID = texture.name + widthHeight;
+                cacheKey = texture.name + widthHeight;
             }
 
-            int guid = texGUID.GetHashCode();
-            if (!File.Exists(Singleton<SaveModelTexture>.Instance.CyclePath + guid + (".png")))
+            int keyHash = cacheKey.GetHashCode();
+            if (!File.Exists(Singleton<SaveModelTexture>.Instance.CyclePath + keyHash + (".png")))
             {
-                SaveRenderTextureToPNG(texture, Singleton<SaveModelTexture>.Instance.CyclePath, guid + (".png"));
+                SaveRenderTextureToPNG(texture, Singleton<SaveModelTexture>.Instance.CyclePath, keyHash + (".png"));
             }
 
-            return guid + (".png");
+            return keyHash + (".png");
         }
 
         return null;
