@@ -16,14 +16,14 @@ public class BriefSaveData : Singleton<BriefSaveData>
     public IEnumerator UpToService(bool edit = false, string saveType = "0")
     {
         WWWForm form = new WWWForm();
-        string json = "";
+        string fileUrl = "";
         // The content field carries the string returned for the local save file, not the file body
         // read here.
-        json = AliyunOss.Instance.OssAb(Application.dataPath, "save_forNow.json");
+        fileUrl = AliyunOss.Instance.OssAb(Application.dataPath, "save_forNow.json");
 
         form.AddField("id",  LoginSucces.OrderID);
         form.AddField("token", LoginSucces.tokens);
-        form.AddField("content", json);
+        form.AddField("content", fileUrl);
         form.AddField("address", "");
 
         // Missing user details are sent as empty strings so the server always receives every
