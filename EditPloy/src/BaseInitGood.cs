@@ -108,13 +108,13 @@ public class BaseInitGood
             return;
         // Argument order is x, z, y, and the mesh bounds are local, so rotation does not change
         // the values.
-        ModelOriData Data = new ModelOriData(Mathf.Round(obj.transform.lossyScale.x * obj.GetComponent<MeshFilter>().mesh.bounds.size.x * 1000),
+        ModelOriData oriData = new ModelOriData(Mathf.Round(obj.transform.lossyScale.x * obj.GetComponent<MeshFilter>().mesh.bounds.size.x * 1000),
                                             Mathf.Round(obj.transform.lossyScale.z * obj.GetComponent<MeshFilter>().mesh.bounds.size.z * 1000),
                                             Mathf.Round(obj.transform.lossyScale.y * obj.GetComponent<MeshFilter>().mesh.bounds.size.y * 1000),
                                             (int)obj.transform.eulerAngles.y,
                                             Mathf.Round(obj.transform.position.y * 1000),
                                             obj.transform.localScale
                                             );
-        info.modelOriData = Data;
+        info.modelOriData = oriData;
     }
 }

@@ -36,12 +36,12 @@ public class InitTexture : BaseInitGood{
         float x = data.propts[4];
         float y = data.propts[5];
         float z = data.propts[6];
-        float rota =data.propts[3];
-        float ScaleX = data.propts[1];
-        float ScaleY = data.propts[2];
+        float rotation =data.propts[3];
+        float scaleX = data.propts[1];
+        float scaleY = data.propts[2];
         List<Texture> textures = new List<Texture>();
         textures.Add(texture);
-        MatInfoEx info = new MatInfoEx (textures, data.obj, EnumList.YZ_type.ProgramTex ,alignmentType, x, y,z, rota, ScaleX, ScaleY);
+        MatInfoEx info = new MatInfoEx (textures, data.obj, EnumList.YZ_type.ProgramTex ,alignmentType, x, y,z, rotation, scaleX, scaleY);
         info.matUVInfo.programMapType=data.tiledType;
         info.matUVInfo.mainTexIds=new List<string> { data.id };
         info.MatID = data.matID;
