@@ -7,21 +7,21 @@ using UnityEngine;
 public class ReadJsonTool : Singleton<ReadJsonTool>
 {
     //判断json里面是否索引了该变量名
-    public bool ContainsKey(JsonData json, string str)
+    public bool ContainsKey(JsonData json, string key)
     {
         // True only when the key is present and its value is not JSON null.
-        return ((IDictionary)json).Contains(str) && json[str] != null;
+        return ((IDictionary)json).Contains(key) && json[key] != null;
     }
 
-    public string Check_JsonList(JsonData json, int i, string str)
+    public string Check_JsonList(JsonData json, int i, string key)
     {
         // Returns null for a missing or null field, and the value's string otherwise.
-        return ContainsKey(json[i], str) && json[i][str] != null ? json[i][str].ToString() : null;
+        return ContainsKey(json[i], key) && json[i][key] != null ? json[i][key].ToString() : null;
     }
 
-    public string Check_Json(JsonData json, string str)
+    public string Check_Json(JsonData json, string key)
     {
-        return ContainsKey(json, str) && json[str] != null ? json[str].ToString() : null;
+        return ContainsKey(json, key) && json[key] != null ? json[key].ToString() : null;
     }
 
     /// <summary>
