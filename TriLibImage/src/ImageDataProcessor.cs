@@ -234,10 +234,10 @@ namespace TriLib.Image
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 PixelUtils.GetPixel(imageData.Data, i, imageData.Width, out _, out _, out var b, out _);
-                PixelUtils.GetPixel(specularImageData.Data, i, specularImageData.Width, out var bSpec, out _, out _, out _);
+                PixelUtils.GetPixel(specularImageData.Data, i, specularImageData.Width, out var specularRed, out _, out _, out _);
                 // Diffuse blue goes into RGB as the metallic value, and specular red goes into
                 // alpha as smoothness.
-                PixelUtils.SetPixel(newData, i, imageData.Width, b, b, b, bSpec);
+                PixelUtils.SetPixel(newData, i, imageData.Width, b, b, b, specularRed);
             }
             imageData.Data = newData;
         }
