@@ -15,7 +15,7 @@ public class RenderMatPropertyManager
     /// Gates the Debug.Log calls in CalItemDataBase. It starts true and nothing in this class
     /// changes it, so every recognized item is logged.
     /// </summary>
-    bool bl = true;
+    bool logItems = true;
 
     /// <summary>
     /// Coroutine that builds one node-graph string per material. It yields WaitForEndOfFrame while
@@ -55,7 +55,7 @@ public class RenderMatPropertyManager
 
     /// <summary>
     /// Returns the payload of one item by its runtime type: textureUrl for ItemDataTexture, _color
-    /// for ItemDataColor, _value for ItemDataValue, and null for anything else. When bl is true,
+    /// for ItemDataColor, _value for ItemDataValue, and null for anything else. When logItems is true,
     /// the value is logged before it is returned.
     /// </summary>
     object CalItemDataBase(MatProperty matProperty, ItemDataBase itemData)
@@ -72,17 +72,17 @@ public class RenderMatPropertyManager
                 ItemDataTexture textureItem = itemData as ItemDataTexture;
                 // The log line is id_name_itemName_value. For a texture item under a property with
                 // id "1", it reads 1_<property name>_<item name>_<textureUrl>.
-                if(bl)
+                if(logItems)
                     Debug.Log(matProperty.id + "_" + matProperty.name + "_" + textureItem.name + "_" + textureItem.textureUrl);
                 return textureItem.textureUrl;
             case nameof(ItemDataColor):
                 ItemDataColor colorItem = itemData as ItemDataColor;
-                if (bl)
+                if (logItems)
                     Debug.Log(matProperty.id + "_" + matProperty.name + "_" + colorItem.name + "_" + colorItem._color);
                 return colorItem._color;
             case nameof(ItemDataValue):
                 ItemDataValue valueItem = itemData as ItemDataValue;
-                if (bl)
+                if (logItems)
                     Debug.Log(matProperty.id + "_" + matProperty.name + "_" + valueItem.name + "_" + valueItem._value);
                 return valueItem._value;
         }
@@ -119,24 +119,23 @@ public class RenderMatPropertyManager
                 case "1":
                     // For every matched property id, itemDatas must not be null, because foreach
                     // over a null list throws NullReferenceException.
-                    List<ItemDataBase> layList = matProperty.itemDatas;
-                    foreach (ItemDataBase item in layList)
+                    foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "1":
-                                obj = CalItemDataBase(matProperty, item);
+                                itemValue = CalItemDataBase(matProperty, item);
                                 // A null result skips the download and leaves any earlier diffuse
                                 // map in place; this covers an unknown item type or a null
                                 // textureUrl. This break, like every break in these cases, leaves
                                 // only the inner switch, so the loop goes on with the next item.
-                                if (obj == null)
+                                if (itemValue == null)
                                     break;
-                                // obj is whatever CalItemDataBase returned. For a texture item it
+                                // itemValue is whatever CalItemDataBase returned. For a texture item it
                                 // is textureUrl. For a color or value item carrying this id, as
                                 // string gives null, and that null is what GetTextur receives.
-                                var loader = new DownTextures().GetTextur(obj as string);
+                                var loader = new DownTextures().GetTextur(itemValue as string);
                                 // The loader is stepped by hand, one WaitForEndOfFrame per step.
                                 // Nothing it yields is handed to Unity to wait on; its progress is
                                 // driven once per step of the outer coroutine.
@@ -154,8 +153,8 @@ public class RenderMatPropertyManager
                                 property.diffuse_map_path = new SaveModelTex().SaveMap(diffuseTexture);
                                 break;
                             case "13":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "136":
@@ -167,32 +166,32 @@ public class RenderMatPropertyManager
                 case "2":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "2":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "3":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "6":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "7":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "11":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "12":
@@ -202,54 +201,53 @@ public class RenderMatPropertyManager
                     }
                     break;
                 case "3":
-                    List<ItemDataBase> specularList = matProperty.itemDatas;
-                    foreach (ItemDataBase item in specularList)
+                    foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "4":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "5":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "9":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "10":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 // This follows the same pattern as the diffuse download. The
                                 // texture and its saved path go into reflex_map and
                                 // reflex_map_path, and the last item with id "10" wins.
-                                var loader = new DownTextures().GetTextur(obj as string);
+                                var loader = new DownTextures().GetTextur(itemValue as string);
                                 while (loader.MoveNext())
                                     yield return new WaitForEndOfFrame();
-                                Texture2D diffuseTexture = loader.Current as Texture2D;
-                                property.reflex_map = diffuseTexture;
-                                property.reflex_map_path = new SaveModelTex().SaveMap(diffuseTexture);
+                                Texture2D reflexTexture = loader.Current as Texture2D;
+                                property.reflex_map = reflexTexture;
+                                property.reflex_map_path = new SaveModelTex().SaveMap(reflexTexture);
                                 break;
                             case "85":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "86":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "104":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "116":
@@ -261,12 +259,12 @@ public class RenderMatPropertyManager
                 case "4":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "14":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "15":
@@ -278,17 +276,17 @@ public class RenderMatPropertyManager
                 case "5":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "16":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "17":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "142":
@@ -300,17 +298,17 @@ public class RenderMatPropertyManager
                 case "6":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "18":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "19":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "20":
@@ -320,15 +318,14 @@ public class RenderMatPropertyManager
                     }
                     break;
                 case "7":
-                    List<ItemDataBase> anisotropyList = matProperty.itemDatas;
-                    foreach (ItemDataBase item in anisotropyList)
+                    foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "21":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "22":
@@ -338,25 +335,24 @@ public class RenderMatPropertyManager
                     }
                     break;
                 case "8":
-                    List<ItemDataBase> normalMapList = matProperty.itemDatas;
-                    foreach (ItemDataBase item in normalMapList)
+                    foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "23":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "24":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
-                                var loader = new DownTextures().GetTextur(obj as string);
+                                var loader = new DownTextures().GetTextur(itemValue as string);
                                 while (loader.MoveNext())
                                     yield return new WaitForEndOfFrame();
-                                Texture2D diffuseTexture = loader.Current as Texture2D;
+                                Texture2D normalTexture = loader.Current as Texture2D;
                                 break;
                             case "25":
                                 CalItemDataBase(matProperty, item);
@@ -367,12 +363,12 @@ public class RenderMatPropertyManager
                 case "9":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "26":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "27":
@@ -384,12 +380,12 @@ public class RenderMatPropertyManager
                 case "10":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "28":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "29":
@@ -401,12 +397,12 @@ public class RenderMatPropertyManager
                 case "11":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "30":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "31":
@@ -418,17 +414,17 @@ public class RenderMatPropertyManager
                 case "12":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "32":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "33":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "34":
@@ -440,27 +436,27 @@ public class RenderMatPropertyManager
                 case "13":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "35":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "36":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "37":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "38":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "39":
@@ -472,17 +468,17 @@ public class RenderMatPropertyManager
                 case "14":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "40":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "41":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "42":
@@ -494,12 +490,12 @@ public class RenderMatPropertyManager
                 case "15":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "43":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "44":
@@ -511,12 +507,12 @@ public class RenderMatPropertyManager
                 case "16":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "45":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "46":
@@ -528,22 +524,22 @@ public class RenderMatPropertyManager
                 case "17":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "47":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "48":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "50":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "67":
@@ -577,12 +573,12 @@ public class RenderMatPropertyManager
                 case "20":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "52":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "53":
@@ -592,15 +588,14 @@ public class RenderMatPropertyManager
                     }
                     break;
                 case "21":
-                    List<ItemDataBase> ssslayList = matProperty.itemDatas;
-                    foreach (ItemDataBase item in ssslayList)
+                    foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "54":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "55":
@@ -612,12 +607,12 @@ public class RenderMatPropertyManager
                 case "22":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "56":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "57":
@@ -640,12 +635,12 @@ public class RenderMatPropertyManager
                 case "24":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "59":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "60":
@@ -657,12 +652,12 @@ public class RenderMatPropertyManager
                 case "25":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "61":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "62":
@@ -674,12 +669,12 @@ public class RenderMatPropertyManager
                 case "27":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "64":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "65":
@@ -713,12 +708,12 @@ public class RenderMatPropertyManager
                 case "30":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "69":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "70":
@@ -730,12 +725,12 @@ public class RenderMatPropertyManager
                 case "31":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "71":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "72":
@@ -747,12 +742,12 @@ public class RenderMatPropertyManager
                 case "32":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "73":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "74":
@@ -764,22 +759,22 @@ public class RenderMatPropertyManager
                 case "33":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "75":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "76":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "77":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "78":
@@ -791,12 +786,12 @@ public class RenderMatPropertyManager
                 case "34":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "79":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "88":
@@ -808,12 +803,12 @@ public class RenderMatPropertyManager
                 case "35":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "80":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "81":
@@ -825,12 +820,12 @@ public class RenderMatPropertyManager
                 case "36":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "82":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "83":
@@ -864,12 +859,12 @@ public class RenderMatPropertyManager
                 case "39":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "89":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "90":
@@ -881,22 +876,22 @@ public class RenderMatPropertyManager
                 case "40":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "91":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "92":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "93":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "94":
@@ -908,12 +903,12 @@ public class RenderMatPropertyManager
                 case "41":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "95":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "96":
@@ -925,17 +920,17 @@ public class RenderMatPropertyManager
                 case "42":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "97":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "117":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "118":
@@ -958,12 +953,12 @@ public class RenderMatPropertyManager
                 case "44":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "99":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "100":
@@ -975,17 +970,17 @@ public class RenderMatPropertyManager
                 case "45":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "101":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "119":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "120":
@@ -1008,12 +1003,12 @@ public class RenderMatPropertyManager
                 case "47":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "103":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "113":
@@ -1036,22 +1031,22 @@ public class RenderMatPropertyManager
                 case "49":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "106":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "107":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "114":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "115":
@@ -1063,17 +1058,17 @@ public class RenderMatPropertyManager
                 case "50":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "108":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "109":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "110":
@@ -1085,12 +1080,12 @@ public class RenderMatPropertyManager
                 case "51":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "111":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "112":
@@ -1113,12 +1108,12 @@ public class RenderMatPropertyManager
                 case "53":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "122":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "123":
@@ -1174,12 +1169,12 @@ public class RenderMatPropertyManager
                 case "58":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "128":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "129":
@@ -1191,12 +1186,12 @@ public class RenderMatPropertyManager
                 case "59":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "130":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "131":
@@ -1252,12 +1247,12 @@ public class RenderMatPropertyManager
                 case "64":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "137":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "138":
@@ -1280,12 +1275,12 @@ public class RenderMatPropertyManager
                 case "66":
                     foreach (ItemDataBase item in matProperty.itemDatas)
                     {
-                        object obj;
+                        object itemValue;
                         switch (item.id)
                         {
                             case "140":
-                                obj = CalItemDataBase(matProperty, item);
-                                if (obj == null)
+                                itemValue = CalItemDataBase(matProperty, item);
+                                if (itemValue == null)
                                     break;
                                 break;
                             case "141":
@@ -1306,7 +1301,7 @@ public class RenderMatPropertyManager
         // record ends in a colon, and all but the last are followed by \r\n. The path is spliced
         // in as is, with no escaping. When diffuse_map_path is null, string concatenation writes
         // nothing in its place, so the record reads val|n=1,s=filename,v=:.
-        string str = "node|t=BocsNodeOutput,x=1099,y=105,c=0:\r\n" +
+        string graph = "node|t=BocsNodeOutput,x=1099,y=105,c=0:\r\n" +
                      "node|t=BocsNodeTexture,x=-711,y=-19,c=0:\r\n" +
                      "node|t=BocsNodeTexture,x=-504,y=728,c=0:\r\n" +
                      "node|t=BocsNodeNormalMap,x=-269,y=608,c=0:\r\n" +
@@ -1405,7 +1400,7 @@ public class RenderMatPropertyManager
                      "connect|n1=19,n2=18,s1=color,s2=color1,:";
         // The graph is the last value yielded. JoinNodes reads it from Current after MoveNext
         // returns false, so nothing may be yielded after it.
-        yield return str;
+        yield return graph;
     }
 
 }
