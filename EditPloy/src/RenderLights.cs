@@ -67,8 +67,8 @@ public class RenderLights : Singleton<RenderLights>
                 foreach (RendLightType value in Enum.GetValues(typeof(RendLightType)))
                 {
                     string path = string.Format("BOCSRender/RendValue/Light/{0}", value.ToString()) + "_Light";
-                    RendLightValue furnitureMode = Resources.Load(path, typeof(RendLightValue)) as RendLightValue;
-                    rendLightIdTy.Add(value, furnitureMode);
+                    RendLightValue lightValue = Resources.Load(path, typeof(RendLightValue)) as RendLightValue;
+                    rendLightIdTy.Add(value, lightValue);
                 }
             }
             return rendLightIdTy;
@@ -169,30 +169,30 @@ public class RenderLights : Singleton<RenderLights>
 
         for (int i = 0; i < DrawHouseUnit.Instance.regions.Count; i++)
         {
-            List<Vector3> vector3S = new List<Vector3>();
-            List<Point> boundaryS = DrawHouseUnit.Instance.regions[i];
-            for (int j = 0; j < boundaryS.Count; j++)
+            List<Vector3> points = new List<Vector3>();
+            List<Point> boundary = DrawHouseUnit.Instance.regions[i];
+            for (int j = 0; j < boundary.Count; j++)
             {
-                vector3S.Add(new Vector3(boundaryS[j].x, DHConfig.WallHeight / 2, boundaryS[j].y));
+                points.Add(new Vector3(boundary[j].x, DHConfig.WallHeight / 2, boundary[j].y));
             }
 
             Vector3 centerPos = new Vector3();
-            for (int k = 0; k < vector3S.Count; k++)
+            for (int k = 0; k < points.Count; k++)
             {
-                centerPos += vector3S[k];
+                centerPos += points[k];
             }
 
             // A region with no points divides by zero here and gives a NaN centre.
-            centerPos /= vector3S.Count;
+            centerPos /= points.Count;
 
             // With fewer than two points, no pair is measured, so min stays +∞ and max stays −∞.
             float min = float.PositiveInfinity;
             float max = float.NegativeInfinity;
-            for (int m = 0; m < vector3S.Count; m++)
+            for (int m = 0; m < points.Count; m++)
             {
-                for (int n = 1 + m; n < vector3S.Count; n++)
+                for (int n = 1 + m; n < points.Count; n++)
                 {
-                    float distance = Vector3.Distance(vector3S[m], vector3S[n]);
+                    float distance = Vector3.Distance(points[m], points[n]);
                     if (distance < min)
                     {
                         min = distance;
@@ -245,21 +245,21 @@ public class RenderLights : Singleton<RenderLights>
             }
 
             center /= roomsInfo.Count;
-            GameObject my_light_Dirction_Flase = new GameObject("directionalLightGam");
+            GameObject directionalLightGo = new GameObject("directionalLightGam");
 
-            Light directional_light0 = my_light_Dirction_Flase.AddComponent<Light>();
-            directional_light0.type = LightType.Directional;
-            directional_light0.color = roomsLightColors[0];
-            directional_light0.intensity = roomsLightIntensity;
-            directional_light0.shadows = LightShadows.None;
+            Light directionalLight = directionalLightGo.AddComponent<Light>();
+            directionalLight.type = LightType.Directional;
+            directionalLight.color = roomsLightColors[0];
+            directionalLight.intensity = roomsLightIntensity;
+            directionalLight.shadows = LightShadows.None;
             // Mask 16 is 1 << 4, so these lights affect layer 4 only.
-            directional_light0.cullingMask = 16;
+            directionalLight.cullingMask = 16;
 
-            my_light_Dirction_Flase.transform.localEulerAngles = new Vector3(90, 0, 0);
-            my_light_Dirction_Flase.transform.position = center;
+            directionalLightGo.transform.localEulerAngles = new Vector3(90, 0, 0);
+            directionalLightGo.transform.position = center;
 
-            my_light_Dirction_Flase.AddComponent<BocsCyclesLight>().ShiJiaAddFunc();
-            my_light_Dirction_Flase.transform.SetParent(InRoomParent);
+            directionalLightGo.AddComponent<BocsCyclesLight>().ShiJiaAddFunc();
+            directionalLightGo.transform.SetParent(InRoomParent);
             break;
         case MainSunType.Spot:
             // Spot mode adds one light per room. It hangs 0.08 below the wall top and is turned
@@ -267,27 +267,27 @@ public class RenderLights : Singleton<RenderLights>
             // half-space below the light.
             for (int i = 0; i < roomsInfo.Count; i++)
             {
-                GameObject my_light_SpotLight_Flase = new GameObject("areaLightGam");
+                GameObject spotLightGo = new GameObject("areaLightGam");
 
-                Light spot_light0 = my_light_SpotLight_Flase.AddComponent<Light>();
-                spot_light0.type = LightType.Spot;
-                spot_light0.color = roomsLightColors[0];
-                spot_light0.intensity = roomsLightIntensity;
-                spot_light0.shadows = LightShadows.None;
-                spot_light0.cullingMask = 16;
+                Light spotLight = spotLightGo.AddComponent<Light>();
+                spotLight.type = LightType.Spot;
+                spotLight.color = roomsLightColors[0];
+                spotLight.intensity = roomsLightIntensity;
+                spotLight.shadows = LightShadows.None;
+                spotLight.cullingMask = 16;
 
-                spot_light0.transform.localEulerAngles = new Vector3(90, 0, 0);
+                spotLight.transform.localEulerAngles = new Vector3(90, 0, 0);
 
                 // This is set before parenting, so it works as a world position. SetParent keeps
                 // the world position.
-                my_light_SpotLight_Flase.transform.localPosition = new Vector3(roomsInfo[i].center.x,
+                spotLightGo.transform.localPosition = new Vector3(roomsInfo[i].center.x,
                     DHConfig.WallHeight - 0.08f, roomsInfo[i].center.z);
 
-                spot_light0.spotAngle = 179;
-                spot_light0.range = DHConfig.WallHeight * 50;
+                spotLight.spotAngle = 179;
+                spotLight.range = DHConfig.WallHeight * 50;
 
-                my_light_SpotLight_Flase.AddComponent<BocsCyclesLight>().ShiJiaAddFunc();
-                my_light_SpotLight_Flase.transform.SetParent(InRoomParent);
+                spotLightGo.AddComponent<BocsCyclesLight>().ShiJiaAddFunc();
+                spotLightGo.transform.SetParent(InRoomParent);
             }
 
             break;
@@ -314,11 +314,11 @@ public class RenderLights : Singleton<RenderLights>
         // Needs an active object at this exact hierarchy path. If there is none, Find returns null
         // and GetComponent throws. An AreaLightAdd that is already there is reused, not
         // duplicated.
-        GameObject houseLigthGO = GameObject.Find("ROOT/House3D/House0/Room0/0roof0");
-        AreaLightAdd houseLight = houseLigthGO.GetComponent<AreaLightAdd>();
+        GameObject houseLightGo = GameObject.Find("ROOT/House3D/House0/Room0/0roof0");
+        AreaLightAdd houseLight = houseLightGo.GetComponent<AreaLightAdd>();
         if (null == houseLight)
         {
-            houseLight = houseLigthGO.AddComponent<AreaLightAdd>();
+            houseLight = houseLightGo.AddComponent<AreaLightAdd>();
         }
 
         houseLight.LightProcess();
@@ -327,15 +327,15 @@ public class RenderLights : Singleton<RenderLights>
     /// <summary>
     /// custom光源切换显示
     /// </summary>
-    /// <param name="showHild"></param>
-    public void SetCustomLightSprite(Transform trans, bool showHild)
+    /// <param name="show"></param>
+    public void SetCustomLightSprite(Transform trans, bool show)
     {
         // Only nodes that have all three components are toggled. The recursion still visits the
         // whole subtree below trans.
         if (trans.GetComponent<SpriteRenderer>() && trans.GetComponent<BoxCollider>() && trans.GetComponent<TuoDongLight>())
         {
-            trans.GetComponent<SpriteRenderer>().enabled = showHild;
-            trans.GetComponent<BoxCollider>().enabled = showHild;
+            trans.GetComponent<SpriteRenderer>().enabled = show;
+            trans.GetComponent<BoxCollider>().enabled = show;
         }
 
         if (trans.childCount > 0)
@@ -343,7 +343,7 @@ public class RenderLights : Singleton<RenderLights>
             for (int i = 0; i < trans.childCount; i++)
             {
                 Transform node = trans.GetChild(i);
-                SetCustomLightSprite(node, showHild);
+                SetCustomLightSprite(node, show);
             }
         }
     }
@@ -372,12 +372,12 @@ public class RenderLights : Singleton<RenderLights>
         // Only active PhysicsLightData objects are found. Each one gets a new light at its glowGo
         // position. The light is parented under RoomsLightParent so that EndRendLights removes it.
         PhysicsLightData[] allLights = UnityEngine.Object.FindObjectsOfType<PhysicsLightData>();
-        foreach (PhysicsLightData o in allLights)
+        foreach (PhysicsLightData lightData in allLights)
         {
             GameObject go = new GameObject("TheLight");
-            go.transform.position = o.glowGo.transform.position;
+            go.transform.position = lightData.glowGo.transform.position;
             Light light = go.AddComponent<Light>();
-            RendLightValue lightValue = RendLightIdTy[o.rendLightType];
+            RendLightValue lightValue = RendLightIdTy[lightData.rendLightType];
             light.intensity = lightValue.lightIntensity;
             light.color = lightValue.lightColor;
             // Any other shadow type leaves the light's default shadow setting.
@@ -398,7 +398,7 @@ public class RenderLights : Singleton<RenderLights>
 
             // Crane, wall and floor lights become point lights. The spotlight also gets its
             // cone angle and is turned to point down.
-            switch (o.rendLightType)
+            switch (lightData.rendLightType)
             {
                 case RendLightType.CraneLight_61:
                 case RendLightType.WallLight_62:
