@@ -111,7 +111,7 @@ public class AreaLightAdd : MonoBehaviour
     /// The callback runs after the common transform and light settings, so it can override them,
     /// and before the sync to the render server so its changes are sent.
     /// </summary>
-    public BocsCyclesLight AddIxvovikLight(string name, string cull = null, Action<Transform, AddedLight, BocsCyclesLight> ac = null)
+    public BocsCyclesLight AddIxvovikLight(string name, string cull = null, Action<Transform, AddedLight, BocsCyclesLight> setup = null)
     {
         Transform trans = new GameObject(name, typeof(AddedLight), typeof(BocsCyclesLight)).transform;
         AddedLight light = trans.GetComponent<AddedLight>();
@@ -122,7 +122,7 @@ public class AreaLightAdd : MonoBehaviour
         SetIxvoVikCommonTransform(trans);
         SetIxvoVikCommonLight(light, cull);
 
-        ac?.Invoke(trans, light, bocsLight);
+        setup?.Invoke(trans, light, bocsLight);
 
         IxvoVikCyclesLight(bocsLight);
         return bocsLight;
@@ -131,17 +131,17 @@ public class AreaLightAdd : MonoBehaviour
     /// <summary>
     /// 设置公共灯光数据
     /// </summary>
-    /// <param name="_light"></param>
+    /// <param name="light"></param>
     /// <param name="cull"></param>
-    private void SetIxvoVikCommonLight(AddedLight _light, string cull)
+    private void SetIxvoVikCommonLight(AddedLight light, string cull)
     {
-        _light.Range = Range;
-        _light.Type = LightType.Area;
-        _light.Color = LightColor;
-        _light.Intensity = Intensity;
-        _light.BShadow = true;
+        light.Range = Range;
+        light.Type = LightType.Area;
+        light.Color = LightColor;
+        light.Intensity = Intensity;
+        light.BShadow = true;
         // The Unity component is disabled; the light is only used through the render server sync.
-        _light.enabled = false;
+        light.enabled = false;
     }
 
     private void IxvoVikCyclesLight(BocsCyclesLight bocsLight)
@@ -228,8 +228,8 @@ public class AreaLightAdd : MonoBehaviour
         }
         else
         {
-            int num = int.Parse(Singleton<RenderSetData>.Instance._Light) - 1;
-            color = RenderLights.roomsLightColors[num];
+            int colorIndex = int.Parse(Singleton<RenderSetData>.Instance._Light) - 1;
+            color = RenderLights.roomsLightColors[colorIndex];
         }
         LightColor = new Color((float)color.r / 255, (float)color.g / 255, (float)color.b / 255, (float)color.a / 255);
     }
@@ -242,20 +242,20 @@ public class AreaLightAdd : MonoBehaviour
     {
         // Needs a MeshFilter with a mesh on this object; the size is the mesh bounds scaled by
         // local scale only, ignoring parent scale.
-        Bounds bd = GetComponent<MeshFilter>().sharedMesh.bounds;
-        Vector3 size = bd.size;
+        Bounds bounds = GetComponent<MeshFilter>().sharedMesh.bounds;
+        Vector3 size = bounds.size;
         InputArea = new Vector3(size.x * transform.localScale.x, size.y * transform.localScale.y, size.z * transform.localScale.z);
-        var AllArea = Vector3.zero;
+        var clampedArea = Vector3.zero;
 
         // Each axis is clamped to at least two scaled light sizes, then reduced by one, so the
         // grid span is never below disScale times the light size. Example: 1.5 by 2 gives a
         // minimum of 6, and a span of 6 - 3 = 3.
-        AllArea.x = Mathf.Max(InputArea.x, 2 * disScale * SignLightArea.x);
-        AllArea.y = Mathf.Max(InputArea.y, 2 * disScale * SignLightArea.y);
-        AllArea.z = Mathf.Max(InputArea.z, 2 * disScale * SignLightArea.z);
+        clampedArea.x = Mathf.Max(InputArea.x, 2 * disScale * SignLightArea.x);
+        clampedArea.y = Mathf.Max(InputArea.y, 2 * disScale * SignLightArea.y);
+        clampedArea.z = Mathf.Max(InputArea.z, 2 * disScale * SignLightArea.z);
 
         lightAreaSize = new Vector2(SignLightArea.x, SignLightArea.z);
-        this.AllArea = AllArea - disScale * SignLightArea;
+        this.AllArea = clampedArea - disScale * SignLightArea;
     }
 
     /// <summary>
@@ -265,52 +265,52 @@ public class AreaLightAdd : MonoBehaviour
     {
         // With the defaults the span is at least 3 and the light size 2, so each count is at least
         // 1 and the zero-count branches below only run if SignLightArea is changed.
-        int _X = Mathf.FloorToInt(AllArea.x / this.SignLightArea.x);
-        int _Y = Mathf.FloorToInt(AllArea.y / this.SignLightArea.y);
-        int _Z = Mathf.FloorToInt(AllArea.z / this.SignLightArea.z);
+        int countX = Mathf.FloorToInt(AllArea.x / this.SignLightArea.x);
+        int countY = Mathf.FloorToInt(AllArea.y / this.SignLightArea.y);
+        int countZ = Mathf.FloorToInt(AllArea.z / this.SignLightArea.z);
 
-        if (_X == 0 && _Z == 0)
+        if (countX == 0 && countZ == 0)
         {
             lightCount = 1;
             lightsPos.Add(new Vector3(0, 0, 0));
             return;
         }
 
-        if (_X == 0)
+        if (countX == 0)
         {
-            lightCount = _Z + 1;
+            lightCount = countZ + 1;
             float start = -AllArea.z * 0.5f;
-            float interval = AllArea.z / (_Z);
+            float interval = AllArea.z / countZ;
             for (int j = 0; j < this.lightCount; j++)
             {
-                float offsetZ = interval * (float)j + start;
+                float offsetZ = interval * j + start;
                 lightsPos.Add(new Vector3(0, 0, offsetZ));
             }
             return;
         }
 
-        if (_Z == 0)
+        if (countZ == 0)
         {
-            lightCount = _X + 1;
+            lightCount = countX + 1;
             float start = -AllArea.x * 0.5f;
-            float interval = AllArea.x / (_X);
+            float interval = AllArea.x / countX;
             for (int i = 0; i < this.lightCount; i++)
             {
-                float offsetX = interval * (float)i + start;
+                float offsetX = interval * i + start;
                 lightsPos.Add(new Vector3(offsetX, 0, 0));
             }
             return;
         }
 
-        // A grid of (_X+1) by (_Z+1) points from -span/2 to +span/2 on each axis. Example: a span
+        // A grid of (countX+1) by (countZ+1) points from -span/2 to +span/2 on each axis. Example: a span
         // of 6 on x gives 3 intervals of 2, with x at -3, -1, 1 and 3.
-        lightCount = (_X + 1) * (_Z + 1);
-        float xInterval = AllArea.x / (_X);
-        float zInterval = AllArea.z / (_Z);
-        for (int i = 0; i < _X + 1; i++)
+        lightCount = (countX + 1) * (countZ + 1);
+        float xInterval = AllArea.x / countX;
+        float zInterval = AllArea.z / countZ;
+        for (int i = 0; i < countX + 1; i++)
         {
             float offsetX = -AllArea.x * 0.5f + i * xInterval;
-            for (int j = 0; j < _Z + 1; j++)
+            for (int j = 0; j < countZ + 1; j++)
             {
                 float offsetZ = -AllArea.z * 0.5f + j * zInterval;
                 lightsPos.Add(new Vector3(offsetX, 0, offsetZ));
