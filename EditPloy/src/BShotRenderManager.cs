@@ -23,37 +23,37 @@ public class BShotRenderManager : Singleton<BShotRenderManager>
         Camera cam = RendCamera.Instance.rendCamera;
         Camera3D.Init();
         target = Camera3D.target.gameObject;
-        Camera[] arrCam = Object.FindObjectsOfType<Camera>();
-        foreach (var var in arrCam)
+        Camera[] cameras = Object.FindObjectsOfType<Camera>();
+        foreach (var camera in cameras)
         {
-            if (var.gameObject.GetComponent<BocsCyclesSkip>() != null)
+            if (camera.gameObject.GetComponent<BocsCyclesSkip>() != null)
                 continue;
-            if (var.gameObject.GetComponent<BocsCyclesCamera>() == null)
+            if (camera.gameObject.GetComponent<BocsCyclesCamera>() == null)
             {
-                var.gameObject.AddComponent<BocsCyclesCamera>();
+                camera.gameObject.AddComponent<BocsCyclesCamera>();
             }
         }
 
-        BocsCyclesCamera _bocsCyclesCamera =
+        BocsCyclesCamera bocsCamera =
             RendCamera.Instance.rendCamera.gameObject.GetComponent<BocsCyclesCamera>();
-        _bocsCyclesCamera._exposure = 1.1f;
+        bocsCamera._exposure = 1.1f;
         // Exposure must be set before the reset so it takes effect for this render.
-        _bocsCyclesCamera.SJReset();
+        bocsCamera.SJReset();
         
-        var arrLight = Object.FindObjectsOfType<Light>();
-        foreach (var var in arrLight)
+        var lights = Object.FindObjectsOfType<Light>();
+        foreach (var light in lights)
         {
-            if (var.gameObject.GetComponent<BocsCyclesSkip>() != null)
+            if (light.gameObject.GetComponent<BocsCyclesSkip>() != null)
                 continue;
             
             // Lights tagged "LightDirectional" are kept out of the path-traced scene.
-            if (var.gameObject.tag == "LightDirectional")
+            if (light.gameObject.tag == "LightDirectional")
                 continue;
       
                 
-            if (var.gameObject.GetComponent<BocsCyclesLight>() == null)
+            if (light.gameObject.GetComponent<BocsCyclesLight>() == null)
             {
-                var.gameObject.AddComponent<BocsCyclesLight>().IxvoVikAddFunc();
+                light.gameObject.AddComponent<BocsCyclesLight>().IxvoVikAddFunc();
             }
         }
 
@@ -65,35 +65,35 @@ public class BShotRenderManager : Singleton<BShotRenderManager>
         MeshRenderer[] meshRenders = Object.FindObjectsOfType<MeshRenderer>();
         for (int i = 0; i < meshRenders.Length; i++)
         {
-            BocsCyclesMaterial _mat;
+            BocsCyclesMaterial bocsMaterial;
             if (!meshRenders[i].gameObject.GetComponent<BocsCyclesMaterial>())
             {
-                _mat = meshRenders[i].gameObject.AddComponent<BocsCyclesMaterial>();
+                bocsMaterial = meshRenders[i].gameObject.AddComponent<BocsCyclesMaterial>();
             }
             else
             {
-                _mat = meshRenders[i].gameObject.GetComponent<BocsCyclesMaterial>();
+                bocsMaterial = meshRenders[i].gameObject.GetComponent<BocsCyclesMaterial>();
             }
 
             // Configured materials build their nodes over several frames; others take their
             // textures straight from the model.
-            if (_mat as RenderMatProperty)
+            if (bocsMaterial as RenderMatProperty)
             {
-                var mp = _mat as RenderMatProperty;
-                yield return mp.ResetCorou();
+                var matProperty = bocsMaterial as RenderMatProperty;
+                yield return matProperty.ResetCorou();
             }
             else
             {
                 new SaveModelTex().ReadModelTextures(meshRenders[i].gameObject);
-                _mat.Reset();
+                bocsMaterial.Reset();
             }
             
             // Hides most objects from shadow and reflection rays; only floor-layer furniture stays
             // fully visible.
-            _mat._visibility = _mat._visibility_noShadowFanshe;
+            bocsMaterial._visibility = bocsMaterial._visibility_noShadowFanshe;
             
             if (meshRenders[i].gameObject.layer == LyMgr.L_Jiaju_floor)
-                _mat._visibility = BocsCyclesMaterial.allvisibility;
+                bocsMaterial._visibility = BocsCyclesMaterial.allvisibility;
         }
     }
 
@@ -138,10 +138,10 @@ public class BShotRenderManager : Singleton<BShotRenderManager>
         RendedTexturesList.Instance.WriteTextureToServer(typeName, renderTexture,
             DrawHouseUnit.Instance.CheckIndex(RendCamera.Instance.rendCamera.transform.position));
         RenderManager.Instance.EndRend();
-        var goes = Object.FindObjectsOfType<GameObject>();
-        foreach (var var in goes)
+        var gameObjects = Object.FindObjectsOfType<GameObject>();
+        foreach (var go in gameObjects)
         {
-            var renderMat = var.GetComponent<BocsCyclesMaterial>();
+            var renderMat = go.GetComponent<BocsCyclesMaterial>();
             // Configured material components are kept with cleared textures; all other material
             // components are removed.
             if (renderMat as RenderMatProperty)
@@ -153,8 +153,8 @@ public class BShotRenderManager : Singleton<BShotRenderManager>
                 Object.DestroyImmediate(renderMat);
             }
 
-            Object.DestroyImmediate(var.GetComponent<BocsCyclesLight>());
-            Object.DestroyImmediate(var.GetComponent<BocsCyclesSkip>());
+            Object.DestroyImmediate(go.GetComponent<BocsCyclesLight>());
+            Object.DestroyImmediate(go.GetComponent<BocsCyclesSkip>());
         }
 
         BocsCyclesServer.CyclesShutdown();
@@ -174,8 +174,8 @@ public class BShotRenderManager : Singleton<BShotRenderManager>
     private void RendUpdate()
     {
         // Progress from 0 to 1; a zero sample total gives NaN, which never equals 1.
-        float s = (float)BocsCyclesServer._sample / (float)BocsCyclesServer._samples;
-        if (s == 1)
+        float progress = (float)BocsCyclesServer._sample / BocsCyclesServer._samples;
+        if (progress == 1)
         {
             renderTexture = BocsCyclesServer.CyclesGetRender();
             EndRender();
@@ -185,16 +185,16 @@ public class BShotRenderManager : Singleton<BShotRenderManager>
         RendedTexturesList.Instance.currRendUiItemGo.GetComponent<RawImage>().texture =
             renderTexture = BocsCyclesServer.CyclesGetRender();
         RendedTexturesList.Instance.currRendUiItemGo.transform.Find("Image").gameObject.SetActive(true);
-        RendedTexturesList.Instance.currRendUiItemGo.transform.Find("Image/Slider").GetComponent<Slider>().value = s;
-        // Time left is elapsed/s minus elapsed; e.g. 10 s at 25% gives 40 - 10 = 30 s. It waits 3
-        // s so early tiny values of s give no wild estimates.
+        RendedTexturesList.Instance.currRendUiItemGo.transform.Find("Image/Slider").GetComponent<Slider>().value = progress;
+        // Time left is elapsed/progress minus elapsed; e.g. 10 s at 25% gives 40 - 10 = 30 s. It waits 3
+        // s so early tiny values of progress give no wild estimates.
         if (Time.time - startTime > 3f)
         {
             RendedTexturesList.Instance.currRendUiItemGo.transform.Find("Image/SurplusTime").GetComponent<Text>()
-                .text = Mathf.Round((Time.time - startTime) / s - (Time.time - startTime)).ToString() + "s";
+                .text = Mathf.Round((Time.time - startTime) / progress - (Time.time - startTime)).ToString() + "s";
         }
 
         RendedTexturesList.Instance.currRendUiItemGo.transform.Find("Image/Ratio").GetComponent<Text>().text =
-            (Mathf.Round(s * 100)).ToString() + "%";
+            (Mathf.Round(progress * 100)).ToString() + "%";
     }
 }
