@@ -15,9 +15,9 @@ public class HouseLightsPos
     public List<Vector2> pos = new List<Vector2>();
     public Vector2 center = Vector2.zero;
 
-    public HouseLightsPos(List<Vector2> v2s, Vector2 cent)
+    public HouseLightsPos(List<Vector2> positions, Vector2 cent)
     {
-        pos = v2s;
+        pos = positions;
         center = cent;
     }
     
@@ -33,16 +33,16 @@ public class AddLight:Singleton<AddLight>
     private List<List<Point>> regions = DrawHouseUnit.Instance.regions;
     private List<List<Point>> outlineRegions = DrawHouseUnit.Instance.outlineRegions;
     private List<List<Edge>> allEdges = new List<List<Edge>>();
-    private Vector2 spac = new Vector2(DHConfig.WallHeight, DHConfig.WallHeight);
+    private Vector2 spacing = new Vector2(DHConfig.WallHeight, DHConfig.WallHeight);
 
    public List<HouseLightsPos> CreatLights()
     {
-        List<HouseLightsPos> houseLight = new List<HouseLightsPos>();
+        List<HouseLightsPos> houseLights = new List<HouseLightsPos>();
         // Lays lights on a grid aligned to each room's longest wall, with the wall height as
         // spacing.
         for (int i = 0; i < outlineRegions.Count; i++)
         {
-            List<Vector2> res = new List<Vector2>();
+            List<Vector2> lightPositions = new List<Vector2>();
             List<Point> region = outlineRegions[i];
             List<Edge> edges = new List<Edge>();
             for (int j = 0; j < region.Count; j++)
@@ -75,10 +75,10 @@ public class AddLight:Singleton<AddLight>
                 Point farthestP = region[0];
                 for (int j = 0; j < region.Count; j++)
                 {
-                    float d = baseEdge.DisToPoint(region[j]);
-                    if (d > maxDis)
+                    float distance = baseEdge.DisToPoint(region[j]);
+                    if (distance > maxDis)
                     {
-                        maxDis = d;
+                        maxDis = distance;
                         farthestP = region[j];
                     }
                 }
@@ -88,26 +88,26 @@ public class AddLight:Singleton<AddLight>
                 // extended to it so the grid covers the room.
                 if (!baseEdge.PointOnEdge(footPoint))
                 {
-                    Vector2 newv2 = new Vector2(footPoint.x, footPoint.y);
-                    if (Vector2.Distance(newv2, baseP1) > Vector2.Distance(newv2, baseP2))
+                    Vector2 footPos = new Vector2(footPoint.x, footPoint.y);
+                    if (Vector2.Distance(footPos, baseP1) > Vector2.Distance(footPos, baseP2))
                     {
-                        baseP2 = newv2;
-                        maxLen = Vector2.Distance(baseP1, newv2);
+                        baseP2 = footPos;
+                        maxLen = Vector2.Distance(baseP1, footPos);
                     }
                     else
                     {
-                        baseP1 = newv2;
-                        maxLen = Vector2.Distance(baseP2, newv2);
+                        baseP1 = footPos;
+                        maxLen = Vector2.Distance(baseP2, footPos);
                     }
                 }
 
                 Vector2 normal = baseEdge.Normal().normalized; //垂直于这条边基线的法向量
 
                 //判断法向量的起始点是否在region内
-                Vector2 check2Vector2 = (baseP1 + baseP2) / 2 + normal * DHConfig.wallWidth;
+                Vector2 checkPos = (baseP1 + baseP2) / 2 + normal * DHConfig.wallWidth;
                 // The normal is flipped when a point just off the base edge's midpoint lies
                 // outside the room, so the grid grows inward.
-                if (!Polygon.Contains(region, new Point(check2Vector2.x, check2Vector2.y)))
+                if (!Polygon.Contains(region, new Point(checkPos.x, checkPos.y)))
                 {
                     normal = -normal;
                 }
@@ -119,39 +119,39 @@ public class AddLight:Singleton<AddLight>
                 Vector2 leftTop = baseP1 + normal * maxDis;
 
                 //四舍五入，至少为1
-                int judgeX = Mathf.Max(1, (int) Mathf.Round(maxLen / (spac.x / 2)));
-                int judgeY = Mathf.Max(1, (int) Mathf.Round(maxDis / (spac.y / 2)));
+                int cellsX = Mathf.Max(1, (int) Mathf.Round(maxLen / (spacing.x / 2)));
+                int cellsY = Mathf.Max(1, (int) Mathf.Round(maxDis / (spacing.y / 2)));
 
 
                 //根据放置照明间距，计算实际排放间距
-                float multiplierX = (maxLen) / judgeX;
-                float multiplierY = (maxDis) / judgeY;
+                float stepX = (maxLen) / cellsX;
+                float stepY = (maxDis) / cellsY;
 
                 Vector2 dir = (baseP2 - baseP1).normalized;
-                for (int ii = 1; ii < judgeX; ii++)
+                for (int ii = 1; ii < cellsX; ii++)
                 {
-                    for (int jj = 1; jj < judgeY; jj++)
+                    for (int jj = 1; jj < cellsY; jj++)
                     {
                         // Only odd interior grid lines get a light, so lights sit one full spacing
                         // apart with half-spacing from walls; 6 cells give lights at 1 and 3 and 5
                         // cells.
                         if (ii % 2 == 1 && jj % 2 == 1)
                         {
-                            res.Add(baseP1 + normal * multiplierY * jj + dir * multiplierX * ii);
+                            lightPositions.Add(baseP1 + normal * stepY * jj + dir * stepX * ii);
                         }
                     }
                 }
 
                 var center = Polygon.CalcCenter(region);
-                var housePos = new HouseLightsPos(res, new Vector2(center.x, center.y));
+                var housePos = new HouseLightsPos(lightPositions, new Vector2(center.x, center.y));
                 
-                houseLight.Add(housePos);
+                houseLights.Add(housePos);
                 
                 
             }
         }
 
-        return houseLight;
+        return houseLights;
     }
 
     /// <summary>
@@ -173,7 +173,7 @@ public class AddLight:Singleton<AddLight>
         
     }
 
-    private void AddDirectionLight(Vector3 vector3)
+    private void AddDirectionLight(Vector3 eulerAngles)
     {
         // Under OutRoomParent, so EndRendLights removes it with the other render lights.
         GameObject sunLight = new GameObject("sunLightGam");
@@ -181,7 +181,7 @@ public class AddLight:Singleton<AddLight>
         light.type = LightType.Directional;
         light.color = RenderSunLightData._color;
         light.shadows = LightShadows.None;
-        sunLight.transform.localEulerAngles = vector3;
+        sunLight.transform.localEulerAngles = eulerAngles;
         sunLight.AddComponent<BOCSSHOT.BocsCyclesLight>().ShiJiaAddFunc();
         sunLight.transform.SetParent(RenderLights.Instance.OutRoomParent);
     }
