@@ -19,7 +19,7 @@ public class RenderMatProperty : BocsCyclesMaterial
         }
     }
 
-    private IEnumerator CalrMaterrialProperty(JsonData[] jsonDatas)
+    private IEnumerator CalMaterialProperty(JsonData[] jsonDatas)
     {
         // Without config, node data is cleared so the base material graph is used.
         if (jsonDatas == null)
@@ -53,6 +53,6 @@ public class RenderMatProperty : BocsCyclesMaterial
     {
         UpdateMaterials();
         UpdateMesh();
-        yield return CalrMaterrialProperty(configJson);
+        yield return CalMaterialProperty(configJson);
     }
 }
