@@ -27,7 +27,7 @@ public class RenderReadMatPropertyJson : Singleton<RenderReadMatPropertyJson>
 
 
             string id = Singleton<ReadJsonTool>.Instance.Check_Json(json, "id");
-            string _name = Singleton<ReadJsonTool>.Instance.Check_Json(json, "name");
+            string name = Singleton<ReadJsonTool>.Instance.Check_Json(json, "name");
             List<ItemDataBase> itemDatas = new List<ItemDataBase>();
 
             for (int j = 0; j < ruleData.Count; j++)
@@ -43,22 +43,18 @@ public class RenderReadMatPropertyJson : Singleton<RenderReadMatPropertyJson>
                 switch (type)
                 {
                     case "1":
-                        ItemDataColor itemDataColor = new ItemDataColor(ruleId, ruleName, ruleValue);
-                        itemDatas.Add(itemDataColor);
+                        itemDatas.Add(new ItemDataColor(ruleId, ruleName, ruleValue));
                         break;
                     case "2":
-                        ItemDataTexture itemDataTexture = new ItemDataTexture(ruleId, ruleName, ruleValue);
-                        itemDatas.Add(itemDataTexture);
+                        itemDatas.Add(new ItemDataTexture(ruleId, ruleName, ruleValue));
                         break;
                     case "3":
-                        ItemDataValue itemDataValue = new ItemDataValue(ruleId, ruleName, ruleValue);
-                        itemDatas.Add(itemDataValue);
+                        itemDatas.Add(new ItemDataValue(ruleId, ruleName, ruleValue));
                         break;
                 }
 
             }
-            MatProperty matProperty = new MatProperty(id, _name, itemDatas);
-            matData.Add(matProperty);
+            matData.Add(new MatProperty(id, name, itemDatas));
         }
     }
 }
