@@ -15,11 +15,11 @@ public class MaterialTiHuanController {
     }
 
     //还原layer到后台层
-    public static void BackSelectObjLayer(GameObject m_SelectObj)
+    public static void BackSelectObjLayer(GameObject selectedObj)
     {
         // 11 is the background layer; the same number is used for the children in SetLayer.
-        m_SelectObj.layer = 11;
-        SetLayer(m_SelectObj);
+        selectedObj.layer = 11;
+        SetLayer(selectedObj);
     }
     //设置layer为后台层
     static void SetLayer(GameObject obj)
@@ -32,16 +32,16 @@ public class MaterialTiHuanController {
         {
             for (int i = 0; i < obj.transform.childCount; i++)
             {
-                GameObject t_go = obj.transform.GetChild(i).gameObject;
+                GameObject child = obj.transform.GetChild(i).gameObject;
                 // Children named "rotation" and "up" are skipped, together with everything under
                 // them.
-                if (t_go.name != "rotation" && t_go.name != "up")
+                if (child.name != "rotation" && child.name != "up")
                 {
-                    t_go.layer = 11;
+                    child.layer = 11;
                     // Mesh colliders added for material picking are removed when leaving picking
                     // mode.
-                    GameObject.Destroy(t_go.GetComponent<MeshCollider>());
-                    SetLayer(t_go);
+                    GameObject.Destroy(child.GetComponent<MeshCollider>());
+                    SetLayer(child);
                 }
             }
         }
@@ -61,36 +61,36 @@ public class MaterialTiHuanController {
 
     static void FindChildren(GameObject obj, int modelID)
     {
-        int num = obj.transform.childCount;
-        if (num > 0)
+        int childCount = obj.transform.childCount;
+        if (childCount > 0)
         {
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < childCount; i++)
             {
-                GameObject t_go = obj.transform.GetChild(i).gameObject;
+                GameObject child = obj.transform.GetChild(i).gameObject;
                 // These helper children are skipped, and so is everything under them.
-                if (t_go.name == "Cube" || t_go.name == "Plane" || t_go.name == "rotation" || t_go.name == "up")
+                if (child.name == "Cube" || child.name == "Plane" || child.name == "rotation" || child.name == "up")
                 {
 
                 }
                 else
                 {
-                    t_go.layer = LyMgr.L_Tihuan_material;
+                    child.layer = LyMgr.L_Tihuan_material;
 
                     // Only mesh-bearing children are made pickable; objects without a mesh are
                     // searched deeper instead.
-                    if (t_go.GetComponent<MeshRenderer>())
+                    if (child.GetComponent<MeshRenderer>())
                     {
                         // This is added every time, so running the pass twice gives duplicate
                         // colliders.
-                        t_go.AddComponent<MeshCollider>();
-                        if(!t_go.GetComponent<MouseEnter>()){
-                            t_go.AddComponent<MouseEnter>();
+                        child.AddComponent<MeshCollider>();
+                        if(!child.GetComponent<MouseEnter>()){
+                            child.AddComponent<MouseEnter>();
                         }
-                        t_go.layer = LyMgr.L_Tihuan_material;
+                        child.layer = LyMgr.L_Tihuan_material;
                     }
                     else
                     {
-                        FindChildren(t_go, modelID);
+                        FindChildren(child, modelID);
                     }
                 }
             }
